@@ -1,0 +1,42 @@
+using Assets.Code.Sounds;
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace Assets.Code {
+    public class CarAudioWithSick : CarAudio {
+        [CanBeNull] public AudioClip sickAudio;
+        public float sickVolume = 1;
+        public SoundInfo healSound;
+        public SoundInfo gotSickSound;
+
+        private bool previousState;
+
+        public override void fixedUpdate(bool goForward) {
+            if (car == null) return;
+            // While sick, base.fixedUpdate is skipped, so the pitch and volume set on entering
+            // stay as they are.
+            if (car.materialChanged) {
+                if (!previousState) {
+                    audio.clip = sickAudio;
+                    audio.pitch = 1;
+                    audio.volume = sickVolume;
+                    audio.Play();
+                    if (gotSickSound) gotSickSound.play();
+                }
+            }
+            else {
+                if (previousState) {
+                    audio.clip = audioClip;
+                    audio.Play();
+                    if (healSound) healSound.play();
+                }
+
+                base.fixedUpdate(goForward);
+            }
+
+            // Saved after the checks so each clip switch and its one-shot sound fire only on the
+            // update where the state flips.
+            previousState = car.materialChanged;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Code.Screens.Events {
+  /// <summary>
+  /// Private constructor plus one shared instance, so every push of this event is the same object.
+  /// </summary>
+  public class StartScreenBack : ScreenEventSimpleButtonClicked {
+    StartScreenBack() {}
+    public static StartScreenBack instance = new StartScreenBack();
+  }
+}

@@ -1,0 +1,39 @@
+using Assets.Code.Screens;
+using com.beltelor.LORVARELLib.Logger;
+using UnityEngine;
+
+namespace Assets.Code.Utils {
+  public class ForceOnTriggerLayer : MonoBehaviour {
+    public LayerMask layerMask;
+
+    public Vector2 force = new Vector2(0, 10);
+    public float torque = 0;
+    public float cooldown = 1f;
+
+    private float lastTrigger = float.MinValue;
+
+    internal void OnTriggerEnter2D(Collider2D collision) {
+      if (!enabled) return;
+      if (Time.time - lastTrigger < cooldown) return;
+
+      var layer = collision.gameObject.layer;
+      // Layer bit test: layer 8 passes only if bit 1<<8 is set in layerMask.
+      if ((1 << layer & layerMask) != 0) {
+        if (layer == SRLayers.Body || layer == SRLayers.Wheel) {
+          foreach (var screen in PlayScreen.instance) screen.gotForce();
+          if (PlayScreen.instance.isEmpty && Log.isWarn) {
+            Log.warn(string.Format(
+              "{0}#{1}({2}): play screen is empty!",
+              nameof(ForceOnTriggerLayer), nameof(OnTriggerEnter2D), collision
+            ));
+          }
+        }
+
+        lastTrigger = Time.time;
+        // Expects every matching collider to have an attached rigidbody.
+        collision.attachedRigidbody.AddForce(force, ForceMode2D.Impulse);
+        if (torque != 0) collision.attachedRigidbody.AddTorque(torque, ForceMode2D.Impulse);
+      }
+    }
+  }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Immutable;
+using com.beltelor.ObroVia.Util;
+using UnityEngine;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.ObroVia.AdNetworks.Helpers;
+using com.beltelor.ObroVia.AdNetworks.TLPIAB;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Configuration;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Logger;
+
+namespace com.beltelor.ObroVia.AdNetworks {
+public static class LORVARELAdsInitializer {
+  /// <summary>
+  /// Every argument is ignored. It always returns the no-op implementation, so no ad network is
+  /// started here.
+  /// </summary>
+  public static LORVARELAds initialize(
+    LORVARELConfig configuration, LORVARELAnalytics analytics, ITLPIAB iab, 
+    Option<ITiming> timing,
+    Option<LORVARELAds> editorLorvarelAds = default(Option<LORVARELAds>)
+  ) {
+    return new LorvarelAdsNoOpImpl();
+  }
+}
+}

@@ -1,0 +1,13 @@
+using com.beltelor.GoogleAnalytics;
+using com.beltelor.LORVARELLib.Extensions;
+using JetBrains.Annotations;
+using Array = System.Array;
+
+namespace com.beltelor.ObroVia.Analytics {
+  public interface IConvertableToGATiming : IConvertableToGA {
+    /// <summary>
+    /// One timing per object; IConvertableToGATimings covers several.
+    /// </summary>
+    GATiming toGA();
+  }
+}

@@ -1,0 +1,38 @@
+using System.Collections.Immutable;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
+using JetBrains.Annotations;
+
+namespace com.beltelor.ObroVia {
+  public interface BatchOps {
+    void redeemCode(string code);
+  }
+
+  public interface IPrefStoredPurchaseProvider {
+    IPrefStoredPurchase getPurchase(string sku);
+  } 
+  
+  public interface ITLPIAB : IPrefStoredPurchaseProvider {
+    /// <summary>
+    /// Resolves to None when billing is unavailable; purchases and restores need the supported
+    /// value inside.
+    /// </summary>
+    Future<Option<ITLPSupportedIAB>> billingSupported { get; }
+  }
+
+  public interface ITLPSupportedIAB : IPrefStoredPurchaseProvider {
+    Future<Option<LORVARELPurchase>> purchaseProduct(string sku);
+    void restorePurchases();
+  }
+  
+  /// <summary>
+  /// Both values are reactive, so readers see purchase state and details as they change.
+  /// </summary>
+  public interface IPrefStoredPurchase {
+    string sku { [Pure] get; }
+    IRxVal<bool> everBeenPurchased { [Pure] get; }
+    IRxVal<Option<LORVARELSku>> details { [Pure] get; }
+  }
+}
