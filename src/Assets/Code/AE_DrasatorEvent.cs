@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.ObroVia.Analytics;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia;
 using Assets.Code.Models;
 using UnityEngine;
 using System.Collections;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Logger;
 
 namespace Assets.Code {
   public abstract class AE_DrasatorEvent : IFlurryEvent {

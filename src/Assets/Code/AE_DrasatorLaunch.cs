@@ -3,9 +3,9 @@ using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code {
   /// <summary>

@@ -1,13 +1,13 @@
 using System;
 using Assets.Code.Advanced;
 using Assets.Code.Screens.PlayScreen;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.Audio;
-using static com.beltelor.LORVARELLib.Functional.F;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Utilities;
+using static com.beltelor.TLPLib.Functional.F;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Utilities;
 
 namespace Assets.Code {
 /// <summary>

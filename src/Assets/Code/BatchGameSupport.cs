@@ -1,6 +1,6 @@
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using com.beltelor.ObroVia;
 using System.Collections.Immutable;
 using Assets.Code.Models;

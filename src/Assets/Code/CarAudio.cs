@@ -1,6 +1,6 @@
 using Assets.Code.Sounds;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.Audio;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using Assets.Code.Utils;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,7 @@
 using Assets.Code.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace Assets.Code {
     public class CarButtonLockable : CarButton {

@@ -1,17 +1,17 @@
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Logger;
 using System;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.ObroVia;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Android.Bindings.java.lang;
-using com.beltelor.LORVARELLib.Android.Bindings.android.provider;
-using com.beltelor.LORVARELLib.Reactive;
-using AndroidLog = com.beltelor.LORVARELLib.Android.Bindings.android.util.Log;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Android.Bindings.java.lang;
+using com.beltelor.TLPLib.Android.Bindings.android.provider;
+using com.beltelor.TLPLib.Reactive;
+using AndroidLog = com.beltelor.TLPLib.Android.Bindings.android.util.Log;
 
 namespace Assets.Code {
   public static class DrasatorAnalytics {

@@ -3,8 +3,8 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Factories;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 
 namespace Assets.Code {
   /// <summary>

@@ -1,7 +1,7 @@
 using Assets.Code.Screens;
 using Assets.Code.Utils;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Concurrent;
 using TypeSafe;
 using UnityEngine;
 using UnityEngine.UI;

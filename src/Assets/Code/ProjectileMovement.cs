@@ -1,8 +1,8 @@
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Extensions;
 
 namespace Assets.Code {
     public class ProjectileMovement : MonoBehaviour, IMB_Update {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Extensions;
 using Assets.Code.Utils;
 
 namespace Assets.Code {

@@ -1,9 +1,9 @@
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Extensions;
 using Assets.Code.Utils;
 
 namespace Assets.Code {

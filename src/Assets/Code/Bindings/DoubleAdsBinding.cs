@@ -1,4 +1,4 @@
-using com.beltelor.CalroRa.Components;
+using com.beltelor.TLPLib.Components;
 using DG.Tweening;
 using UnityEngine;
 

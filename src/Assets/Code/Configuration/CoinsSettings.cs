@@ -1,11 +1,8 @@
 using System.Collections.Immutable;
-using Assets.Code.GameLogic;
 using Assets.Code.Screens.enums;
-using AssetsShared;
 using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.ObroViaLib.Configuration;
 using Config = com.beltelor.TLPLib.Configuration.Config;
 
 namespace Assets.Code.Configuration {

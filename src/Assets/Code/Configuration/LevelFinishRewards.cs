@@ -1,12 +1,8 @@
 using System.Collections.Immutable;
-using AssetsShared;
 using com.beltelor.TLPLib.Configuration;
-using com.beltelor.TLPLib.Configuration.Converters;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.ObroViaLib.Configuration;
-using nd3.game;
 using Config = com.beltelor.TLPLib.Configuration.Config;
 
 namespace Assets.Code.Configuration {

@@ -58,7 +58,7 @@ namespace Assets.Code.Configuration {
     /// offerwall's network is banned for its handling mode.
     /// </summary>
     public Option<ShouldShowOfferwall> shouldShowOfferwall(
-      bool isBannerScreen, Option<TlpOfferwall> offerwallFValue
+      bool isBannerScreen, Option<LorvarelOfferwall> offerwallFValue
     ) {
       if (offerwallVsBanner == OfferwallVsBanner.OnlyBanner)
         return Option<ShouldShowOfferwall>.None;

@@ -16,14 +16,14 @@ using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.FAnalytics;
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 using FK.Logic;
 using FK.State;
 using FK.State.Audio;
@@ -39,7 +39,7 @@ namespace Assets.Code.Init {
     public static IEnumerator init(
       StageReporting<InitStageName> stageReporting, Main main, bool isLevelTestMode, FKRsGameConfig configs,
       ObroVia.AnalyticsDependencies analyticsDependencies,
-      LazyVal<GreedyGameInstance> ggLazyInstance, ITiming timing, com.beltelor.LORVARELLib.Logger.ILog log
+      LazyVal<GreedyGameInstance> ggLazyInstance, ITiming timing, com.beltelor.TLPLib.Logger.ILog log
     ) {
       var unlockedAll = RxRef.a(false);
       // When ALL_CONTENT_UNLOCKED is set, the stored "purchased-all" flag is ignored and
@@ -134,7 +134,7 @@ namespace Assets.Code.Init {
     }
 
     private static void registerToDConsole(
-      Main main, com.beltelor.LORVARELLib.Logger.ILog log, DialogFactory dialogFactory
+      Main main, com.beltelor.TLPLib.Logger.ILog log, DialogFactory dialogFactory
     ) {
       // This handler runs on every console show and registers the "Game" entries each time.
       DConsole.instance.onShow += delegate(DConsole console) {

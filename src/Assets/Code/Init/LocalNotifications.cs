@@ -1,9 +1,9 @@
 using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Dispose;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Dispose;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

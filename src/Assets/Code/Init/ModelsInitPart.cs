@@ -11,7 +11,7 @@ using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Prefs;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

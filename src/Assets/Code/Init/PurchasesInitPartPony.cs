@@ -8,10 +8,10 @@ using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 
 namespace Assets.Code.Init {

@@ -19,21 +19,21 @@ using Assets.Code.Sounds;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 using GreedyGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using com.beltelor.LORVARELLib.Android;
+using com.beltelor.TLPLib.Android;
 using BeltarixApi = Assets.Code.Beltarix.BeltarixApi;
 using Settings = com.beltelor.ObroVia.Settings;
 using Screen = Assets.Code.Screens.Screen;
 using TweenSettingsExtensions = DG.Tweening.TweenSettingsExtensions;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 // ReSharper disable once CheckNamespace
 namespace Assets.Code.Init

@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using Assets.Code.Models;
 using Assets.Code.Screens.Factories;
-using com.beltelor.CalroRa.Data;
-using com.beltelor.CalroRa.Reactive;
-using com.beltelor.CalroRa.TL_DOTween;
-using com.beltelor.CalroRa.Tween;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.TL_DOTween;
+using com.beltelor.TLPLib.Tween;
 using Assets.Code.Screens.PlayUI;
-using com.beltelor.CalroRa.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 using TypeSafe.Numbers;
 using UnityEngine;
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using Application = UnityEngine.Application;
 
 namespace Assets.Code.Screens {

@@ -10,8 +10,8 @@ using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.PlayUI.DrasatorPlayUI;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 
 namespace Assets.Code.Screens {

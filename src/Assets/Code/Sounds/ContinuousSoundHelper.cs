@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using com.beltelor.CalroRa.Components.Interfaces;
-using com.beltelor.CalroRa.Concurrent;
-using com.beltelor.CalroRa.Data;
-using com.beltelor.CalroRa.Extensions;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
 
 namespace Assets.Code.Sounds {
   /// <summary>

@@ -1,5 +1,5 @@
 using AdvancedInspector;
-using com.beltelor.CalroRa.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 using UnityEngine;
 
 namespace Assets.Code.Sounds {

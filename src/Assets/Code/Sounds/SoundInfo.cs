@@ -1,6 +1,6 @@
 using System;
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Logger;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 using AdvancedInspector;
 

@@ -1,5 +1,5 @@
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Logger;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Logger;
 using Rackspace.Collections.Immutable;
 using UnityEngine;
 using UnityEngine.Audio;

@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 using UnityEngine;
 
 namespace Assets.Code.Utils

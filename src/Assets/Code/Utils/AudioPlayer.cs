@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 
 namespace Assets.Code.Utils {

@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 
 namespace Assets.Code.Utils

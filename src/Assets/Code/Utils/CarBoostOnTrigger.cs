@@ -1,5 +1,5 @@
 using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 using UnityEngine;
 
 namespace Assets.Code.Utils {

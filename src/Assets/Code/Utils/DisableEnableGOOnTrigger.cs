@@ -1,5 +1,5 @@
 using UnityEngine;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 
 namespace Assets.Code.Utils {
   public class DisableEnableGOOnTrigger : MonoBehaviour {

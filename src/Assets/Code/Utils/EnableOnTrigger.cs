@@ -1,7 +1,7 @@
 using Assets.Code.Screens;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Logger;
 
 namespace Assets.Code.Utils {
   // A class that enables all MonoBehaviours on another GameObject

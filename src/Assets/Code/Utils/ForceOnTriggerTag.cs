@@ -1,7 +1,7 @@
 using Assets.Code.Screens;
 using System;
 using AdvancedInspector;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 
 namespace Assets.Code.Utils {

@@ -1,7 +1,7 @@
 using Assets.Code.Screens;
 using UnityEngine;
 using UnityEngine.Events;
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 
 namespace Assets.Code.Utils {
   public class UnityEventOnTriggerEnterExit : MonoBehaviour, IMB_OnTriggerEnter2D, IMB_OnTriggerExit2D {

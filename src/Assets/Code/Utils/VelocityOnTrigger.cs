@@ -1,5 +1,5 @@
 using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 
 namespace Assets.Code.Utils {

@@ -1,6 +1,6 @@
 using Assets.Code.Ads.GreedyGame;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Concurrent;
 using UnityEngine;
 using UnityEngine.UI;
 

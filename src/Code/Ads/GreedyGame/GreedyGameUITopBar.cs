@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 using UnityEngine;
 
 namespace Code.Ads.GreedyGame {

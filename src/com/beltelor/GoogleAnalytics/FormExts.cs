@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.GoogleAnalytics {
   static class FormExts {

@@ -1,8 +1,8 @@
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia {

@@ -3,10 +3,10 @@ using System.Collections.Immutable;
 using Assets.Code.Screens;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Logger.Reporting;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Logger.Reporting;
 using ObroVia;
 
 namespace com.beltelor.ObroVia {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Immutable;
-using com.beltelor.CalroRa.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using GreedyGame.Runtime;
 

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Assets.Code.Screens;
-using com.beltelor.CalroRa.Concurrent;
-using com.beltelor.CalroRa.Components;
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Functional;
-using com.beltelor.CalroRa.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using GreedyGame.Runtime;
 using UnityEngine;
-using static com.beltelor.CalroRa.Logger.Log;
+using static com.beltelor.TLPLib.Logger.Log;
 
 namespace Assets.Code.Ads.GreedyGame {
   public struct GreedyGameNativeUnitId {

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
-using com.beltelor.CalroRa.Components.Interfaces;
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Logger;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 
 namespace Assets.Code.Ads.GreedyGame {

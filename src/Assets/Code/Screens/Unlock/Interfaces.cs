@@ -1,5 +1,5 @@
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Components;
+using com.beltelor.TLPLib.Components;
 
 namespace Assets.Code.Screens.Unlock {
   /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.GoogleAnalytics.Implementations {
   /** Includes previously defined dimensions into all tracked calls. **/

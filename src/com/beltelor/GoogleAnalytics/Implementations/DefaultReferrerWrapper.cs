@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.GoogleAnalytics.Implementations {
   /** Passes all calls to underlying API while adding default referrer argument when

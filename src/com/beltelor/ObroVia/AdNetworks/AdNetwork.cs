@@ -1,12 +1,11 @@
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Reactive;
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Utilities;
-using static com.beltelor.LORVARELLib.Data.DurationM;
+using com.beltelor.TLPLib.Utilities;
 using Debug = UnityEngine.Debug;
 
 namespace com.beltelor.ObroVia.AdNetworks {

@@ -6,11 +6,11 @@ using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 
 #endregion
 

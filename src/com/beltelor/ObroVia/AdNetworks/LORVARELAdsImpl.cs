@@ -1,17 +1,17 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Util;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Components;
+using com.beltelor.TLPLib.Components;
 using com.beltelor.ObroVia.AdNetworks.Helpers;
 using com.beltelor.ObroVia.AdNetworks.TLPIAB;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Ops;
-using com.beltelor.LORVARELLib.Factory;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Factory;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
 
 namespace com.beltelor.ObroVia.AdNetworks {
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   public class AE_DConsoleInvoked : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {

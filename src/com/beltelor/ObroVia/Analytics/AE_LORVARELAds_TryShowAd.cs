@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
 

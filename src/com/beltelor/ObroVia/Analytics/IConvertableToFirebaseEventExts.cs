@@ -1,6 +1,6 @@
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   public static class IConvertableToFirebaseEventExts {

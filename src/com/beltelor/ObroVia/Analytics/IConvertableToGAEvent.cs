@@ -1,7 +1,7 @@
 using System;
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using Array = System.Array;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using Array = System.Array;
 
 namespace com.beltelor.ObroVia.Analytics {

@@ -1,5 +1,5 @@
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

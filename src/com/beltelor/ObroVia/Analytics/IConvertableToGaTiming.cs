@@ -1,5 +1,5 @@
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using JetBrains.Annotations;
 using Array = System.Array;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   public interface IFirebaseEvent : IAnalyticsEvent {

@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Validation;
+using com.beltelor.TLPLib.Validation;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

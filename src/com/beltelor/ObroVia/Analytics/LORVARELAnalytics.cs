@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Utilities;
 using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
 
 namespace com.beltelor.ObroVia.Analytics {

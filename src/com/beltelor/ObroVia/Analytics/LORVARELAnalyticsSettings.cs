@@ -1,6 +1,6 @@
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.Analytics {
   public class LORVARELAnalyticsSettings {

@@ -1,10 +1,10 @@
 using System;
 using System.Text;
 using com.beltelor.Cryptography;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 // ReSharper disable InconsistentNaming
 namespace com.beltelor.ObroVia.Android {

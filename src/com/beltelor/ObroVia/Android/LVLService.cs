@@ -1,19 +1,19 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Android.Bindings.android.content;
-using com.beltelor.LORVARELLib.Android.Bindings.android.os;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Threads;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Android.Bindings.android.content;
+using com.beltelor.TLPLib.Android.Bindings.android.os;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Threads;
 using JetBrains.Annotations;
 using UnityEngine;
-using TimeoutException = com.beltelor.LORVARELLib.Data.TimeoutException;
+using TimeoutException = com.beltelor.TLPLib.Data.TimeoutException;
 
 namespace com.beltelor.ObroVia.Android {
   /// <summary>

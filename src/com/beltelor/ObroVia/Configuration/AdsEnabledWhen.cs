@@ -1,13 +1,13 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.FilterConfiguration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using CWhen = com.beltelor.ObroVia.CountFilters.CountWhen;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 
 namespace com.beltelor.ObroVia.Configuration {
   /// <summary>

@@ -1,8 +1,8 @@
 using System;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Utilities;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.Configuration {

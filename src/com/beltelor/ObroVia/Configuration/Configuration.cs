@@ -5,18 +5,18 @@ using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Login;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Operations;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Reactive.Utils;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Operations;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Reactive.Utils;
+using com.beltelor.TLPLib.Utilities;
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Configuration {
   public struct SupersonicCfg {

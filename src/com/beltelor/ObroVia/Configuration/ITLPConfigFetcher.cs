@@ -1,8 +1,8 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using TimeoutException = System.TimeoutException;
 

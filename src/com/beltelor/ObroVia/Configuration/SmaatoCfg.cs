@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 namespace com.beltelor.ObroVia.Configuration {
     /// <summary>
     /// Immutable settings value; every field except locationUpdate is readonly, so it can only be

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine.Events;
 
 namespace com.beltelor.ObroVia.Init {

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Utilities;
 
 namespace com.beltelor.ObroVia.Init {
   /// <summary>

@@ -1,17 +1,17 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.RestClient;
-using com.beltelor.LORVARELLib.UI;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.RestClient;
+using com.beltelor.TLPLib.UI;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
 using scm = System.Collections.Immutable.ImmutableArray;
-using com.beltelor.LORVARELLib.Android;
+using com.beltelor.TLPLib.Android;
 
 namespace com.beltelor.ObroVia.Init {
   /// <summary>

@@ -14,7 +14,7 @@ namespace com.beltelor.ObroVia.Init {
     /// </summary>
     public class RocqAnalyticsNoOp : IRocqAnalytics {
         public void initialize() {
-            if (LORVARELLib.Logger.Log.isDebug) LORVARELLib.Logger.Log.rdebug("Not initializing Rocq, not enabled or not building for Android.");
+            if (TLPLib.Logger.Log.isDebug) TLPLib.Logger.Log.rdebug("Not initializing Rocq, not enabled or not building for Android.");
         }
     }
 }

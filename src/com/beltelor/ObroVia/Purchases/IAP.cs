@@ -3,9 +3,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using AdvancedInspector;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Components.Validation;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Validation;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,12 +1,12 @@
 using System;
 using System.Text.RegularExpressions;
-using com.beltelor.LORVARELLib;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib;
+using com.beltelor.TLPLib.Concurrent;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Services {
   /// <summary>

@@ -1,16 +1,16 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Properties;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.RestClient;
-using com.beltelor.LORVARELLib.Utilities;
-using com.beltelor.LORVARELLib.Validation;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Properties;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.RestClient;
+using com.beltelor.TLPLib.Utilities;
+using com.beltelor.TLPLib.Validation;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.Services {

@@ -1,16 +1,16 @@
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Android.Bindings.com.beltelor.tlplib;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Android.Bindings.com.beltelor.tlplib;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using static com.beltelor.LORVARELLib.Concurrent.Future;
+using static com.beltelor.TLPLib.Concurrent.Future;
 
 namespace com.beltelor.ObroVia.Services {
   // Singleton.

@@ -1,8 +1,8 @@
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.Services {
   public class LORVARELGeocoderNoOp : ITLPGeocoder {

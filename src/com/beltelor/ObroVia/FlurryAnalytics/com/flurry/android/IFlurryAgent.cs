@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.IosBridge;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.IosBridge;
 
 namespace com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android {
   public interface IFlurryAgent {
