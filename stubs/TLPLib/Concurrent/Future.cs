@@ -67,7 +67,7 @@ namespace com.beltelor.TLPLib.Concurrent {
     public override string ToString() => $"Future({value})";
   }
 
-  public static class Future {
+  public static partial class Future {
     public static Future<A> successful<A>(A value) => Future<A>.successful(value);
     public static Future<A> unfulfilled<A>() => Future<A>.unfulfilled;
     public static Future<A> async<A>(Act<Promise<A>> body) => Future<A>.async(body);

@@ -20,6 +20,18 @@ namespace com.beltelor.TLPLib.Configuration {
   }
 
   public class Config : IConfig {
+    /// <summary>Where a config was fetched from, and the address to name in reports.</summary>
+    public struct Urls {
+      public readonly Uri fetchUrl, reportUrl;
+
+      public Urls(Uri fetchUrl, Uri reportUrl) {
+        this.fetchUrl = fetchUrl;
+        this.reportUrl = reportUrl;
+      }
+
+      public override string ToString() => $"{nameof(Urls)}[fetch: {fetchUrl}, report: {reportUrl}]";
+    }
+
     public class ParsingError {
       public readonly string path, message;
 

@@ -9,9 +9,63 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Option<V> get<K, V>(this IDictionary<K, V> dict, K key) =>
       dict.TryGetValue(key, out var value) ? F.some(value) : F.none<V>();
 
+    public static Option<A> get<A>(this IList<A> list, int index) =>
+      index >= 0 && index < list.Count ? F.some(list[index]) : F.none<A>();
+
+    public static V getOrUpdate<K, V>(this IDictionary<K, V> dict, K key, Fn<V> create) {
+      if (!dict.TryGetValue(key, out var value)) {
+        value = create();
+        dict[key] = value;
+      }
+      return value;
+    }
+
+    /// <summary>Adds the entry and returns the dictionary, for chaining.</summary>
+    public static IDictionary<K, V> addAnd<K, V>(this IDictionary<K, V> dict, K key, V value) {
+      dict.Add(key, value);
+      return dict;
+    }
+
+    /// <summary>Adds the entry only when the value is there.</summary>
+    public static IDictionary<K, V> addOptAnd<K, V>(this IDictionary<K, V> dict, K key, Option<V> value) {
+      foreach (var v in value) dict.Add(key, v);
+      return dict;
+    }
+
+    public static Dictionary<K, V> toDict<A, K, V>(this IEnumerable<A> enumerable, Fn<A, K> key, Fn<A, V> value) =>
+      enumerable.ToDictionary(a => key(a), a => value(a));
+
+    /// <summary>An element picked with probability proportional to its weight; None when empty.</summary>
+    public static Option<A> randomElementByWeight<A>(this IList<A> list, Fn<A, float> weight) {
+      var total = list.Sum(a => weight(a));
+      var point = UnityEngine.Random.Range(0f, total);
+      foreach (var a in list) {
+        point -= weight(a);
+        if (point <= 0) return F.some(a);
+      }
+      return list.Count == 0 ? F.none<A>() : F.some(list[list.Count - 1]);
+    }
+
+    public static bool isEmpty<A>(this ICollection<A> collection) => collection.Count == 0;
+
+    public static string mkString<A>(this IEnumerable<A> enumerable, string separator, string start = "", string end = "") =>
+      start + string.Join(separator, enumerable.Select(a => a?.ToString())) + end;
+
+    public static string mkString<A>(this IEnumerable<A> enumerable, char separator) =>
+      enumerable.mkString(separator.ToString());
+
     /// <summary>The elements' own strings, e.g. "[a, b]".</summary>
     public static string mkStringEnum<A>(
       this IEnumerable<A> enumerable, string separator = ", ", string start = "[", string end = "]"
-    ) => start + string.Join(separator, enumerable.Select(a => a.ToString())) + end;
+    ) => enumerable.mkString(separator, start, end);
+
+    /// <summary>The collection's type and its elements, one a line unless newlines is false.</summary>
+    public static string asString<A>(this IEnumerable<A> enumerable, bool newlines = true, bool fullClasses = false) {
+      var type = enumerable.GetType();
+      var name = fullClasses ? type.FullName : type.Name;
+      return newlines
+        ? enumerable.mkString(",\n  ", $"{name}[\n  ", "\n]")
+        : enumerable.mkString(", ", $"{name}[", "]");
+    }
   }
 }

@@ -1,6 +1,7 @@
 // Replacement of the maker's utility library (com.beltelor.TLPLib): constructors of the
 // functional types.
 using System;
+using System.Collections.Immutable;
 
 namespace com.beltelor.TLPLib.Functional {
   public static class F {
@@ -25,6 +26,14 @@ namespace com.beltelor.TLPLib.Functional {
       try { f(); return new Try<Unit>(unit); }
       catch (Exception e) { return new Try<Unit>(e); }
     }
+
+    public static A[] arrayFill<A>(int count, Fn<int, A> create) {
+      var arr = new A[count];
+      for (var i = 0; i < count; i++) arr[i] = create(i);
+      return arr;
+    }
+
+    public static ImmutableArray<A> iArrayFill<A>(int count, Fn<int, A> create) => ImmutableArray.Create(arrayFill(count, create));
 
     public static Tpl<P1, P2> t<P1, P2>(P1 p1, P2 p2) => new Tpl<P1, P2>(p1, p2);
     public static Tpl<P1, P2, P3> t<P1, P2, P3>(P1 p1, P2 p2, P3 p3) => new Tpl<P1, P2, P3>(p1, p2, p3);

@@ -23,7 +23,7 @@ namespace com.beltelor.ObroVia {
   }
 
   public interface ITLPSupportedIAB : IPrefStoredPurchaseProvider {
-    Future<Option<LORVARELPurchase>> purchaseProduct(string sku);
+    Future<Option<TLPPurchase>> purchaseProduct(string sku);
     void restorePurchases();
   }
   
@@ -33,6 +33,6 @@ namespace com.beltelor.ObroVia {
   public interface IPrefStoredPurchase {
     string sku { [Pure] get; }
     IRxVal<bool> everBeenPurchased { [Pure] get; }
-    IRxVal<Option<LORVARELSku>> details { [Pure] get; }
+    IRxVal<Option<TLPSku>> details { [Pure] get; }
   }
 }

@@ -14,7 +14,7 @@ using OnePF;
 namespace com.beltelor.ObroVia {
   class RealSupportedTLPIAB : ITLPSupportedIAB, IPrefStoredPurchaseProvider {
     const string TAG = "TLPIAB";
-    readonly ASyncOneAtATimeQueue<string, Option<LORVARELPurchase>> purchaseProductQueue;
+    readonly ASyncOneAtATimeQueue<string, Option<TLPPurchase>> purchaseProductQueue;
     readonly RealTLPIAB publicIab;
 
     public RealSupportedTLPIAB(
@@ -76,22 +76,22 @@ namespace com.beltelor.ObroVia {
 
     void registerInventory(Inventory inventory) {
       foreach (var sku in inventory.GetAllAvailableSkus())
-        _getPurchase(sku.Sku).setDetails(sku.toLorvarel());
+        _getPurchase(sku.Sku).setDetails(sku.toTlp());
       foreach (var purchase in inventory.GetAllPurchases())
         registerPurchase(purchase);
     }
 
-    static ASyncOneAtATimeQueue<string, Option<LORVARELPurchase>> createPurchaseProductQueue(
+    static ASyncOneAtATimeQueue<string, Option<TLPPurchase>> createPurchaseProductQueue(
       LORVARELAnalytics analytics
     ) =>
     new ASyncOneAtATimeQueue
-      <string, Option<LORVARELPurchase>
+      <string, Option<TLPPurchase>
     >((sku, promise) => {
       Action unsubscribe = null;
       Action<Purchase> onSuccess = purchase => {
         unsubscribe();
         analytics.report(new AE_TLPIAB_Purchase(sku, F.none<string>()));
-        promise.complete(F.some(purchase.toLorvarel()));
+        promise.complete(F.some(purchase.toTlp()));
       };
 
       Action<int, string> onFailure = (errorNo, error) => {
@@ -101,15 +101,15 @@ namespace com.beltelor.ObroVia {
         analytics.report(new AE_TLPIAB_Purchase(sku, msg.some()));
 
         if (errorNo == -1005 || errorNo == -1002 || errorNo == 6) {
-          promise.complete(F.none<LORVARELPurchase>());
+          promise.complete(F.none<TLPPurchase>());
         }
         else if (errorNo == 7) {
           Log.info(msg);
-          promise.complete(F.some(Purchase.CreateFromSku(sku).toLorvarel()));
+          promise.complete(F.some(Purchase.CreateFromSku(sku).toTlp()));
         }
         else {
           Log.error(new Exception(msg));
-          promise.complete(F.none<LORVARELPurchase>());
+          promise.complete(F.none<TLPPurchase>());
         }
       };
 
@@ -124,7 +124,7 @@ namespace com.beltelor.ObroVia {
       OpenIAB.purchaseProduct(sku, "");
     });
 
-    public Future<Option<LORVARELPurchase>> purchaseProduct(string sku) =>
+    public Future<Option<TLPPurchase>> purchaseProduct(string sku) =>
       purchaseProductQueue.query(sku);
 
     RealPrefStoredPurchase _getPurchase(string sku) => publicIab._getPurchase(sku);
@@ -140,9 +140,9 @@ namespace com.beltelor.ObroVia {
   }
 
   public static class LORVARELPurchaseExts {
-    static readonly ASyncOneAtATimeQueue<LORVARELPurchase, Option<string>> consumeQueue =
+    static readonly ASyncOneAtATimeQueue<TLPPurchase, Option<string>> consumeQueue =
       new ASyncOneAtATimeQueue
-        <LORVARELPurchase, Option<string>
+        <TLPPurchase, Option<string>
       >((purchase, promise) => {
         Action<Purchase> onSuccess = null;
         Action<string> onError = null;
@@ -165,7 +165,7 @@ namespace com.beltelor.ObroVia {
         OpenIAB.consumeProduct(new Purchase(purchase.openIABSerialized));
       });
 
-    public static Future<Option<string>> consume(this LORVARELPurchase purchase) =>
+    public static Future<Option<string>> consume(this TLPPurchase purchase) =>
       consumeQueue.query(purchase);
   }
 }

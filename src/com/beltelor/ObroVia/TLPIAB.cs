@@ -14,16 +14,6 @@ using Object = UnityEngine.Object;
 
 namespace com.beltelor.ObroVia {
   /// <summary>
-  /// A little sugar on top of the OpenIAB Unity plugin.
-  /// </summary>
-  public interface ITLPIAB {
-    Future<Option<ITLPSupportedIAB>> billingSupported { get; }
-    // The benefit of these is that they persist across multiple queries and initialize
-    // lazily.
-    [Pure] IPrefStoredPurchase getPurchase(string sku);
-  }
-
-  /// <summary>
   /// Equality covers both sku and price, so the same sku with a changed price is a different value.
   /// </summary>
   [PublicAPI] public struct TLPSku : IEquatable<TLPSku> {
@@ -116,7 +106,7 @@ namespace com.beltelor.ObroVia {
   [PublicAPI] public static partial class TLPIAB {
     [Pure]
     public static ITLPIAB create(
-      TLPAnalytics analytics, InitData opts,
+      LORVARELAnalytics analytics, InitData opts,
       ImmutableArray<string> skus
     ) => new RealTLPIAB(analytics, opts, skus);
 

@@ -24,7 +24,7 @@ namespace com.beltelor.ObroVia {
       new Dictionary<string, RealPrefStoredPurchase>();
 
     public RealTLPIAB(
-      Analytics.TLPAnalytics analytics, TLPIAB.InitData opts,
+      Analytics.LORVARELAnalytics analytics, TLPIAB.InitData opts,
       ImmutableArray<string> skus
     ) {
       // Listeners are attached when the future is created, before init below, so the billing
@@ -69,7 +69,7 @@ namespace com.beltelor.ObroVia {
 
     private void initListeners(
       Promise<Option<RealSupportedTLPIAB>> billingSupported,
-      TLPAnalytics analytics, ImmutableArray<string> skus
+      LORVARELAnalytics analytics, ImmutableArray<string> skus
     ) {
       // Declared before the handlers and assigned later, because each handler calls it and it also
       // refers to both handlers.

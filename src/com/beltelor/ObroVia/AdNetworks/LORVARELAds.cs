@@ -6,7 +6,6 @@ using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Reactive;
 using System.Collections.Immutable;
 using com.beltelor.TLPLib.Utilities;
-using static com.beltelor.TLPLib.Data.DurationM;
 using Debug = UnityEngine.Debug;
 
 namespace com.beltelor.ObroVia.AdNetworks {

@@ -1,12 +1,7 @@
 using System.Collections.Immutable;
-using com.beltelor.ObroVia.Util;
 using UnityEngine;
 using com.beltelor.TLPLib.Components;
-using com.beltelor.ObroVia.AdNetworks.Helpers;
-using com.beltelor.ObroVia.AdNetworks.TLPIAB;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Ops;
-using com.beltelor.TLPLib.Factory;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;

@@ -1,9 +1,6 @@
 using System.Collections.Immutable;
-using com.beltelor.ObroVia.Util;
 using UnityEngine;
 using com.beltelor.TLPLib.Components;
-using com.beltelor.ObroVia.AdNetworks.Helpers;
-using com.beltelor.ObroVia.AdNetworks.TLPIAB;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.TLPLib.Functional;

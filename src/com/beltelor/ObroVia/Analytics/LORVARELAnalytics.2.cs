@@ -1,4 +1,3 @@
-using com.beltelor.TLPLib.Validation;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

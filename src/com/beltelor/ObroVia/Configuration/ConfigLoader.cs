@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using com.beltelor.ObroVia.FilterConfiguration;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;

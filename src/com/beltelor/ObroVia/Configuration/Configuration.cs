@@ -4,15 +4,12 @@ using System.Linq;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Login;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Operations;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.Reactive.Utils;
 using com.beltelor.TLPLib.Utilities;
 using System.Collections.Immutable;
 using com.beltelor.TLPLib.Collection;
@@ -255,8 +252,8 @@ namespace com.beltelor.ObroVia.Configuration {
       supportedPlatform ? iab.purchaseState(noAdsSku) : RxRef.a(false);
 
     public bool supportedPlatform =>
-      AppUtils.targetPlatform == AppTargetPlatform.Android ||
-      AppUtils.targetPlatform == AppTargetPlatform.iOS;
+      AppUtils.targetPlatform == AppTargetPlatform.ANDROID ||
+      AppUtils.targetPlatform == AppTargetPlatform.IOS;
 
     public override string ToString() {
       return $"{nameof(IAPData)}[" +

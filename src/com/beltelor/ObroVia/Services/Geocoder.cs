@@ -9,11 +9,6 @@ using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Services {
-  /// <summary>
-  /// Base type for geocoding failures. Request, timeout and content failures each have their own
-  /// subclass.
-  /// </summary>
-  public abstract class GeocodingError {}
   public class GeocodingWWWError : GeocodingError {
     public readonly WWWError error;
     /// <summary>

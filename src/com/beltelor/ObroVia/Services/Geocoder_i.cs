@@ -6,11 +6,8 @@ using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Properties;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.RestClient;
 using com.beltelor.TLPLib.Utilities;
-using com.beltelor.TLPLib.Validation;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.Services {

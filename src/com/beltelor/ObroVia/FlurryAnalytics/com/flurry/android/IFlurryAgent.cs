@@ -1,5 +1,4 @@
 using com.beltelor.TLPLib.Android;
-using com.beltelor.TLPLib.IosBridge;
 
 namespace com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android {
   public interface IFlurryAgent {

@@ -1,0 +1,10 @@
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+
+namespace com.beltelor.ObroVia {
+  /// <summary>
+  /// Sends nothing: for builds without Firebase, and when Firebase can't be set up.
+  /// </summary>
+  public class FirebaseAnalyticsNoOp : IFirebaseAnalytics {
+    public void logEvent(FirebaseEvent evt) {}
+  }
+}

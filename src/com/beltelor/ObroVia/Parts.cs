@@ -1,0 +1,8 @@
+namespace com.beltelor.ObroVia {
+  /// <summary>
+  /// Which optional parts of ObroVia this build includes, generated as plain constants.
+  /// </summary>
+  public static class Parts {
+    public const bool obrovia_config = true;
+  }
+}

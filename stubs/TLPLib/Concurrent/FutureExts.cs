@@ -1,0 +1,48 @@
+// Replacement of the maker's utility library (com.beltelor.TLPLib): combining futures.
+using System.Collections.Generic;
+using System.Linq;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Concurrent {
+  public static class FutureExts {
+    /// <summary>
+    /// The future's value, or Left(onTimeout()) if it has not completed within the duration of
+    /// unscaled engine time.
+    /// </summary>
+    public static Future<Either<B, A>> timeout<A, B>(this Future<A> future, Duration duration, Fn<B> onTimeout) =>
+      Future<Either<B, A>>.async(p => {
+        future.onComplete(a => p.tryComplete(Either<B, A>.Right(a)));
+        if (!future.isCompleted)
+          ASync.WithDelay(duration, () => p.tryComplete(Either<B, A>.Left(onTimeout())), timeScale: TimeScale.UnityUnscaled);
+      });
+  }
+
+  public static partial class Future {
+    /// <summary>The first of the futures to complete.</summary>
+    public static Future<A> firstOf<A>(IEnumerable<Future<A>> futures) =>
+      Future<A>.async(p => { foreach (var f in futures) f.onComplete(a => p.tryComplete(a)); });
+
+    /// <summary>The first Right, or, when all are Left, the collected Lefts in the futures' order.</summary>
+    public static Future<Either<B, A>> firstOfSuccessfulCollect<E, A, B>(
+      IEnumerable<Future<Either<E, A>>> futures, Fn<IEnumerable<E>, B> collector
+    ) {
+      var all = futures.ToArray();
+      return Future<Either<B, A>>.async(p => {
+        var errors = new Option<E>[all.Length];
+        var failed = 0;
+        for (var i = 0; i < all.Length; i++) {
+          var idx = i;
+          all[i].onComplete(e => e.voidFold(
+            err => {
+              errors[idx] = F.some(err);
+              if (++failed == all.Length) p.tryComplete(Either<B, A>.Left(collector(errors.Select(o => o.get))));
+            },
+            a => p.tryComplete(Either<B, A>.Right(a))
+          ));
+        }
+        if (all.Length == 0) p.tryComplete(Either<B, A>.Left(collector(Enumerable.Empty<E>())));
+      });
+    }
+  }
+}

@@ -1,0 +1,19 @@
+// Replacement of the maker's utility library (com.beltelor.TLPLib): extensions of the functional
+// types and of plain values.
+using System.Collections.Generic;
+using System.Linq;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Extensions {
+  public static class FunctionalExts {
+    public static Option<A> some<A>(this A a) => F.some(a);
+    /// <summary>Some(a) when the condition holds, else None.</summary>
+    public static Option<A> opt<A>(this bool condition, A a) => condition ? F.some(a) : F.none<A>();
+    public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
+
+    public static IEnumerable<A> asEnum<A>(this Option<A> opt) => opt;
+    public static Option<A> flatten<A>(this Option<Option<A>> opt) => opt.isSome ? opt.get : F.none<A>();
+    public static IEnumerable<A> flatten<A>(this IEnumerable<IEnumerable<A>> enumerable) => enumerable.SelectMany(a => a);
+    public static Either<A, C> flatten<A, C>(this Either<A, Either<A, C>> either) => either.flatMapRight(e => e);
+  }
+}

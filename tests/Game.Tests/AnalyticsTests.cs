@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+using System.Net;
+using com.beltelor.GoogleAnalytics;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
+using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using Xunit;
+
+namespace Game.Tests {
+  public class AnalyticsTests : EngineTest {
+    class RecordingFirebase : IFirebaseAnalytics {
+      public readonly List<FirebaseEvent> events = new List<FirebaseEvent>();
+      public void logEvent(FirebaseEvent evt) => events.Add(evt);
+    }
+
+    readonly RecordingFirebase firebase = new RecordingFirebase();
+    readonly LocalHttpServer gaServer = new LocalHttpServer(200, "");
+
+    LORVARELAnalytics analytics() => new LORVARELAnalyticsReal(
+      new GAClientImpl(ImmutableArray.Create("UA-1-1"), "client-1", "game", "1.0", gaServer.url),
+      firebase, NoOpFlurryAgent.instance, LORVARELAnalyticsSettings.instance
+    );
+
+    [Fact]
+    public void anEventBecomesTheGAHitAndFirebaseParametersOfItsConverters() {
+      analytics().report(new AE_TLPIAB_QuerySKUsError("no inventory"), skipWhitelist: true);
+      runUntil(() => gaServer.requestBodies.Count == 1);
+
+      var hit = gaServer.requestBodies.Single().Split('&')
+        .Select(kv => kv.Split('=')).ToDictionary(kv => kv[0], kv => WebUtility.UrlDecode(kv[1]));
+      Assert.Equal("event", hit["t"]);
+      Assert.Equal("UA-1-1", hit["tid"]);
+      Assert.Equal("client-1", hit["cid"]);
+      Assert.Equal("tlpiab_query_skus_error", hit["ec"]);
+      Assert.Equal("no inventory", hit["el"]);
+      var evt = Assert.Single(firebase.events);
+      Assert.Equal("tlpiab_query_skus_error", evt.name);
+      Assert.Equal(FirebaseEvent.param("no inventory"), evt.parameters["error_msg"]);
+      gaServer.Dispose();
+    }
+
+    [Fact]
+    public void anEventMissingFromTheWhitelistsIsNotSent() {
+      LORVARELAnalyticsSettings.instance.gaWhitelist.value = ImmutableHashSet<string>.Empty;
+      LORVARELAnalyticsSettings.instance.firebaseWhitelist.value = ImmutableHashSet<string>.Empty;
+
+      analytics().report(new AE_TLPIAB_QuerySKUsError("no inventory"));
+      UnityEngine.Frames.run(30);
+
+      Assert.Empty(gaServer.requestBodies);
+      Assert.Empty(firebase.events);
+      gaServer.Dispose();
+    }
+  }
+}
