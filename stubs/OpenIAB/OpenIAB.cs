@@ -71,6 +71,8 @@ namespace OnePF {
   public class OpenIABEventManager : MonoBehaviour {
     internal static OpenIABEventManager instance;
 
+    // The failures the stand-in never has are still there for the game to listen to.
+#pragma warning disable CS0067
     public static event Action billingSupportedEvent;
     public static event Action<string> billingNotSupportedEvent;
     public static event Action<Inventory> queryInventorySucceededEvent;
@@ -80,6 +82,7 @@ namespace OnePF {
     public static event Action<Purchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
     public static event Action<string> transactionRestoredEvent;
+#pragma warning restore CS0067
 
     void Awake() => instance = this;
 

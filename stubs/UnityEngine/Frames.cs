@@ -1,10 +1,11 @@
 // Stand-in only: Frames is not part of Unity. It is the engine's frame loop, run one frame at a time by
 // a test or a start program. One frame: the clock advances by 1/60 s; actions queued with onMainThread
-// run, async operations advance; FixedUpdate and WaitForFixedUpdate coroutines for each fixed step due
-// (one per frame by default); Start for behaviours that have not started; Update; coroutines waiting for
-// the next frame, for seconds or for an operation; LateUpdate; end-of-frame coroutines; then the
-// destruction of what Destroy asked for. While a web request (WWW) is in flight, a frame waits up to
-// 1/60 s of real time for it, so that a reply can arrive within a test's frame budget.
+// run, async operations advance (scene loads among them); FixedUpdate and WaitForFixedUpdate coroutines
+// for each fixed step due (one per frame by default); Start for behaviours that have not started;
+// Update, then the tweens of the DOTween stand-in; coroutines waiting for the next frame, for seconds or
+// for an operation; LateUpdate; end-of-frame coroutines; then the destruction of what Destroy asked for.
+// While a web request (WWW) is in flight, a frame waits up to 1/60 s of real time for it, so that a
+// reply can arrive within a test's frame budget.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -22,6 +23,10 @@ namespace UnityEngine {
     // The thread that runs the frames (0 until the first frame after a reset).
     static int loopThread;
     internal static bool onLoopThread => loopThread == 0 || loopThread == Environment.CurrentManagedThreadId;
+
+    // Plug-in stand-ins in this assembly (DOTween) hook in here: afterUpdate runs each frame after the
+    // Update messages, resetting at the end of reset().
+    internal static event Action afterUpdate, resetting;
 
     // True once Application.Quit was called: run and runUntil then run no more frames.
     public static bool quitRequested { get; internal set; }
@@ -46,7 +51,8 @@ namespace UnityEngine {
     }
 
     // Destroys every object (with OnDisable/OnDestroy), drops coroutines, queued actions and
-    // operations, and resets Time, Input and what Application recorded; for use between tests.
+    // operations, and resets Time, Input, what Application recorded, the scenes (back to one empty
+    // scene), Physics2D's gravity and the plug-in stand-ins' state; for use between tests.
     public static void reset() {
       if (inFrame) throw new InvalidOperationException("Frames.reset inside a frame");
       for (var round = 0; round < 10 && Object.live.Count > 0; round++) {
@@ -70,8 +76,11 @@ namespace UnityEngine {
       Time.reset();
       Input.reset();
       Application.reset();
+      SceneManagement.SceneManager.reset();
+      Physics2D.reset();
       quitRequested = false;
       loopThread = 0;
+      resetting?.Invoke();
     }
 
     static void frame() {
@@ -102,6 +111,7 @@ namespace UnityEngine {
           }
         }
         send("Update");
+        afterUpdate?.Invoke();
         Scheduler.resume(Coroutine.Wait.Frame);
         send("LateUpdate");
         Scheduler.resume(Coroutine.Wait.EndOfFrame);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject, a named holder of components in the
 // transform hierarchy. Components are really attached and found by type (interfaces too); SetActive,
 // reparenting and AddComponent send Awake/OnEnable/OnDisable by name as Unity does (see Lifecycle).
+// A new object belongs to the active scene; an object under a parent belongs to its root's scene.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,8 @@ namespace UnityEngine {
     internal readonly List<Component> components = new List<Component>();
     internal Transform tr;
     internal bool activeFlag = true;
+    // The scene of this object while it is a root (see sceneOf).
+    internal SceneManagement.SceneData scene;
 
     public int layer { get; set; }
     public string tag { get; set; } = "Untagged";
@@ -23,6 +26,7 @@ namespace UnityEngine {
 
     internal GameObject(string name, bool rectTransform) {
       objName = name;
+      scene = SceneManagement.SceneManager.activeData;
       tr = rectTransform ? new RectTransform() : new Transform();
       attach(tr);
       Transform.roots.Add(tr);
@@ -130,6 +134,13 @@ namespace UnityEngine {
         if (found != null) return found;
       }
       return default;
+    }
+
+    // The scene this object is in: that of its root.
+    internal SceneManagement.SceneData sceneOf() {
+      var t = tr;
+      while (t.parentT is not null) t = t.parentT;
+      return t.go.scene;
     }
 
     // This object and those under it, depth first; without inactive ones unless asked.

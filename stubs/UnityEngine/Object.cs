@@ -79,7 +79,17 @@ namespace UnityEngine {
 
     public static void DestroyImmediate(Object obj) => destroyNow(obj);
 
-    public static void DontDestroyOnLoad(Object target) { }
+    // Takes a root object (or that of a component) out of its scene, so that no scene change or unload
+    // destroys it; as in Unity, an object under a parent is refused with a warning.
+    public static void DontDestroyOnLoad(Object target) {
+      var go = target as GameObject ?? (target as Component)?.go;
+      if (go is null) return;
+      if (go.tr.parentT is not null) {
+        Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+        return;
+      }
+      go.scene = SceneManagement.SceneManager.dontDestroy;
+    }
 
     public static T FindObjectOfType<T>() where T : Object {
       foreach (var o in live.Values) if (o is T t && isFindable(o)) return t;

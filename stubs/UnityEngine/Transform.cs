@@ -2,7 +2,8 @@
 // children in sibling order, Find) and the spatial values. World position, rotation and scale are
 // composed from the local ones along the parent chain (translation, rotation, scale) as in Unity.
 // A RectTransform keeps anchors, sizeDelta and anchoredPosition; its rect derives from them and the
-// parent's rect. Nothing is drawn.
+// parent's rect. When setting sizeDelta or an anchor changes the size of its rect or of rects under
+// it, the live behaviours on those objects get OnRectTransformDimensionsChange. Nothing is drawn.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -61,6 +62,8 @@ namespace UnityEngine {
     }
 
     internal void setParentRaw(Transform parent) {
+      // An object taken out from under a parent stays in its root's scene.
+      if (parent is null && parentT is not null) go.scene = go.sceneOf();
       detach();
       parentT = parent;
       siblings.Add(this);
@@ -175,17 +178,35 @@ namespace UnityEngine {
 
     public Vector2 anchorMin {
       get => aMin;
-      set => aMin = value;
+      set => resize(() => aMin = value);
     }
 
     public Vector2 anchorMax {
       get => aMax;
-      set => aMax = value;
+      set => resize(() => aMax = value);
     }
 
     public Vector2 sizeDelta {
       get => size;
-      set => size = value;
+      set => resize(() => size = value);
+    }
+
+    // Makes the change, then tells the behaviours on each rect whose size it changed.
+    void resize(System.Action change) {
+      var before = new List<(RectTransform rt, Vector2 size)>();
+      collectSizes(before);
+      change();
+      foreach (var (rt, old) in before) {
+        if (rt.rect.size == old || rt.go is null) continue;
+        foreach (var c in rt.go.components.ToArray())
+          if (c is MonoBehaviour mb && mb.isLive && !mb.destroyed) Messages.send(mb, "OnRectTransformDimensionsChange");
+      }
+    }
+
+    void collectSizes(List<(RectTransform, Vector2)> into) {
+      into.Add((this, rect.size));
+      foreach (var child in children)
+        if (child is RectTransform r) r.collectSizes(into);
     }
 
     public Vector2 anchoredPosition {

@@ -123,5 +123,7 @@ namespace UnityEngine {
       this.z = z;
       this.w = w;
     }
+
+    public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
   }
 }

@@ -3,6 +3,7 @@ using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.Audio;
+using Settings = com.beltelor.ObroVia.Settings;
 
 // car engine sound
 namespace Assets.Code {

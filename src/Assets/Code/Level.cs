@@ -1,5 +1,6 @@
 using UnityEngine;
 using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
 using UnityEngine.SceneManagement;

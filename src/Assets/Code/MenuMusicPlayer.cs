@@ -5,6 +5,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using AudioType = Assets.Code.Sounds.AudioType;
+using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 namespace Assets.Code {
   /// <summary>

@@ -60,7 +60,7 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Reactive.IObservable<bool> onAppPause => host.onPause;
     public static Reactive.IObservable<Unit> onAppQuit => host.onQuit;
 
-    static float now(TimeScale timeScale) {
+    internal static float now(TimeScale timeScale) {
       switch (timeScale) {
         case TimeScale.Unity:
         case TimeScale.Update: return Time.time;

@@ -18,6 +18,12 @@ namespace com.beltelor.TLPLib.Concurrent {
       });
   }
 
+  public static class FutureZipExts {
+    /// <summary>Both values, once both futures have completed.</summary>
+    public static Future<Tpl<A, B>> zip<A, B>(this Future<A> fa, Future<B> fb) =>
+      fa.flatMap(a => fb.map(b => F.t(a, b)));
+  }
+
   public static partial class Future {
     /// <summary>The first of the futures to complete.</summary>
     public static Future<A> firstOf<A>(IEnumerable<Future<A>> futures) =>

@@ -1,5 +1,6 @@
 // Replacement of the maker's utility library (com.beltelor.TLPLib): values kept in the engine's
-// PlayerPrefs under a key, read once and written through on every change.
+// PlayerPrefs under a key, read once and written through on every change. A missing key gets the
+// default stored at once; forceInsert also replaces a stored value that can't be read.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -19,10 +20,9 @@ namespace com.beltelor.TLPLib.Data {
     public PrefVal(string key, A defaultValue, Fn<A, string> serialize, Fn<string, Option<A>> deserialize, bool forceInsert) {
       this.key = key;
       this.serialize = serialize;
-      _value = PlayerPrefs.HasKey(key)
-        ? deserialize(PlayerPrefs.GetString(key)).getOrElse(defaultValue)
-        : defaultValue;
-      if (forceInsert && !PlayerPrefs.HasKey(key)) write();
+      var stored = PlayerPrefs.HasKey(key) ? deserialize(PlayerPrefs.GetString(key)) : F.none<A>();
+      _value = stored.getOrElse(defaultValue);
+      if (!PlayerPrefs.HasKey(key) || (stored.isEmpty && forceInsert)) write();
     }
 
     void write() {
@@ -33,7 +33,7 @@ namespace com.beltelor.TLPLib.Data {
     public A value {
       get => _value;
       set {
-        if (PlayerPrefs.HasKey(key) && EqualityComparer<A>.Default.Equals(_value, value)) return;
+        if (EqualityComparer<A>.Default.Equals(_value, value)) return;
         _value = value;
         write();
       }
@@ -83,6 +83,24 @@ namespace com.beltelor.TLPLib.Data {
 
     public PrefVal<bool> boolean(string key, bool defaultValue = false, bool forceInsert = false, bool sync = false) =>
       new PrefVal<bool>(key, defaultValue, b => b ? "true" : "false", s => bool.TryParse(s, out var b) ? F.some(b) : F.none<bool>(), forceInsert);
+
+    public PrefVal<DateTime> dateTime(string key, DateTime defaultValue, bool forceInsert = false) =>
+      new PrefVal<DateTime>(
+        key, defaultValue, d => d.ToBinary().ToString(),
+        s => long.TryParse(s, out var l) ? F.some(DateTime.FromBinary(l)) : F.none<DateTime>(), forceInsert
+      );
+
+    /// <summary>Stored as the parts in base64, separated by commas.</summary>
+    public PrefVal<A> base64<A>(
+      string key, A defaultValue, Fn<A, IEnumerable<byte[]>> serialize, Fn<byte[][], Option<A>> deserialize,
+      bool forceInsert = false
+    ) => new PrefVal<A>(
+      key, defaultValue,
+      a => string.Join(",", serialize(a).Select(Convert.ToBase64String)),
+      s => F.doTry(() => s.Length == 0 ? new byte[0][] : s.Split(',').Select(Convert.FromBase64String).ToArray())
+        .value.flatMap(deserialize),
+      forceInsert
+    );
 
     public PrefVal<A> custom<A>(
       string key, A defaultValue, Fn<A, string> serialize, Fn<string, Option<A>> deserialize, bool forceInsert = false

@@ -1,6 +1,7 @@
 // Replacement of the maker's utility library (com.beltelor.TLPLib): extensions of the .NET
 // collections.
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.TLPLib.Functional;
 
@@ -45,6 +46,16 @@ namespace com.beltelor.TLPLib.Extensions {
       }
       return list.Count == 0 ? F.none<A>() : F.some(list[list.Count - 1]);
     }
+
+    /// <summary>A random element; None when empty.</summary>
+    public static Option<A> random<A>(this IList<A> list) =>
+      list.Count == 0 ? F.none<A>() : F.some(list[UnityEngine.Random.Range(0, list.Count)]);
+
+    public static ImmutableArray<B> toImmutable<A, B>(this A[] array, Fn<A, B> f) =>
+      array.Select(a => f(a)).ToImmutableArray();
+
+    public static A[] concat<A>(this A[] array, params A[][] others) =>
+      array.Concat(others.SelectMany(a => a)).ToArray();
 
     public static bool isEmpty<A>(this ICollection<A> collection) => collection.Count == 0;
 

@@ -9,6 +9,12 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Option<A> some<A>(this A a) => F.some(a);
     /// <summary>Some(a) when the condition holds, else None.</summary>
     public static Option<A> opt<A>(this bool condition, A a) => condition ? F.some(a) : F.none<A>();
+    /// <summary>Runs the action on the value and gives the value back.</summary>
+    public static A tap<A>(this A a, Act<A> action) {
+      action(a);
+      return a;
+    }
+
     public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
 
     public static IEnumerable<A> asEnum<A>(this Option<A> opt) => opt;

@@ -18,6 +18,9 @@ namespace com.beltelor.TLPLib.Extensions {
     public static string trimTo(this string s, int maxLength) =>
       s.Length > maxLength ? s.Substring(0, maxLength) : s;
 
+    public static Either<string, int> parseInt(this string s) =>
+      int.TryParse(s, out var i) ? Either<string, int>.Right(i) : Either<string, int>.Left($"'{s}' is not an int");
+
     public static string toBase64(this string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
     public static string fromBase64(this string s) => Encoding.UTF8.GetString(Convert.FromBase64String(s));
   }

@@ -35,6 +35,8 @@ namespace com.beltelor.TLPLib.Functional {
 
     public static ImmutableArray<A> iArrayFill<A>(int count, Fn<int, A> create) => ImmutableArray.Create(arrayFill(count, create));
 
+    public static LazyValImpl<A> lazy<A>(Fn<A> compute) => new LazyValImpl<A>(compute);
+
     public static Tpl<P1, P2> t<P1, P2>(P1 p1, P2 p2) => new Tpl<P1, P2>(p1, p2);
     public static Tpl<P1, P2, P3> t<P1, P2, P3>(P1 p1, P2 p2, P3 p3) => new Tpl<P1, P2, P3>(p1, p2, p3);
     public static Tpl<P1, P2, P3, P4> t<P1, P2, P3, P4>(P1 p1, P2 p2, P3 p3, P4 p4) =>

@@ -2,13 +2,12 @@ using com.beltelor.TLPLib.Components.Interfaces;
 using UnityEngine;
 using System;
 using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Geometry;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Cars {
 	public class DrasatorEventForcer : MonoBehaviour, IMB_Awake, IMB_OnDisable {
-		public IObservable<Unit> onEventForced => _onEventForced;
+		public com.beltelor.TLPLib.Reactive.IObservable<Unit> onEventForced => _onEventForced;
 
 		[SerializeField]
 		private GameObject animatedHand;

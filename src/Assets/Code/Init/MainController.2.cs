@@ -24,6 +24,7 @@ using Ferr2D;
 using GreedyGame.Runtime;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Settings = com.beltelor.ObroVia.Settings;
 
 namespace Assets.Code.Init {
   public class MainController<AdsPart, ScreensPart, PurchasesPart> : MainController

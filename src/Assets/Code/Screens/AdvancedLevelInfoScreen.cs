@@ -4,6 +4,7 @@ using Screens.Util;
 using UnityEngine.UI;
 using UnityEngine;
 using com.beltelor.TLPLib.Extensions;
+using Settings = com.beltelor.ObroVia.Settings;
 
 namespace Assets.Code.Screens {
   public class AdvancedLevelInfoScreen : Screen {

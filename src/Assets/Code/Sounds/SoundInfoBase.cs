@@ -1,9 +1,9 @@
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Logger;
-using Rackspace.Collections.Immutable;
 using UnityEngine;
 using UnityEngine.Audio;
 using AdvancedInspector;
+using Settings = com.beltelor.ObroVia.Settings;
 
 namespace Assets.Code.Sounds {
   public abstract class SoundInfoBase : ScriptableObject {

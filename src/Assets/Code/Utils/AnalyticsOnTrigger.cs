@@ -19,7 +19,7 @@ namespace Assets.Code.Utils {
       // Only car body or wheel contacts are reported, at most once per cooldown seconds.
       if ((collision.gameObject.layer == SRLayers.Body) || (collision.gameObject.layer == SRLayers.Wheel)) {
         lastTrigger = Time.time;
-        analytics.report(new AE_OnTrigger(action: action, label: label), flush: false);
+        analytics.report(new AE_OnTrigger(action: action, label: label), skipWhitelist: false);
       }
     }
   }

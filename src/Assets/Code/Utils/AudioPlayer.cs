@@ -1,6 +1,7 @@
 using System;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
+using Settings = com.beltelor.ObroVia.Settings;
 
 namespace Assets.Code.Utils {
   /// <summary>

@@ -18,7 +18,7 @@ namespace game_general.Utils.Behaviours {
         [SerializeField] Color inactiveColor = new Color(1, 1, 1, 0.3f);
         [SerializeField] bool activeOnlyLast;
 
-        public IObservable<int> click => _click;
+        public com.beltelor.TLPLib.Reactive.IObservable<int> click => _click;
         private float _activeActions = 1;
 
         private List<BlockBarElement> blockList;

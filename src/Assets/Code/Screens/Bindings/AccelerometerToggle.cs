@@ -1,5 +1,6 @@
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Extensions;
+using Settings = com.beltelor.ObroVia.Settings;
 
 namespace Assets.Code.Screens.Bindings {
   public class AccelerometerToggle : ToggleBinding, IMB_Start {

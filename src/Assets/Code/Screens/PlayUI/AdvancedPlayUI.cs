@@ -10,6 +10,7 @@ using UnityEngine.UI;
 using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Sounds;
+using Settings = com.beltelor.ObroVia.Settings;
 
 namespace Assets.Code.Screens.PlayUI {
   /// <summary>
