@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
-using Assets.Code.Data;
 using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Events;
@@ -19,8 +18,8 @@ using com.beltelor.TLPLib.Extensions;
 using F = com.beltelor.TLPLib.Functional.F;
 
 public class ReviveScreen : Screen, IMB_OnEnable {
-    private readonly Subject<System.Act<bool>> _notEnoughCoins = new Subject<System.Act<bool>>();
-    public IObservable<System.Act<bool>> notEnoughCoins {
+    private readonly Subject<Act<bool>> _notEnoughCoins = new Subject<Act<bool>>();
+    public IObservable<Act<bool>> notEnoughCoins {
         get => _notEnoughCoins;
     }
     

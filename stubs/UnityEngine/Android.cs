@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the Java bridge of an Android phone that is not there.
 // There is no Java runtime: objects and classes are made without effect, calls do nothing and answer
-// default values (default(T), IntPtr.Zero), and proxies are never called back from Java.
+// default values (default(T), IntPtr.Zero), and proxies are never called back from Java (only a
+// stand-in of a Java library calls AndroidJavaProxy.Invoke).
 using System;
 
 namespace UnityEngine {
@@ -24,6 +25,22 @@ namespace UnityEngine {
 
   public class AndroidJavaProxy {
     public AndroidJavaProxy(string javaInterface) { }
+
+    /// <summary>
+    /// How Java calls the proxy: the C# method of that name (and as many parameters) is called.
+    /// Nothing calls it here but a stand-in of a Java library.
+    /// </summary>
+    public virtual AndroidJavaObject Invoke(string methodName, object[] args) {
+      foreach (var method in GetType().GetMethods(
+        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+      )) {
+        if (method.Name == methodName && method.GetParameters().Length == args.Length) {
+          method.Invoke(this, args);
+          return null;
+        }
+      }
+      throw new AndroidJavaException($"No method {methodName} with {args.Length} arguments in {GetType()}");
+    }
   }
 
   public sealed class AndroidJavaException : Exception {

@@ -3,9 +3,12 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Net;
 using com.beltelor.GoogleAnalytics;
+using com.beltelor.GoogleAnalytics.Implementations;
+using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
 using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Data;
 using Xunit;
 
 namespace Game.Tests {
@@ -13,10 +16,17 @@ namespace Game.Tests {
     class RecordingFirebase : IFirebaseAnalytics {
       public readonly List<FirebaseEvent> events = new List<FirebaseEvent>();
       public void logEvent(FirebaseEvent evt) => events.Add(evt);
+      public void setUserId(FirebaseUserId id) {}
+      public void setSessionTimeoutDuration(Duration duration) {}
     }
 
     readonly RecordingFirebase firebase = new RecordingFirebase();
     readonly LocalHttpServer gaServer = new LocalHttpServer(200, "");
+
+    /// <summary>Analytics that send nowhere, for tests of the parts that report.</summary>
+    internal static LORVARELAnalytics noOpAnalytics() => new LORVARELAnalyticsReal(
+      GAClientNoOpImpl.instance, new FirebaseAnalyticsNoOp(), NoOpFlurryAgent.instance, LORVARELAnalyticsSettings.instance
+    );
 
     LORVARELAnalytics analytics() => new LORVARELAnalyticsReal(
       new GAClientImpl(ImmutableArray.Create("UA-1-1"), "client-1", "game", "1.0", gaServer.url),

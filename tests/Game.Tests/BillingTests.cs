@@ -1,8 +1,6 @@
 using System.Collections.Immutable;
-using com.beltelor.GoogleAnalytics.Implementations;
+using System.Linq;
 using com.beltelor.ObroVia;
-using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
 using com.beltelor.TLPLib.Functional;
 using OnePF;
 using UnityEngine;
@@ -12,11 +10,8 @@ namespace Game.Tests {
   public class BillingTests : EngineTest {
     const string sku = "refill_fuel";
 
-    static ITLPSupportedIAB startBilling() {
-      var analytics = new LORVARELAnalyticsReal(
-        GAClientNoOpImpl.instance, new FirebaseAnalyticsNoOp(), NoOpFlurryAgent.instance, LORVARELAnalyticsSettings.instance
-      );
-      var iab = TLPIAB.create(analytics, new TLPIAB.AndroidInitData(""), ImmutableArray.Create(sku));
+    internal static ITLPSupportedIAB startBilling(params string[] skus) {
+      var iab = TLPIAB.create(AnalyticsTests.noOpAnalytics(), new TLPIAB.AndroidInitData(""), skus.ToImmutableArray());
       runUntil(() => iab.billingSupported.isCompleted);
       Frames.run(2);
       return iab.billingSupported.value.get.get;
@@ -26,7 +21,7 @@ namespace Game.Tests {
 
     [Fact]
     public void unpaidNothingIsOwnedAndAPurchaseFails() {
-      var iab = startBilling();
+      var iab = startBilling(sku);
       var purchase = iab.purchaseProduct(sku);
       runUntil(() => purchase.isCompleted);
 
@@ -36,7 +31,7 @@ namespace Game.Tests {
 
     [Fact]
     public void aPurchaseSetOwnedByTheTestIsStored() {
-      var iab = startBilling();
+      var iab = startBilling(sku);
       OpenIAB.StandIn.own(sku);
       var purchase = iab.purchaseProduct(sku);
       runUntil(() => purchase.isCompleted);

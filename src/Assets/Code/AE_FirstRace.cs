@@ -66,7 +66,7 @@ namespace Assets.Code {
       );
 
     public static void report(
-      this TLPAnalytics analytics, AE_FirstRace.Action action,
+      this LORVARELAnalytics analytics, AE_FirstRace.Action action,
       bool checkRaceCount = true
     ) {
       // By default this reports only while the saved race counter equals 1; pass false to report

@@ -1,6 +1,5 @@
 using System;
 using Assets.Code.Advanced;
-using Assets.Code.Screens.PlayScreen;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.Audio;

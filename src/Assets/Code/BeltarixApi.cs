@@ -20,7 +20,7 @@ namespace Assets.Code {
     public class BeltarixVideoCallback : SydaTec.VideoCallback {
       private readonly Subject<AdCloseResult> _onAdClosed = 
         new Subject<AdCloseResult>();
-      public IObservable<AdCloseResult> onAdClosed => _onAdClosed;
+      public com.beltelor.TLPLib.Reactive.IObservable<AdCloseResult> onAdClosed => _onAdClosed;
       /// <summary>
       /// Last error reported since the previous close. It is attached to the next close result and
       /// then cleared.
@@ -98,7 +98,7 @@ namespace Assets.Code {
       private readonly Subject<AdCloseResult> 
         _onAdClosed = new Subject<AdCloseResult>();
 
-      public IObservable<AdCloseResult> onAdClosed => _onAdClosed;
+      public com.beltelor.TLPLib.Reactive.IObservable<AdCloseResult> onAdClosed => _onAdClosed;
       private Option<AndroidJavaObject> errorInBetween;
 
       public override void onAdLoaded(AndroidJavaObject map) => 
@@ -395,9 +395,9 @@ namespace Assets.Code {
   /// Decorator that always forwards to the backing analytics first, then mirrors matching events to
   /// Beltarix TD and Flurry.
   /// </summary>
-  public class BeltarixTLPAnalytics : TLPAnalytics {
-    private readonly TLPAnalytics backing;
-    public BeltarixTLPAnalytics(TLPAnalytics backing) { this.backing = backing; }
+  public class BeltarixTLPAnalytics : LORVARELAnalytics {
+    private readonly LORVARELAnalytics backing;
+    public BeltarixTLPAnalytics(LORVARELAnalytics backing) { this.backing = backing; }
     public void report(IBaseAnalyticsEvent data, bool skipWhitelist = false) {
       backing.report(data, skipWhitelist);
       // Checks are independent. An event implementing several of these interfaces is logged once

@@ -16,6 +16,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
+using Coroutine = UnityEngine.Coroutine;
 
 
 namespace Assets.Code {
@@ -36,7 +37,7 @@ public class CarSprites : MonoBehaviour, IMB_OnValidate, IMB_FixedUpdate {
     public float iconScaleFactor = 1;
     public Rigidbody2D cargoPrefab;
     [CanBeNull] public Animator animator;
-    [CanBeNull] public Spine.Unity.SkeletonAnimation skeletonAnimation;
+    [CanBeNull] public global::Spine.Unity.SkeletonAnimation skeletonAnimation;
     public float animatorSpeedRatio;
     public Material customBikerMaterial;
     public CarAudio customAudio;

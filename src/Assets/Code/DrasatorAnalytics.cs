@@ -10,6 +10,7 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Android;
 using com.beltelor.TLPLib.Android.Bindings.java.lang;
 using com.beltelor.TLPLib.Android.Bindings.android.provider;
+using Settings = com.beltelor.TLPLib.Android.Bindings.android.provider.Settings;
 using com.beltelor.TLPLib.Reactive;
 using AndroidLog = com.beltelor.TLPLib.Android.Bindings.android.util.Log;
 
@@ -19,7 +20,7 @@ namespace Assets.Code {
     /// Fires from a background thread 30 s after a pause that is not followed by a resume.
     /// </summary>
     private static readonly Subject<Unit> _onAppAbandonedViaPause = new Subject<Unit>();
-    public static readonly IObservable<Unit> onAppAbandoned;
+    public static readonly com.beltelor.TLPLib.Reactive.IObservable<Unit> onAppAbandoned;
 
     static DrasatorAnalytics() {
       DConsole.instance.onShow += dc => {

@@ -19,7 +19,7 @@ namespace Assets.Code {
 
     public void init(
       GameHandledOfferwallFns gameHandled,
-      Option<Texture2D> replacementTexture, TLPAnalytics analytics
+      Option<Texture2D> replacementTexture, LORVARELAnalytics analytics
     ) {
       // Runs only when a replacement texture was given.
       foreach (var sprite in replacementTexture)
@@ -32,7 +32,7 @@ namespace Assets.Code {
         if (!image.enabled) return;
 
         // ReSharper disable once RedundantArgumentDefaultValue
-        analytics.report(new AE_UIButtonClick("Offerwall-click-fixed", null), anonymous: false);
+        analytics.report(new AE_UIButtonClick("Offerwall-click-fixed", null), skipWhitelist: false);
         gameHandled.show();
       });
     }

@@ -6,7 +6,6 @@ using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Utilities;
-using static com.beltelor.TLPLib.Functional.Prelude;
 using DG.Tweening;
 using Assets.Code.Models;
 

@@ -72,7 +72,32 @@ namespace com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics {
       s.Length > 100 ? s.Substring(0, 100) : s;
   }
 
+  /// <summary>The id analytics know the player by: at most 256 characters.</summary>
+  public struct FirebaseUserId {
+    public readonly string id;
+    FirebaseUserId(string id) { this.id = id; }
+
+    public static Either<string, FirebaseUserId> create(string id) =>
+      string.IsNullOrEmpty(id) || id.Length > 256
+        ? Either<string, FirebaseUserId>.Left($"a user id has 1 to 256 characters, '{id}' has {id?.Length ?? 0}")
+        : Either<string, FirebaseUserId>.Right(new FirebaseUserId(id));
+
+    public override string ToString() => id;
+  }
+
   public interface IFirebaseAnalytics {
     void logEvent(FirebaseEvent evt);
+    void setUserId(FirebaseUserId id);
+    void setSessionTimeoutDuration(Duration duration);
+  }
+
+  /// <summary>Firebase on the phone; with no phone, it accepts and drops everything.</summary>
+  public class FirebaseAnalytics : IFirebaseAnalytics {
+    public static readonly FirebaseAnalytics instance = new FirebaseAnalytics();
+    FirebaseAnalytics() {}
+
+    public void logEvent(FirebaseEvent evt) {}
+    public void setUserId(FirebaseUserId id) {}
+    public void setSessionTimeoutDuration(Duration duration) {}
   }
 }

@@ -19,6 +19,16 @@ namespace com.beltelor.TLPLib.Concurrent {
   }
 
   public static class FutureZipExts {
+    /// <summary>The value once it comes; until then whileNotCompleted.</summary>
+    public static Reactive.IRxVal<A> toRxVal<A>(this Future<A> future, A whileNotCompleted) {
+      var rx = new Reactive.RxRef<A>(whileNotCompleted);
+      future.onComplete(a => rx.value = a);
+      return rx;
+    }
+
+    /// <summary>The option of the value: None until it comes.</summary>
+    public static Reactive.IRxVal<Option<A>> toRxVal<A>(this Future<A> future) => future.map(F.some).toRxVal(F.none<A>());
+
     /// <summary>Both values, once both futures have completed.</summary>
     public static Future<Tpl<A, B>> zip<A, B>(this Future<A> fa, Future<B> fb) =>
       fa.flatMap(a => fb.map(b => F.t(a, b)));

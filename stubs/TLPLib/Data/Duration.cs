@@ -18,7 +18,14 @@ namespace com.beltelor.TLPLib.Data {
     public override int GetHashCode() => millis;
     public static bool operator ==(Duration a, Duration b) => a.millis == b.millis;
     public static bool operator !=(Duration a, Duration b) => a.millis != b.millis;
+    public static bool operator <(Duration a, Duration b) => a.millis < b.millis;
+    public static bool operator >(Duration a, Duration b) => a.millis > b.millis;
+    public static Duration operator +(Duration a, Duration b) => new Duration(a.millis + b.millis);
 
     public override string ToString() => $"{nameof(Duration)}({millis}ms)";
+  }
+
+  public static class DurationExts {
+    public static Duration minutes(this int minutes) => Duration.fromSeconds(minutes * 60);
   }
 }

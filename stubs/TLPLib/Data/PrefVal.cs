@@ -84,6 +84,27 @@ namespace com.beltelor.TLPLib.Data {
     public PrefVal<bool> boolean(string key, bool defaultValue = false, bool forceInsert = false, bool sync = false) =>
       new PrefVal<bool>(key, defaultValue, b => b ? "true" : "false", s => bool.TryParse(s, out var b) ? F.some(b) : F.none<bool>(), forceInsert);
 
+    public PrefVal<float> flt(string key, float defaultValue, bool forceInsert = false) =>
+      new PrefVal<float>(
+        key, defaultValue, f => f.ToString("R", System.Globalization.CultureInfo.InvariantCulture),
+        s => float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f)
+          ? F.some(f) : F.none<float>(),
+        forceInsert
+      );
+
+    /// <summary>Stored as milliseconds.</summary>
+    public PrefVal<Duration> duration(string key, Duration defaultValue, bool forceInsert = false) =>
+      new PrefVal<Duration>(
+        key, defaultValue, d => d.millis.ToString(),
+        s => int.TryParse(s, out var ms) ? F.some(new Duration(ms)) : F.none<Duration>(), forceInsert
+      );
+
+    /// <summary>A set whose elements are stored as bytes: a JSON array of their base64.</summary>
+    public PrefVal<ImmutableHashSet<A>> hashSet<A>(
+      string key, Fn<A, byte[]> serialize, Fn<byte[], Option<A>> deserialize,
+      ImmutableHashSet<A> defaultValue = null, bool forceInsert = false
+    ) => hashSet(key, a => Convert.ToBase64String(serialize(a)), s => deserialize(Convert.FromBase64String(s)), defaultValue, forceInsert);
+
     public PrefVal<DateTime> dateTime(string key, DateTime defaultValue, bool forceInsert = false) =>
       new PrefVal<DateTime>(
         key, defaultValue, d => d.ToBinary().ToString(),

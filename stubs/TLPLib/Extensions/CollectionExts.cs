@@ -58,6 +58,13 @@ namespace com.beltelor.TLPLib.Extensions {
       array.Concat(others.SelectMany(a => a)).ToArray();
 
     public static bool isEmpty<A>(this ICollection<A> collection) => collection.Count == 0;
+    public static bool nonEmpty<A>(this ICollection<A> collection) => collection.Count != 0;
+
+    /// <summary>The first element that matches; None when none does.</summary>
+    public static Option<A> find<A>(this IEnumerable<A> enumerable, Fn<A, bool> predicate) {
+      foreach (var a in enumerable) if (predicate(a)) return F.some(a);
+      return F.none<A>();
+    }
 
     public static string mkString<A>(this IEnumerable<A> enumerable, string separator, string start = "", string end = "") =>
       start + string.Join(separator, enumerable.Select(a => a?.ToString())) + end;

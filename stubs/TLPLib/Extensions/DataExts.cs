@@ -1,4 +1,5 @@
-// Replacement of the maker's utility library (com.beltelor.TLPLib): Durations from numbers.
+// Replacement of the maker's utility library (com.beltelor.TLPLib): Durations from numbers, and
+// rounding.
 using System;
 using com.beltelor.TLPLib.Data;
 
@@ -6,7 +7,7 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class DataExts {
     public static Duration seconds(this int seconds) => Duration.fromSeconds(seconds);
     public static Duration seconds(this float seconds) => Duration.fromSeconds(seconds);
-    public static Duration minutes(this int minutes) => Duration.fromSeconds(minutes * 60);
     public static Duration toDuration(this TimeSpan span) => new Duration((int) span.TotalMilliseconds);
+    public static int roundToInt(this float value) => UnityEngine.Mathf.RoundToInt(value);
   }
 }

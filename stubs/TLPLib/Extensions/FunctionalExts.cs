@@ -7,6 +7,8 @@ using com.beltelor.TLPLib.Functional;
 namespace com.beltelor.TLPLib.Extensions {
   public static class FunctionalExts {
     public static Option<A> some<A>(this A a) => F.some(a);
+    /// <summary>None for null.</summary>
+    public static Option<A> opt<A>(this A a) where A : class => F.opt(a);
     /// <summary>Some(a) when the condition holds, else None.</summary>
     public static Option<A> opt<A>(this bool condition, A a) => condition ? F.some(a) : F.none<A>();
     /// <summary>Runs the action on the value and gives the value back.</summary>
@@ -14,6 +16,12 @@ namespace com.beltelor.TLPLib.Extensions {
       action(a);
       return a;
     }
+
+    public static ThisOf<A> thiz<A>(this A a) => new ThisOf<A>(a);
+
+    /// <summary>A future of the option: None never completes.</summary>
+    public static Concurrent.Future<A> extract<A>(this Option<Concurrent.Future<A>> opt) =>
+      opt.fold(Concurrent.Future<A>.unfulfilled, f => f);
 
     public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
 

@@ -7,6 +7,9 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class StringExts {
     public static bool isEmpty(this string s) => s.Length == 0;
 
+    /// <summary>string.Format with the string as the format.</summary>
+    public static string f(this string format, params object[] args) => string.Format(format, args);
+
     /// <summary>None for an empty string (after trimming, if asked).</summary>
     public static Option<string> nonEmptyOpt(this string s, bool trim = false) {
       if (s == null) return F.none<string>();

@@ -14,6 +14,20 @@ namespace com.beltelor.TLPLib.Extensions {
     public static A EnsureComponent<A>(this GameObject go) where A : Component =>
       go.GetComponent<A>() ?? go.AddComponent<A>();
 
+    /// <summary>A copy of the object, placed as given.</summary>
+    public static A clone<A>(this A original, Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
+      where A : Object {
+      var copy = parent ? Object.Instantiate(original, parent, false) : Object.Instantiate(original);
+      var transform = copy is GameObject go ? go.transform : (copy as Component)?.transform;
+      if (transform) {
+        if (position.HasValue) transform.position = position.Value;
+        if (rotation.HasValue) transform.rotation = rotation.Value;
+      }
+      return copy;
+    }
+
+    public static A clone<A>(this A original, Transform parent) where A : Object => original.clone(null, null, parent);
+
     public static A dontDestroyOnLoad<A>(this A component) where A : Component {
       Object.DontDestroyOnLoad(component.gameObject);
       return component;
@@ -22,9 +36,16 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Reactive.IObservable<Unit> uiClick(this GameObject go) => go.EnsureComponent<UIClickForwarder>().onClick;
     public static Reactive.IObservable<Unit> uiClick(this Component component) => component.gameObject.uiClick();
 
-    /// <summary>The objects of that type in the scene, inactive ones too.</summary>
-    public static IEnumerable<A> findObjectsOfTypeAll<A>(this Scene scene) =>
-      scene.GetRootGameObjects().SelectMany(go => go.GetComponentsInChildren<A>(true));
+    public static Vector2 withY(this Vector2 v, float y) => new Vector2(v.x, y);
+
+    /// <summary>The vector with the coordinates given replaced.</summary>
+    public static Vector3 with3(this Vector3 v, float? x = null, float? y = null, float? z = null) =>
+      new Vector3(x ?? v.x, y ?? v.y, z ?? v.z);
+
+    public static void setEmissionEnabled(this ParticleSystem particles, bool enabled) {
+      var emission = particles.emission;
+      emission.enabled = enabled;
+    }
 
     /// <summary>Shows the texture in place of the sprite's, centred.</summary>
     public static void replaceSpriteTexture(this Image image, Texture2D texture) =>
@@ -44,5 +65,11 @@ namespace com.beltelor.TLPLib.Extensions {
       go.layer = layer;
       foreach (Transform child in go.transform) child.gameObject.setLayerRecursively(layer);
     }
+  }
+
+  public static class SceneExts {
+    /// <summary>The objects of that type in the scene, inactive ones too.</summary>
+    public static IEnumerable<A> findObjectsOfTypeAll<A>(this Scene scene) =>
+      scene.GetRootGameObjects().SelectMany(go => go.GetComponentsInChildren<A>(true));
   }
 }

@@ -35,6 +35,10 @@ namespace com.beltelor.TLPLib.Functional {
 
     public static ImmutableArray<A> iArrayFill<A>(int count, Fn<int, A> create) => ImmutableArray.Create(arrayFill(count, create));
 
+    public static These<A, B> these<A, B>(A a, B b) => new These<A, B>(a, b);
+    public static These<A, B> both<A, B>(A a, B b) => new These<A, B>(a, b);
+    public static ThisOf<A> thiz<A>(A a) => new ThisOf<A>(a);
+
     public static LazyValImpl<A> lazy<A>(Fn<A> compute) => new LazyValImpl<A>(compute);
 
     public static Tpl<P1, P2> t<P1, P2>(P1 p1, P2 p2) => new Tpl<P1, P2>(p1, p2);

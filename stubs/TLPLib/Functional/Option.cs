@@ -28,6 +28,11 @@ namespace com.beltelor.TLPLib.Functional {
     public Option<B> map<B>(Fn<A, B> f) => isSome ? new Option<B>(f(value)) : Option<B>.None;
     public Option<B> flatMap<B>(Fn<A, Option<B>> f) => isSome ? f(value) : Option<B>.None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;
+    /// <summary>Runs the action on the value, if there is one; the option itself comes back.</summary>
+    public Option<A> tap(Act<A> action) {
+      if (isSome) action(value);
+      return this;
+    }
     public bool exists(Fn<A, bool> predicate) => isSome && predicate(value);
 
     public B fold<B>(B fail, Fn<A, B> succ) => isSome ? succ(value) : fail;

@@ -51,6 +51,20 @@ namespace com.beltelor.TLPLib.Reactive {
     }
   }
 
+  public static class Observable {
+    /// <summary>An event on every frame of the engine's loop (after Update).</summary>
+    public static IObservable<Unit> everyFrame {
+      get {
+        var frames = new Subject<Unit>();
+        Concurrent.ASync.EveryFrame(() => {
+          frames.push(F.unit);
+          return true;
+        });
+        return frames;
+      }
+    }
+  }
+
   public class Subject<A> : Observable<A>, IObserver<A> {
     public void push(A value) => submit(value);
   }

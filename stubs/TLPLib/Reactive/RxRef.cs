@@ -10,6 +10,8 @@ namespace com.beltelor.TLPLib.Reactive {
 
   public interface IRxRef<A> : IRxVal<A>, Ref<A> {
     new A value { get; set; }
+    /// <summary>The same value, read-only.</summary>
+    IRxVal<A> asVal { get; }
   }
 
   public class RxRef<A> : Observable<A>, IRxRef<A> {
@@ -25,6 +27,8 @@ namespace com.beltelor.TLPLib.Reactive {
         submit(value);
       }
     }
+
+    public IRxVal<A> asVal => this;
 
     public override ISubscription subscribe(Act<A> onEvent) {
       var sub = base.subscribe(onEvent);

@@ -9,7 +9,6 @@ using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Iter;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using Spine;
@@ -31,12 +30,12 @@ namespace Assets.Code.Cars {
     readonly TimeScaleMultiplier timeScale = TimeScaleMultiplier.create(0.5f, false);
     readonly DrasatorCarSpritesBinding drasatorCarSprites;
     readonly Rigidbody2D coinPrefab;
-    public IObservable<Unit> onActivateEvent => _onActivateEvent;
+    public com.beltelor.TLPLib.Reactive.IObservable<Unit> onActivateEvent => _onActivateEvent;
     Collider2D activeTarget;
     bool hasTarget;
     bool animationsRunning;
     static readonly WaitForFixedUpdate waitFixed = new WaitForFixedUpdate();
-    Spine.Animation lastCompletedAnimation = null;
+    global::Spine.Animation lastCompletedAnimation = null;
 
     public DrasatorEvents(
       BaseCar car, DrasatorAnimations anims, PlayScreen ps, DrasatorCarSpritesBinding drasatorCarSprites,

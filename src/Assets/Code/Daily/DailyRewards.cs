@@ -44,7 +44,7 @@ namespace Assets.Code.Daily {
     DailyRewardBinding currentDay => days[currentDayIndex];
     int currentDayIndex;
     
-    [NotNull] TLPAnalytics analytics;
+    [NotNull] LORVARELAnalytics analytics;
     [NotNull] ScreenController sc;
     [NotNull] Func<HighestWorldLevelUnlocked> highestWorldLevelUnlocked;
     bool claimed;
@@ -59,7 +59,7 @@ namespace Assets.Code.Daily {
     public override bool handleBack() => !canGoBack;
 
     public void init(
-      [NotNull] DailyRewardsModel dailyRewardsModel, [NotNull] GameCoinsView gameCoinsView, [NotNull] GameCoinsModel gameCoinsModel, [NotNull] TLPAnalytics analytics, [NotNull] ScreenController sc,
+      [NotNull] DailyRewardsModel dailyRewardsModel, [NotNull] GameCoinsView gameCoinsView, [NotNull] GameCoinsModel gameCoinsModel, [NotNull] LORVARELAnalytics analytics, [NotNull] ScreenController sc,
       [NotNull] Func<HighestWorldLevelUnlocked> highestWorldLevelUnlocked
     ) {
       

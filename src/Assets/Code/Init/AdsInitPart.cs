@@ -27,12 +27,12 @@ namespace Assets.Code.Init {
     private readonly UIClickForwarder noAds;
     private readonly ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds;
     private readonly ITLPIAB iab;
-    private readonly Future<TLPConfig> tlpConfigF;
-    private readonly Option<GreedyGameTLPManager> greedyGameManager;
-    public Future<TLPAds> ads => Future<TLPAds>.unfulfilled;
+    private readonly Future<LORVARELConfig> tlpConfigF;
+    private readonly Option<GreedyGameLORVARELManager> greedyGameManager;
+    public Future<LORVARELAds> ads => Future<LORVARELAds>.unfulfilled;
     public readonly Future<TlpOfferwall> offerwallF;
 
-    public AdsInitPart(OfferwallButtonPositions offerwall, UIClickForwarder noAds, TLPAnalytics analytics, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ITLPIAB iab, Future<TLPConfig> tlpConfigF, GameConfigBase gameConfig, Option<GreedyGameTLPManager> greedyGameManager) {
+    public AdsInitPart(OfferwallButtonPositions offerwall, UIClickForwarder noAds, LORVARELAnalytics analytics, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ITLPIAB iab, Future<LORVARELConfig> tlpConfigF, GameConfigBase gameConfig, Option<GreedyGameLORVARELManager> greedyGameManager) {
       this.offerwall = offerwall;
       this.noAds = noAds;
       this.unlockScreensWithAds = unlockScreensWithAds;
@@ -79,7 +79,7 @@ namespace Assets.Code.Init {
     private readonly ImmutableArray<Models.WorldModel> wModels;
     private readonly FKRsGameConfig gameConfig;
 
-    public AdsInitPartFKRs(OfferwallButtonPositions offerwall, UIClickForwarder noAds, ImmutableArray<Models.WorldModel> wModels, TLPAnalytics analytics, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ITLPIAB iab, Future<TLPConfig> tlpConfigF, FKRsGameConfig gameConfig, Option<GreedyGameTLPManager> greedyGameManager) : base(offerwall, noAds, analytics, unlockScreensWithAds,  iab, tlpConfigF, gameConfig, greedyGameManager) {
+    public AdsInitPartFKRs(OfferwallButtonPositions offerwall, UIClickForwarder noAds, ImmutableArray<Models.WorldModel> wModels, LORVARELAnalytics analytics, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ITLPIAB iab, Future<LORVARELConfig> tlpConfigF, FKRsGameConfig gameConfig, Option<GreedyGameLORVARELManager> greedyGameManager) : base(offerwall, noAds, analytics, unlockScreensWithAds,  iab, tlpConfigF, gameConfig, greedyGameManager) {
       this.wModels = wModels;
       this.gameConfig = gameConfig;
     }

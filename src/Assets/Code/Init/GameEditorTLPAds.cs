@@ -11,7 +11,7 @@ namespace Assets.Code.Init {
   /// Editor ad provider that shows no real ads and instead asks through dialogs whether an ad was
   /// shown.
   /// </summary>
-  public class GameEditorTLPAds : TLPAds {
+  public class GameEditorTLPAds : LORVARELAds {
     private readonly DialogFactory factory;
     private IRxRef<Option<AdNetwork>> _bannerShowing;
     private readonly IRxRef<bool> _incentivizedAdAvailable = RxRef.a(true);

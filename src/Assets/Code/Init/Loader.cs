@@ -175,10 +175,10 @@ public class Loader : MonoBehaviour, IMB_Start, IMB_OnValidate {
       firebaseAnalytics: ObroViaAnalytics.firebaseAnalytics,
       flurryClient: ObroViaAnalytics.flurryAnalytics,
       settings: LORVARELAnalyticsSettings.instance,
-      analytics: a => new BeltarixLORVARELAnalytics(a)
+      analytics: a => new BeltarixTLPAnalytics(a)
     );
     // LoaderAnalytics drops every report in the editor.
-    LORVARELAnalytics analytics = new LoaderAnalytics(new BeltarixLORVARELAnalytics(new LORVARELAnalyticsReal(
+    LORVARELAnalytics analytics = new LoaderAnalytics(new BeltarixTLPAnalytics(new LORVARELAnalyticsReal(
       client: analyticsDeps.gaClient,
       firebaseAnalytics: analyticsDeps.firebaseAnalytics,
       flurry: analyticsDeps.flurry,

@@ -5,7 +5,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Common.Types;
 using Assets.Code.GameType;
-using Assets.Code.Level;
 using Assets.Code.Models;
 using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia;

@@ -25,7 +25,7 @@ namespace Assets.Code.Init {
   public class PurchasesInitPart {
     private readonly ImmutableArray<CarsSkinModel> cModels;
     private readonly ImmutableArray<WorldModel> wModels;
-    private readonly Future<TLPAds> adsF;
+    private readonly Future<LORVARELAds> adsF;
     protected readonly ScreensInitPart aeb;
     private readonly UIClickForwarder noAds;
     private readonly ScreensBinding screens;
@@ -33,7 +33,7 @@ namespace Assets.Code.Init {
     private readonly IRxRef<bool> unlockedAll;
     private readonly ImmutableArray<ItemUnlockScreen> unlockScreens;
     private readonly ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens;
-    protected readonly TLPAnalytics analytics;
+    protected readonly LORVARELAnalytics analytics;
     protected readonly ITLPIAB tlpIab;
     protected readonly DialogFactory dialogFactory;
     protected readonly Future<Unit> noAdsDisabled;
@@ -43,10 +43,10 @@ namespace Assets.Code.Init {
     protected IRxRef<WorldModel> selectedWorld { get { return aeb.selectedWorld; } }
 
     public PurchasesInitPart(
-      ImmutableArray<CarsSkinModel> cModels, ImmutableArray<WorldModel> wModels, Future<TLPAds> adsF,
+      ImmutableArray<CarsSkinModel> cModels, ImmutableArray<WorldModel> wModels, Future<LORVARELAds> adsF,
       ScreensBinding screens, GameIAPs iaps, ITLPIAB tlpIab, ScreensInitPart screenInitPart, UIClickForwarder noAds,
       IRxRef<bool> unlockedAll, ImmutableArray<ItemUnlockScreen> unlockScreens,
-      ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens, TLPAnalytics analytics,
+      ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens, LORVARELAnalytics analytics,
       DialogFactory dialogFactory, Future<Unit> noAdsDisabled
     ) {
       this.cModels = cModels;
@@ -105,7 +105,7 @@ namespace Assets.Code.Init {
       ITLPSupportedIAB iab,
       ImmutableArray<CarsSkinModel> cModels, ImmutableArray<WorldModel> wModels,
       ImmutableArray<ItemUnlockScreen> unlockScreens, ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens,
-      UIClickForwarder noAds, TLPAnalytics analytics
+      UIClickForwarder noAds, LORVARELAnalytics analytics
     ) {
       // The buy-all offer is wired only while something is still locked. All() is true on an empty
       // array, so with no worlds and no cars the offer is never shown.
@@ -197,7 +197,7 @@ namespace Assets.Code.Init {
       cModels.All(c => c.isUnlocked.value);
 
     public static Future<bool> purchaseItem(
-      ScreenController sc, bool parentalGate, TLPAnalytics analytics, ITLPSupportedIAB iab,
+      ScreenController sc, bool parentalGate, LORVARELAnalytics analytics, ITLPSupportedIAB iab,
       PurchaseOrder order, ScreensBinding screens, DialogFactory factory
     ) {
       return Future.a<bool>(promise => {
@@ -234,7 +234,7 @@ namespace Assets.Code.Init {
 
 
     private static void buyNoAds(
-      ITLPSupportedIAB iab, bool useParentalGate, TLPAnalytics analytics, ScreenController sc,
+      ITLPSupportedIAB iab, bool useParentalGate, LORVARELAnalytics analytics, ScreenController sc,
       GameIAPs iaps, ScreensBinding screens, DialogFactory factory
     ) {
       purchaseItem(sc, useParentalGate, analytics, iab, iaps.noAds.toPurchaseOrder, screens, factory)

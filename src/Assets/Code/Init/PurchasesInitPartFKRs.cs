@@ -242,7 +242,7 @@ namespace Assets.Code.Init {
         /// </summary>
         protected override IEnumerable<IRxVal<bool>> disableAdsRefs() =>
             base.disableAdsRefs().Concat(
-                from iap in iapCoins select lorvarelIab.getPurchase(iap.skuForCurrentPlatform).everBeenPurchased
+                from iap in iapCoins select tlpIab.getPurchase(iap.skuForCurrentPlatform).everBeenPurchased
             );
     }
 }

@@ -5,7 +5,7 @@ using System.Collections.Immutable;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Endless;
-using Assets.Code.Endless.PlayerMissions;
+using static Assets.Code.Endless.PlayerMissions;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Models.Barrier;
@@ -125,8 +125,8 @@ namespace Assets.Code.Init
       this.selectedWorld = selectedWorld;
       this.useParentalGate = useParentalGate;
 
-      loadLORVARELConfigAt = gameConfig.init.initLORVARELConfigAtNthLevelLoad;
-      loadLORVARELAdsAt = gameConfig.init.initLORVARELAdsAtNthLevelLoad;
+      loadLORVARELConfigAt = gameConfig.init.initTLPConfigAtNthLevelLoad;
+      loadLORVARELAdsAt = gameConfig.init.initTLPAdsAtNthLevelLoad;
 
       this.dialogFactory = dialogFactory;
       // With a single world, Start goes straight to car select. See onStartClickChangeScreen.

@@ -7,7 +7,7 @@ using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Daily;
 using Assets.Code.Endless;
-using Assets.Code.Endless.PlayerMissions;
+using static Assets.Code.Endless.PlayerMissions;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Screens;
@@ -71,7 +71,7 @@ namespace Assets.Code.Init {
       DataForGameTypeDrasator gameData, ImmutableArray<WorldModel> wModels,
       ScreensBinding screens, Option<RateUs> rateUs, RectTransform additionalButtonsPanel, IRxRef<WorldModel> selectedWorld,
       bool isLevelTestMode, AdsInitPart adsPart, Ferr2DT_PathTerrain menuTerrain, ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens,
-      TLPAnalytics analytics, ITLPIAB iab, Option<BatchOps> batchOpt, FKRsGameConfig gameConfig,
+      LORVARELAnalytics analytics, ITLPIAB iab, Option<BatchOps> batchOpt, FKRsGameConfig gameConfig,
       DialogFactory dialogFactory, GameCoinsModel gameCoins, GameCoinsView gameCoinsView, ShopScreen shopScreen,
       Promise<IRxVal<bool>> inBuyScreenPromise, AdvancedGameModel refillEnergyModel, LocalNotifications notifications,
       GameEnergyView gameEnergyView, Future<Texture2D> mainLogoTextureReplacement, Dictionary<DrasatorPlayUI.BoostType, DrasatorBoostModel> boostModels, DailyRewards dailyRewards, DailyRewardsModel dailyRewardsModel)

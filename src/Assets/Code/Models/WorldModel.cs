@@ -30,7 +30,7 @@ namespace Assets.Code.Models {
     public readonly IPrefStoredPurchase purchaseInfo;
     public readonly bool isAdvanced;
     public readonly IOnLevelLoad[] onLoadCallbacks;
-    public readonly TLPAnalytics analytics;
+    public readonly LORVARELAnalytics analytics;
     public readonly uint worldNr;
     private readonly System.Collections.Generic.List<PrefVal<int>> timesPlayed = 
             new System.Collections.Generic.List<PrefVal<int>>();
@@ -58,7 +58,7 @@ namespace Assets.Code.Models {
     public WorldModel(
       IPrefStoredPurchaseProvider iab, WorldBinding binding, 
       ImmutableArray<CarsSkinModel> cModels,
-      TLPAnalytics analytics, uint worldNr)
+      LORVARELAnalytics analytics, uint worldNr)
     {
       this.analytics = analytics;
       this.worldNr = worldNr;

@@ -3,11 +3,8 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Factories;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.TL_DOTween;
-using com.beltelor.TLPLib.Tween;
 using Assets.Code.Screens.PlayUI;
 using com.beltelor.TLPLib.Components.Interfaces;
-using TypeSafe.Numbers;
 using UnityEngine;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
@@ -34,6 +31,8 @@ namespace Assets.Code.Screens {
     IRxVal<bool> forceUpgrade;
 
     protected override string screenName { get { return "Car Select"; } }
+
+    protected override ISubscription initScreen() => currentScreen.carClick.subscribe(_carClick.push);
 
     protected override CarSelectScreenBase getScreen(WorldModel world) {
       // The prefab comes from the world binding, so each world supplies its own screen.

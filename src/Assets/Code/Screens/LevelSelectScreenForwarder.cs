@@ -15,6 +15,8 @@ namespace Assets.Code.Screens
         }
         
         protected override string screenName => "Level Select";
+
+        protected override ISubscription initScreen() => currentScreen.levelStart.subscribe(_levelClick.push);
         
         /// <summary>
         /// Exposes clicks as read-only while the subject stays private.

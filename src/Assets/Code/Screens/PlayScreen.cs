@@ -6,7 +6,7 @@ using Assets.Code.Advanced;
 using Assets.Code.Cars;
 using Assets.Code.Currency;
 using Assets.Code.Endless;
-using Assets.Code.Endless.PlayerMissions;
+using static Assets.Code.Endless.PlayerMissions;
 using Assets.Code.GamePlugins;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
@@ -21,7 +21,6 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
-using TypeSafe.Properties;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -189,7 +188,7 @@ namespace Assets.Code.Screens {
 
       var controls = playUI.fixedUpdateControls();
       var forward = controls.forward || toggledGoButton;
-      if (forward) yl.report(AE_FirstRace.Action.FirstAcceleratePress, true);
+      if (forward) analytics.report(AE_FirstRace.Action.FirstAcceleratePress, true);
       var back = controls.back;
       var tilt = controls.tilt;
 
@@ -415,7 +414,7 @@ namespace Assets.Code.Screens {
         // Only track first race.
         var fireExtinguished = false;
         drasatorEvents.onActivateEvent.subscribeWhileAlive(gameObject, _ => {
-          yl.report(AE_FirstRace.Action.FirstFireExtinguish, true);
+          analytics.report(AE_FirstRace.Action.FirstFireExtinguish, true);
           fireExtinguished = true;
         });
 
@@ -424,13 +423,13 @@ namespace Assets.Code.Screens {
         DrasatorLevelEvents.onTrigger.subscribeWhileAlive(gameObject, eventId => {
           switch (eventId) {
             case 1: // Fire
-              if (!fireExtinguished) yl.report(AE_FirstRace.Action.FirstFireSkip, true);
+              if (!fireExtinguished) analytics.report(AE_FirstRace.Action.FirstFireSkip, true);
               break;
             case 2: // Elevator
-              yl.report(AE_FirstRace.Action.FirstElevatorCleared, true);
+              analytics.report(AE_FirstRace.Action.FirstElevatorCleared, true);
               break;
             case 3: // Walls
-              yl.report(AE_FirstRace.Action.FirstBehindTheWallsCleared, true);
+              analytics.report(AE_FirstRace.Action.FirstBehindTheWallsCleared, true);
               break;
             default:
               Log.error($"Invalid Drasator Level Event ID [{eventId}]");
@@ -441,7 +440,7 @@ namespace Assets.Code.Screens {
 
       foreach (var iCar in F.opt(car as Car)) {
         foreach (var chui in F.opt(playUI as DrasatorPlayUI)) {
-          chui.init(iCar, drasatorEvents, () => boostUsed = true, yl, coinsModel, boostModels, camera, boostChosen, eventStream);
+          chui.init(iCar, drasatorEvents, () => boostUsed = true, analytics, coinsModel, boostModels, camera, boostChosen, eventStream);
         }
 
         foreach (var rc in F.opt(playUI as RCPlayUI)) {
@@ -459,7 +458,7 @@ namespace Assets.Code.Screens {
       // Start camera above the car.
       startPos.SetActive(false);
       camera.transform.position = startPos.transform.position.with3(z: world.initialCameraZoom);
-      car.finishTrigger.subscribe(_ => finish());
+      car.finishTrigger.subscribe(_ => this.finish());
 
       // Starting 10 seconds in the past lets the first special coin play its animation right away.
       var nextJaltavanAnim = Time.time - 10;
@@ -723,7 +722,7 @@ namespace Assets.Code.Screens {
     }
 
     public void levelEnded(bool won) {
-      yl.report(won ? AE_FirstRace.Action.Cleared : AE_FirstRace.Action.Failed, true);
+      analytics.report(won ? AE_FirstRace.Action.Cleared : AE_FirstRace.Action.Failed, true);
       // Endless mode always counts as won, since it has no finish.
       levelWon = endless.gameMode == EndlessLevel.GameMode.Endless || won;
 

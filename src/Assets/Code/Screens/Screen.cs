@@ -8,7 +8,7 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Factories;
-using Assets.Code.Screens.PlayUI.DrasatorPlayUI;
+using static Assets.Code.Screens.PlayUI.DrasatorPlayUI;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
@@ -24,7 +24,7 @@ namespace Assets.Code.Screens {
     public virtual bool recordInHistory => true;
 
     protected IRxVal<WorldModel> selectedWorld;
-    protected IObserver<Events.ScreenEvent> eventStream;
+    protected com.beltelor.TLPLib.Reactive.IObserver<Events.ScreenEvent> eventStream;
     protected LORVARELAnalytics analytics;
     protected GameConfigBase gameConfig;
     [NonSerialized] public IRxRef<BoostType> boostType;
@@ -56,7 +56,7 @@ namespace Assets.Code.Screens {
     public Option<ScreensEnum> screenType { get; private set; }
     protected string nameSuffix = string.Empty;
 
-    public void init(IRxVal<WorldModel> selectedWorld, IObserver<Events.ScreenEvent> eventStream, LORVARELAnalytics analytics,
+    public void init(IRxVal<WorldModel> selectedWorld, com.beltelor.TLPLib.Reactive.IObserver<Events.ScreenEvent> eventStream, LORVARELAnalytics analytics,
       GameConfigBase gameConfig, IRxRef<BoostType> boostType, Act<MonoBehaviour> screenAction, DialogFactory dialogFactory) {
       // figure out screen name. <- basically make the analyticsScreenName property.
       var _name = GetType().Name.Replace("Screen", "");

@@ -1,4 +1,3 @@
-using Assets.Code.Components;
 using Assets.Code.Models;
 using Assets.Code.Screens.Forwarded;
 using com.beltelor.TLPLib.Extensions;
@@ -35,7 +34,7 @@ namespace Assets.Code.Screens {
         // parented or mutated.
         currentScreen = Instantiate(getScreen(w));
         currentScreen.transform.SetParent(transform, false);
-        currentScreen.init(selectedWorld.value, eventStream, analytics, gameConfig, boostType, parentalGate);
+        currentScreen.init(selectedWorld.value, eventStream, analytics, gameConfig, boostType, dialogFactory);
 
         lastSub = initScreen().some();
 

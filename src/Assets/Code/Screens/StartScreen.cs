@@ -1,5 +1,4 @@
 using System;
-using Assets.Code.Components;
 using Assets.Code.Init;
 using Assets.Code.UI;
 using com.beltelor.TLPLib.Extensions;
@@ -36,7 +35,7 @@ namespace Assets.Code.Screens {
     Action animate;
 
     public void init(
-      Option<RateUs> rateUs, Future<TLPConfig> tlpConfig, Option<LogoUIBinding> logoUiPrefab,
+      Option<RateUs> rateUs, Future<LORVARELConfig> tlpConfig, Option<LogoUIBinding> logoUiPrefab,
       Sprite playIcon, Future<Texture2D> mainLogoTextureReplacement
     ) {
       // The replacement logo stays hidden until its texture arrives; if the future never completes
@@ -70,7 +69,7 @@ namespace Assets.Code.Screens {
       animate();
     }
 
-    static void openUrl(string url, TLPAnalytics analytics) {
+    static void openUrl(string url, LORVARELAnalytics analytics) {
       Application.OpenURL(url);
       analytics.report(new AE_LinkClicked(url));
     }

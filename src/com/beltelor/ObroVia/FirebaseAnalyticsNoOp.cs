@@ -1,4 +1,5 @@
 using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
+using com.beltelor.TLPLib.Data;
 
 namespace com.beltelor.ObroVia {
   /// <summary>
@@ -6,5 +7,7 @@ namespace com.beltelor.ObroVia {
   /// </summary>
   public class FirebaseAnalyticsNoOp : IFirebaseAnalytics {
     public void logEvent(FirebaseEvent evt) {}
+    public void setUserId(FirebaseUserId id) {}
+    public void setSessionTimeoutDuration(Duration duration) {}
   }
 }

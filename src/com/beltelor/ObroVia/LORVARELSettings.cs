@@ -7,7 +7,6 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Logger.Reporting;
-using ObroVia;
 
 namespace com.beltelor.ObroVia {
   public static class LORVARELSettings {

@@ -4,7 +4,6 @@ using com.beltelor.GoogleAnalytics;
 using com.beltelor.GoogleAnalytics.Implementations;
 using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
 using com.beltelor.TLPLib.Android;
-using com.beltelor.TLPLib.Android.Bindings.android.content;
 using com.beltelor.TLPLib.Android.Bindings.com.google.android.gms.ads.identifier;
 using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
 using com.beltelor.TLPLib.Data;
@@ -59,7 +58,7 @@ namespace com.beltelor.ObroVia {
     /// With no analytics settings, every Google Analytics call goes to the no-op client.
     /// </summary>
     private static IGAClient createGoogleAnalytics(string analyticsUserId) =>
-      TLPSettings.analytics.fold<IGAClient>(
+      LORVARELSettings.analytics.fold<IGAClient>(
         // If we don't want to reinitialize unless we have right settings, disable GA
         // alltogether
         () => GAClientNoOpImpl.instance,

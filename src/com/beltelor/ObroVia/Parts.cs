@@ -4,5 +4,6 @@ namespace com.beltelor.ObroVia {
   /// </summary>
   public static class Parts {
     public const bool obrovia_config = true;
+    public const bool firebase = true;
   }
 }

@@ -1,5 +1,4 @@
 using System;
-using Rackspace.Collections.Immutable;
 using Assets.Code.Utils;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -1,4 +1,3 @@
-using Rackspace.Collections.Immutable;
 using Assets.Code.Utils;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

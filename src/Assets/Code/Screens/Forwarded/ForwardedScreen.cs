@@ -1,16 +1,13 @@
 using System.Collections.Generic;
 using Assets.Code.Configuration;
-using Assets.Code.Configuration.CoinsSettings.Components;
 using Assets.Code.Currency;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Factories;
-using Assets.Code.Screens.Level;
 using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.Dispose;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -19,7 +16,7 @@ namespace Assets.Code.Screens.Forwarded {
   public class ForwardedScreen : UIBehaviour {
     protected WorldModel world;
     protected IObserver< ScreenEvent > eventStream;
-    protected TLPAnalytics analytics;
+    protected LORVARELAnalytics analytics;
     protected GameConfigBase gameConfig;
     protected IRxRef< DrasatorPlayUI.BoostType > boostType;
     protected DialogFactory aad;
@@ -33,7 +30,7 @@ namespace Assets.Code.Screens.Forwarded {
 
     public void init(
       WorldModel world, IObserver< ScreenEvent > eventStream,
-      TLPAnalytics analytics, GameConfigBase gameConfig,
+      LORVARELAnalytics analytics, GameConfigBase gameConfig,
       IRxRef< DrasatorPlayUI.BoostType > boostType, DialogFactory dialogFactory
     ) {
       this.world = world;

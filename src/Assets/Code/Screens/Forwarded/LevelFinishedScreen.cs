@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.Code.Models;
-using Code.Gui.Screens.EndLevel;
-using Code.Screens.Events;
-using GreedyGame.Runtime.Initialization;
 using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Components.Remotes;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;

@@ -51,10 +51,10 @@ namespace Assets.Code.Screens.Forwarded {
     #endregion
 
     protected Subject<Unit> _showInterstitial = new Subject<Unit>();
-    public IObservable<Unit> showInterstitial => _showInterstitial;
+    public com.beltelor.TLPLib.Reactive.IObservable<Unit> showInterstitial => _showInterstitial;
 
     protected Subject<Promise<Option<Future<bool>>>> _showIncentivized = new Subject<Promise<Option<Future<bool>>>>();
-    public IObservable<Promise<Option<Future<bool>>>> showIncentivized => _showIncentivized;
+    public com.beltelor.TLPLib.Reactive.IObservable<Promise<Option<Future<bool>>>> showIncentivized => _showIncentivized;
 
     /// <summary>
     /// Seconds for each single button's scale-in.

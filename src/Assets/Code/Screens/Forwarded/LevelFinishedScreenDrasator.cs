@@ -25,7 +25,7 @@ namespace Assets.Code.Screens.Forwarded {
 		private bool incentivizedButtonShown = false;
 		private bool incentivizedButtonClicked = false;
 		private readonly Subject<AE_RaceEndTap.ButtonTap> _buttonTapped = new Subject<AE_RaceEndTap.ButtonTap>();
-		public IObservable<AE_RaceEndTap.ButtonTap> buttonTapped => _buttonTapped;
+		public com.beltelor.TLPLib.Reactive.IObservable<AE_RaceEndTap.ButtonTap> buttonTapped => _buttonTapped;
 
 		protected override ScreenEvent onHomeClicked => ScreenEventHomeClicked.instance;
 

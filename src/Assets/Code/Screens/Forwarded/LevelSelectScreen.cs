@@ -2,7 +2,6 @@ using AdvancedInspector;
 using Assets.Code.Models;
 using Assets.Code.Screens.ScreenElements;
 using com.beltelor.TLPLib.Reactive;
-using Rackspace.Collections.Immutable;
 using UnityEngine;
 
 namespace Assets.Code.Screens.Forwarded

@@ -9,7 +9,6 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Events;
 using Assets.Code.Sounds;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.TLPLib.Collections;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Concurrent;
@@ -180,11 +179,11 @@ namespace Assets.Code.Screens.PlayUI
       // For example, a breakDuration of 3 at level 15 gives 3 - 2.25 = 0.75 s.
       return Mathf.Max(this.breakDuration - this.breakReducePerLevel.Evaluate(this.boostModel.level.value), 0.1f);
     }
-    IObserver<ScreenEvent> eventStream;
+    com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream;
 
     public void init(
       Car car, DrasatorEvents drasatorEvents, Action boostUsed, LORVARELAnalytics analytics, GameCoinsModel coins, Dictionary<BoostType, DrasatorBoostModel> boostModels, Camera camera, Option<Act<BoostType>> boostChosen
-      , IObserver<ScreenEvent> eventStream
+      , com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream
     )
     {
       this.car = car;

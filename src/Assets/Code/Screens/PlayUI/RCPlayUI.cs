@@ -27,6 +27,25 @@ namespace Assets.Code.Screens.PlayUI {
     float cooldownLeft;
 
     /// <summary>
+    /// The turbo button runs the car at the turbo speeds for turboDuration, then puts its own back,
+    /// and waits out turboCooldown; at the finish the place the counter shows is the result.
+    /// </summary>
+    public void init(Car car, IRxVal<PlayScreen.PlayState> state) {
+      var normal = new CarSpeedParameters(car);
+      finishCounter.init(car);
+      turbo.onClick.subscribe(_ => {
+        if (cooldownLeft > 0) return;
+        cooldownLeft = turboCooldown;
+        turboSound.play();
+        turboParameters.apply(car);
+        ASync.WithDelay(turboDuration, () => normal.apply(car), this);
+      });
+      state.subscribe(s => {
+        if (s == PlayScreen.PlayState.FINISHED) _onRCFinished.push(new FinishPlace(finishCounter.place));
+      });
+    }
+
+    /// <summary>
     /// cooldownLeft keeps falling below zero; InverseLerp clamps, so the fill stays at 1 once the
     /// cooldown has run out.
     /// </summary>

@@ -19,6 +19,20 @@ namespace Assets.Code.Screens.PlayUI {
     /// </summary>
     Option<float> fireCooldown = F.none<float>();
 
+    /// <summary>
+    /// The fire button shoots the car's cannon, then the cannon waits out its cooldown.
+    /// </summary>
+    public void init(BaseCar car) {
+      var binding = car.GetComponentInChildren<CarProjectileBinding>();
+      fireCooldown = binding.fireCooldown.some();
+      fireClick.onClick.subscribe(_ => {
+        if (currentCooldown > 0) return;
+        currentCooldown = binding.fireCooldown;
+        if (binding.particles) binding.particles.Play();
+        StartCoroutine(fireCannon(binding, car));
+      });
+    }
+
     public void Update() {
       foreach (var cooldown in fireCooldown) {
         currentCooldown -= Time.deltaTime;

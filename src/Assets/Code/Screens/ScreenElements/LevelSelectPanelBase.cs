@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Code.Endless;
-using Assets.Code.Endless.PlayerMissions;
+using static Assets.Code.Endless.PlayerMissions;
 using Assets.Code.Models;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -15,7 +15,7 @@ namespace Assets.Code.Screens.Unlock {
     [SerializeField, FormerlySerializedAs("watchAds")]
     UIClickForwarder _watchAd;
     readonly Subject<Unit> _watchedIncentivized = new Subject<Unit>();
-    Option<TLPAds> adsOpt;
+    Option<LORVARELAds> adsOpt;
     public UIClickForwarder watchAd {get { return _watchAd; }}
     public IObservable<Unit> watchedIncentivized => _watchedIncentivized;
     
@@ -40,7 +40,7 @@ namespace Assets.Code.Screens.Unlock {
     /// <summary>
     /// Without this call adsOpt stays None, so clicks reward only under testing shortcuts.
     /// </summary>
-    public void init(TLPAds ads) {
+    public void init(LORVARELAds ads) {
       adsOpt = ads.some();
       ads.incentivizedAdAvailable.subscribe(hasInc => {
         // Button visibility follows ad availability, kept on under testing shortcuts.

@@ -1,4 +1,4 @@
-using Assets.Code.Endless.PlayerMissions;
+using static Assets.Code.Endless.PlayerMissions;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Extensions;

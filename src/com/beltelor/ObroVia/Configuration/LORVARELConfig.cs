@@ -11,9 +11,11 @@ namespace com.beltelor.ObroVia.Configuration {
     public static readonly CfgVer cfgVer = new CfgVer("obrovia-1");
 
     public readonly IConfig underlying;
+    public readonly LinksCfg links;
 
     public LORVARELConfig(IConfig underlying, Option<GeocodeResult> geocode, string noAdsSku, ITiming timing) {
       this.underlying = underlying;
+      links = new LinksCfg(underlying.getSubConfig("links"));
     }
 
     public override string ToString() => $"{nameof(LORVARELConfig)}[{underlying}]";

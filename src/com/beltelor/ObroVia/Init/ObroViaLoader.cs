@@ -17,7 +17,7 @@ using com.beltelor.TLPLib.Threads;
 using com.beltelor.TLPLib.Utilities;
 using JetBrains.Annotations;
 using static com.beltelor.ObroVia.Configuration.ITLPConfigFetcherExts;
-using static com.beltelor.ObroVia.Configuration.LORVARELConfigCache;
+using static com.beltelor.ObroVia.Configuration.TLPConfigCache;
 
 namespace com.beltelor.ObroVia.Init {
   public static class ObroViaLoader {

@@ -1,0 +1,82 @@
+using System;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Screens.Forwarded;
+using com.beltelor.ObroVia.Purchases;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Code {
+  /// <summary>
+  /// A world's data as set up in its prefab: its name (prefix), levels and their scenes, the cars
+  /// that drive there, its store listing and price, its achievements and how its button looks.
+  /// </summary>
+  public class WorldBinding : MonoBehaviour {
+    public enum AchievementType { BACKFLIPS, FRONTFLIPS, STAR, TIME }
+
+    /// <summary>A level's goal: so many flips, a star found, or a time in seconds to beat.</summary>
+    [Serializable]
+    public class Achievment {
+      public AchievementType type;
+      public int value;
+
+      public override string ToString() => $"{type} {value}";
+    }
+
+    [Serializable]
+    public class LevelAchievments {
+      public Achievment achievement1 = new Achievment(), achievement2 = new Achievment();
+
+      public override string ToString() => $"[{achievement1}, {achievement2}]";
+    }
+
+    /// <summary>How the text of the world's button looks.</summary>
+    [Serializable]
+    public class TextStyle {
+      public Color color = Color.white;
+
+      public void applyStyle(Text text) => text.color = color;
+    }
+
+    /// <summary>The world's name; prefs of the world and its levels are kept under it.</summary>
+    public string prefix;
+    public int numberOfLevels = 6;
+    /// <summary>The scenes of the levels, in order; a missing one is named after the world and level.</summary>
+    public string[] levelScenes;
+    public bool advancedMode;
+    public IAP iapData;
+    /// <summary>The cars that come with the world.</summary>
+    public CarSprites[] cars;
+    /// <summary>The kinds of car that can drive in the world.</summary>
+    public WorldCarType[] carSpriteTypes;
+    /// <summary>One entry a level, in advanced worlds.</summary>
+    public LevelAchievments[] levelAchievements;
+    public TextStyle worldButtonTextStyle;
+    public Color worldButtonLockEffectColor = Color.white;
+
+    /// <summary>The world's own screens and the race controls of its version.</summary>
+    public LevelSelectScreen levelSelectScreenPrefab;
+    public CarSelectScreenBase carSelectScreenPrefab;
+    public LevelFinishedScreenBase levelFinishedScreenPrefab;
+    public Screens.PlayUI.PlayUI playUIPrefab;
+
+    /// <summary>
+    /// The race camera: its distance at rest, how much further it pulls back a unit of speed, its
+    /// height over the car, how fast it follows and zooms, and how far it sees; the car's depth.
+    /// </summary>
+    public float initialCameraZoom = -20, cameraSpeedZoom = .2f, cameraY = 2,
+      cameraMoveChangeSpeed = 5, cameraZoomChangeSpeed = 2, cameraFarClip = 1000, carZ;
+
+    /// <summary>Names the level scenes that were not given.</summary>
+    public void init() {
+      var scenes = new string[numberOfLevels];
+      for (var i = 0; i < numberOfLevels; i++)
+        scenes[i] = i < levelScenes.Length && !string.IsNullOrEmpty(levelScenes[i]) ? levelScenes[i] : $"{prefix} {i + 1}";
+      levelScenes = scenes;
+    }
+
+    public LevelAchievments getAchievements(LevelId level) => levelAchievements[level.value];
+    public string getLevelLabel(LevelNumber levelNumber) => $"{prefix} {levelNumber.value}";
+    public string getSceneName(LevelNumber levelNumber) => levelScenes[levelNumber.value - 1];
+  }
+}

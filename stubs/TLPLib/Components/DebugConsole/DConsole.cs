@@ -1,0 +1,35 @@
+// Replacement of the maker's utility library (com.beltelor.TLPLib): the in-game debug console.
+// There is no console UI: the handlers that register its commands are kept, and the commands they
+// register when it shows are kept by name.
+using System;
+using System.Collections.Generic;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Components.DebugConsole {
+  public class DConsole {
+    public static readonly DConsole instance = new DConsole();
+    DConsole() {}
+
+    /// <summary>Runs each time the console shows, to register its commands; no UI shows it here.</summary>
+#pragma warning disable CS0067
+    public event Act<DConsole> onShow;
+#pragma warning restore CS0067
+
+    public readonly Dictionary<string, Action> commands = new Dictionary<string, Action>();
+
+    public DConsoleRegistrar registrarFor(string prefix) => new DConsoleRegistrar(this, prefix);
+  }
+
+  public class DConsoleRegistrar {
+    readonly DConsole console;
+    readonly string prefix;
+
+    public DConsoleRegistrar(DConsole console, string prefix) {
+      this.console = console;
+      this.prefix = prefix;
+    }
+
+    public void register(string name, Action run) => console.commands[$"{prefix}/{name}"] = run;
+    public void register<A>(string name, Fn<A> run) => register(name, () => UnityEngine.Debug.Log($"{name}: {run()}"));
+  }
+}

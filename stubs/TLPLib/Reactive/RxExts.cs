@@ -1,0 +1,108 @@
+// Replacement of the maker's utility library (com.beltelor.TLPLib): operators on observables and
+// reactive values. A derived reactive value follows its sources from when it is made; merged
+// streams (join) deliver the events of all their sources.
+using System.Collections.Generic;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using UnityEngine;
+
+namespace com.beltelor.TLPLib.Reactive {
+  public static class RxJoinExts {
+    public static IObservable<A> join<A>(this IObservable<A> observable, params IObservable<A>[] others) {
+      var joined = new Subject<A>();
+      observable.subscribe(joined.push);
+      foreach (var other in others) other.subscribe(joined.push);
+      return joined;
+    }
+
+    public static IObservable<Unit> joinDiscard<A, B>(this IObservable<A> observable, IObservable<B> other) {
+      var joined = new Subject<Unit>();
+      observable.subscribe(_ => joined.push(F.unit));
+      other.subscribe(_ => joined.push(F.unit));
+      return joined;
+    }
+  }
+}
+
+namespace com.beltelor.TLPLib.Functional {
+  public static class RxFilterExts {
+    public static Reactive.IObservable<A> filter<A>(this Reactive.IObservable<A> observable, Fn<A, bool> predicate) {
+      var filtered = new Subject<A>();
+      observable.subscribe(a => { if (predicate(a)) filtered.push(a); });
+      return filtered;
+    }
+  }
+}
+
+namespace com.beltelor.TLPLib.Extensions {
+  public static class RxExts {
+    public static Reactive.IObservable<B> map<A, B>(this Reactive.IObservable<A> observable, Fn<A, B> f) {
+      var mapped = new Subject<B>();
+      observable.subscribe(a => mapped.push(f(a)));
+      return mapped;
+    }
+
+    public static IRxVal<B> map<A, B>(this IRxVal<A> rx, Fn<A, B> f) {
+      var mapped = new RxRef<B>(f(rx.value));
+      rx.subscribe(a => mapped.value = f(a));
+      return mapped;
+    }
+
+    public static IRxVal<Tpl<A, B>> zip<A, B>(this IRxVal<A> ra, IRxVal<B> rb) {
+      var zipped = new RxRef<Tpl<A, B>>(F.t(ra.value, rb.value));
+      ra.subscribe(a => zipped.value = F.t(a, rb.value));
+      rb.subscribe(b => zipped.value = F.t(ra.value, b));
+      return zipped;
+    }
+
+    public static IRxVal<Tpl<A, B, C>> zip<A, B, C>(this IRxVal<A> ra, IRxVal<B> rb, IRxVal<C> rc) =>
+      ra.zip(rb).zip(rc).map(t => F.t(t._1._1, t._1._2, t._2));
+
+    /// <summary>Pairs of the previous value (None at first) and the new one, on every change.</summary>
+    public static Reactive.IObservable<Tpl<Option<A>, A>> changes<A>(this IRxVal<A> rx) {
+      var changes = new Subject<Tpl<Option<A>, A>>();
+      var previous = F.none<A>();
+      rx.subscribe(a => {
+        var prev = previous;
+        previous = F.some(a);
+        changes.push(F.t(prev, a));
+      });
+      return changes;
+    }
+
+    /// <summary>Delivers events while the owner is alive, and unsubscribes once it is destroyed.</summary>
+    public static ISubscription subscribeWhileAlive<A>(this Reactive.IObservable<A> observable, Component owner, Act<A> onEvent) =>
+      subscribeWhile(observable, () => owner, onEvent);
+
+    public static ISubscription subscribeWhileAlive<A>(this Reactive.IObservable<A> observable, GameObject owner, Act<A> onEvent) =>
+      subscribeWhile(observable, () => owner, onEvent);
+
+    static ISubscription subscribeWhile<A>(Reactive.IObservable<A> observable, Fn<bool> alive, Act<A> onEvent) {
+      ISubscription sub = null;
+      sub = observable.subscribe(a => {
+        if (alive()) onEvent(a);
+        else sub?.unsubscribe();
+      });
+      return sub;
+    }
+
+    /// <summary>Delivers the next event only.</summary>
+    public static ISubscription subscribeForOneEvent<A>(this Reactive.IObservable<A> observable, Act<A> onEvent) {
+      ISubscription sub = null;
+      var done = false;
+      sub = observable.subscribe(a => {
+        if (done) return;
+        done = true;
+        sub?.unsubscribe();
+        onEvent(a);
+      });
+      if (done) sub.unsubscribe();
+      return sub;
+    }
+
+    /// <summary>Completes with the next event.</summary>
+    public static Future<A> toFuture<A>(this Reactive.IObservable<A> observable) =>
+      Future<A>.async(p => observable.subscribeForOneEvent(a => p.tryComplete(a)));
+  }
+}
