@@ -1,5 +1,5 @@
-// Replacement of the maker's utility library (com.beltelor.TLPLib): Durations from numbers, and
-// rounding.
+// Replacement of the maker's utility library (com.beltelor.TLPLib): Durations from numbers,
+// rounding, numbers from bytes.
 using System;
 using com.beltelor.TLPLib.Data;
 
@@ -9,5 +9,9 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Duration seconds(this float seconds) => Duration.fromSeconds(seconds);
     public static Duration toDuration(this TimeSpan span) => new Duration((int) span.TotalMilliseconds);
     public static int roundToInt(this float value) => UnityEngine.Mathf.RoundToInt(value);
+
+    /// <summary>The two bytes from startIndex as a ushort, in BitConverter's order.</summary>
+    public static Functional.Try<ushort> toUShort(this byte[] bytes, int startIndex = 0) =>
+      Functional.F.doTry(() => BitConverter.ToUInt16(bytes, startIndex));
   }
 }
