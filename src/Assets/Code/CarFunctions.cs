@@ -1,7 +1,5 @@
-using Assets.Code.Pony;
 using Assets.Code.Screens;
 using DG.Tweening;
-using strange.extensions.signal.impl;
 using UnityEngine;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;

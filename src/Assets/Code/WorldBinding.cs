@@ -40,6 +40,8 @@ namespace Assets.Code {
 
     /// <summary>The world's name; prefs of the world and its levels are kept under it.</summary>
     public string prefix;
+    /// <summary>Open without being bought or won, as the first world is.</summary>
+    public bool alwaysUnlocked;
     public int numberOfLevels = 6;
     /// <summary>The scenes of the levels, in order; a missing one is named after the world and level.</summary>
     public string[] levelScenes;
@@ -59,6 +61,12 @@ namespace Assets.Code {
     public CarSelectScreenBase carSelectScreenPrefab;
     public LevelFinishedScreenBase levelFinishedScreenPrefab;
     public Screens.PlayUI.PlayUI playUIPrefab;
+    /// <summary>The car its races use, which the chosen car's sprites dress.</summary>
+    public BaseCar carPhysics;
+    /// <summary>The start screen's play button.</summary>
+    public Sprite playIcon;
+    /// <summary>The world's downward pull, set for its races.</summary>
+    public float gravity = -9.81f;
 
     /// <summary>
     /// The race camera: its distance at rest, how much further it pulls back a unit of speed, its

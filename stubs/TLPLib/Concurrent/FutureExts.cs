@@ -16,6 +16,26 @@ namespace com.beltelor.TLPLib.Concurrent {
         if (!future.isCompleted)
           ASync.WithDelay(duration, () => p.tryComplete(Either<B, A>.Left(onTimeout())), timeScale: TimeScale.UnityUnscaled);
       });
+
+    /// <summary>
+    /// The future's value, or Left(the duration) if it has not completed by the time the clock
+    /// has measured that much, checked each frame.
+    /// </summary>
+    public static Future<Either<Duration, A>> timeout<A>(this Future<A> future, Duration duration, ITimeContext timeContext) =>
+      Future<Either<Duration, A>>.async(p => {
+        future.onComplete(a => p.tryComplete(Either<Duration, A>.Right(a)));
+        var start = timeContext.passedSinceStartup;
+        ASync.EveryFrame(() => {
+          if (future.isCompleted) return false;
+          if (timeContext.passedSinceStartup.millis - start.millis < duration.millis) return true;
+          p.tryComplete(Either<Duration, A>.Left(duration));
+          return false;
+        });
+      });
+
+    /// <summary>The Right value once it comes; a Left never completes the future.</summary>
+    public static Future<B> dropError<A, B>(this Future<Either<A, B>> future) =>
+      Future<B>.async(p => future.onComplete(e => { foreach (var b in e.rightValue) p.tryComplete(b); }));
   }
 
   public static class FutureZipExts {

@@ -21,6 +21,9 @@ namespace com.beltelor.TLPLib.Data {
     public static bool operator <(Duration a, Duration b) => a.millis < b.millis;
     public static bool operator >(Duration a, Duration b) => a.millis > b.millis;
     public static Duration operator +(Duration a, Duration b) => new Duration(a.millis + b.millis);
+    public static Duration operator -(Duration a, Duration b) => new Duration(a.millis - b.millis);
+    public static bool operator <=(Duration a, Duration b) => a.millis <= b.millis;
+    public static bool operator >=(Duration a, Duration b) => a.millis >= b.millis;
 
     public override string ToString() => $"{nameof(Duration)}({millis}ms)";
   }

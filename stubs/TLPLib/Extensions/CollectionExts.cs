@@ -54,6 +54,10 @@ namespace com.beltelor.TLPLib.Extensions {
     public static ImmutableArray<B> toImmutable<A, B>(this A[] array, Fn<A, B> f) =>
       array.Select(a => f(a)).ToImmutableArray();
 
+    /// <summary>The elements, then one more.</summary>
+    public static IEnumerable<A> Concat<A>(this IEnumerable<A> enumerable, A last) =>
+      enumerable.Concat(new[] { last });
+
     public static A[] concat<A>(this A[] array, params A[][] others) =>
       array.Concat(others.SelectMany(a => a)).ToArray();
 

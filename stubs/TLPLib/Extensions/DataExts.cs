@@ -7,6 +7,7 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class DataExts {
     public static Duration seconds(this int seconds) => Duration.fromSeconds(seconds);
     public static Duration seconds(this float seconds) => Duration.fromSeconds(seconds);
+    public static Duration second(this int seconds) => Duration.fromSeconds(seconds);
     public static Duration toDuration(this TimeSpan span) => new Duration((int) span.TotalMilliseconds);
     public static int roundToInt(this float value) => UnityEngine.Mathf.RoundToInt(value);
 

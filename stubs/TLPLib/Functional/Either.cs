@@ -57,4 +57,10 @@ namespace com.beltelor.TLPLib.Functional {
 
     public override string ToString() => isRight ? $"Right({_right})" : $"Left({_left})";
   }
+
+  public static class EitherExts {
+    /// <summary>voidFold with both types written out.</summary>
+    public static void voidFold<A, B>(this Either<A, B> either, Act<A> onLeft, Act<B> onRight) =>
+      either.voidFold(onLeft, onRight);
+  }
 }

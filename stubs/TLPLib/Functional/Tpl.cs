@@ -10,6 +10,7 @@ namespace com.beltelor.TLPLib.Functional {
     public Tpl(P1 p1, P2 p2) { _1 = p1; _2 = p2; }
 
     public R ua<R>(Fn<P1, P2, R> f) => f(_1, _2);
+    public void ua(Act<P1, P2> f) => f(_1, _2);
 
     public bool Equals(Tpl<P1, P2> other) =>
       EqualityComparer<P1>.Default.Equals(_1, other._1) && EqualityComparer<P2>.Default.Equals(_2, other._2);

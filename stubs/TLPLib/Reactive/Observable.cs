@@ -28,6 +28,13 @@ namespace com.beltelor.TLPLib.Reactive {
 
   public interface IObservable<out A> {
     ISubscription subscribe(Act<A> onEvent);
+
+    /// <summary>The events that match.</summary>
+    IObservable<A> filter(Fn<A, bool> predicate) {
+      var filtered = new Subject<A>();
+      subscribe(a => { if (predicate(a)) filtered.push(a); });
+      return filtered;
+    }
   }
 
   public interface IObserver<in A> {

@@ -16,21 +16,33 @@ namespace com.beltelor.TLPLib.Reactive {
       return joined;
     }
 
+    public static IObservable<A> joinAll<A>(this IObservable<A>[] observables) {
+      var joined = new Subject<A>();
+      foreach (var observable in observables) observable.subscribe(joined.push);
+      return joined;
+    }
+
+    /// <summary>
+    /// The events, but at most one in each period of the time scale's clock: those that come
+    /// sooner after the last one let through are dropped.
+    /// </summary>
+    public static IObservable<A> onceEvery<A>(this IObservable<A> observable, Data.Duration period, TimeScale timeScale) {
+      var filtered = new Subject<A>();
+      var last = float.NegativeInfinity;
+      observable.subscribe(a => {
+        var now = timeScale == TimeScale.Unity ? Time.time : Time.unscaledTime;
+        if (now - last < period.seconds) return;
+        last = now;
+        filtered.push(a);
+      });
+      return filtered;
+    }
+
     public static IObservable<Unit> joinDiscard<A, B>(this IObservable<A> observable, IObservable<B> other) {
       var joined = new Subject<Unit>();
       observable.subscribe(_ => joined.push(F.unit));
       other.subscribe(_ => joined.push(F.unit));
       return joined;
-    }
-  }
-}
-
-namespace com.beltelor.TLPLib.Functional {
-  public static class RxFilterExts {
-    public static Reactive.IObservable<A> filter<A>(this Reactive.IObservable<A> observable, Fn<A, bool> predicate) {
-      var filtered = new Subject<A>();
-      observable.subscribe(a => { if (predicate(a)) filtered.push(a); });
-      return filtered;
     }
   }
 }

@@ -15,7 +15,7 @@ using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;
-using MadMirror.Shared;
+using com.beltelor.TLPLib.Components;
 using Math = System.Math;
 using System;
 using System.Collections.Generic;
@@ -127,17 +127,17 @@ namespace Assets.Code.Daily {
                     if (BeltarixApi.isVideoAvailable()) {
                       var showVideo = BeltarixApi.showVideo(sc.setAdInvokedToTrue, reason => {
                         analytics.report(new AE_AdShown(
-                          coins: gameCoinsModel.coins,
-                          highestWorld: highestWorldLevelUnlocked(),
-                          selectedSkin: Option<CarsSkinModel>.None,
-                          screenName: sc.active.value,
-                          isPayingUser: DrasatorPrefs.instance.isPayingUser,
+                          currency: gameCoinsModel.coins,
+                          highestUnlocked: highestWorldLevelUnlocked(),
+                          car: Option<CarsSkinModel>.None,
+                          currentScreen: sc.active.value,
+                          payingUser: DrasatorPrefs.instance.isPayingUser,
                           adType: AE_AdShown.ShownAdType.Video,
                           videoType: AE_AdShown.ShownAdVideoType.Reward,
                           action: reason.reason == BeltarixApi.AdCloseReason.Finished
-                            ? AE_AdShown.ShownAdVideoAction.finish
-                            : AE_AdShown.ShownAdVideoAction.close,
-                          error: reason.errorInBetween,
+                            ? AE_AdShown.ShownAdVideoAction.Completed
+                            : AE_AdShown.ShownAdVideoAction.Closed,
+                          errorInBetween: reason.errorInBetween,
                           adNetwork: reason.adNetwork
                         ));
                       });

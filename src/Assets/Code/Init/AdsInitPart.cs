@@ -30,7 +30,7 @@ namespace Assets.Code.Init {
     private readonly Future<LORVARELConfig> tlpConfigF;
     private readonly Option<GreedyGameLORVARELManager> greedyGameManager;
     public Future<LORVARELAds> ads => Future<LORVARELAds>.unfulfilled;
-    public readonly Future<TlpOfferwall> offerwallF;
+    public readonly Future<LorvarelOfferwall> offerwallF;
 
     public AdsInitPart(OfferwallButtonPositions offerwall, UIClickForwarder noAds, LORVARELAnalytics analytics, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ITLPIAB iab, Future<LORVARELConfig> tlpConfigF, GameConfigBase gameConfig, Option<GreedyGameLORVARELManager> greedyGameManager) {
       this.offerwall = offerwall;

@@ -4,17 +4,12 @@ using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
-using Assets.Code.Constants;
-using Assets.Code.Controllers;
 using Assets.Code.GameType;
-using Assets.Code.Purchases.DP;
-using Assets.Code.Screens.Base;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Utils;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.ObroVia.FAnalytics;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Components.DebugConsole;
 using com.beltelor.TLPLib.Concurrent;
@@ -25,10 +20,7 @@ using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using FK.Logic;
-using FK.State;
-using FK.State.Audio;
 using UnityEngine;
-using static FK.State.LogConfig;
 using static FK.Logic.Defines;
 
 namespace Assets.Code.Init {

@@ -5,11 +5,7 @@ using System.Diagnostics;
 using AdvancedInspector;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
-using Assets.Code.FirstRace;
-using Assets.Code.Scenes;
 using Assets.Code.Screens;
-using Assets.Code.Silos.Quests.ClearExtraSlot;
-using Assets.Code.Silos.Quests.ClearNSilos;
 using Assets.Code.Utils;
 using GreedyGame.Runtime;
 using com.beltelor.ObroVia.Configuration;
@@ -18,8 +14,6 @@ using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.DataDownload;
-using com.beltelor.TLPLib.DataStructure.MultiList;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
@@ -29,11 +23,9 @@ using TypeSafe;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utils.Audio;
 using Object = UnityEngine.Object;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
-using geo;
 
 namespace Assets.Code.Init {
 /// <summary>

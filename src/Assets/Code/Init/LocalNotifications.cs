@@ -2,7 +2,6 @@ using Assets.Code.Screens;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.DebugConsole;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Dispose;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -3,14 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using Assets.Code.Common.Types;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Prefs;
 using com.beltelor.TLPLib.Utilities;
+using FK.Logic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -8,7 +8,6 @@ using Assets.Code.Endless;
 using static Assets.Code.Endless.PlayerMissions;
 using Assets.Code.GameType;
 using Assets.Code.Models;
-using Assets.Code.Models.Barrier;
 using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
@@ -29,7 +28,7 @@ using GreedyGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using com.beltelor.TLPLib.Android;
-using BeltarixApi = Assets.Code.Beltarix.BeltarixApi;
+using BeltarixApi = Assets.Code.BeltarixApi;
 using Settings = com.beltelor.ObroVia.Settings;
 using Screen = Assets.Code.Screens.Screen;
 using TweenSettingsExtensions = DG.Tweening.TweenSettingsExtensions;
@@ -134,8 +133,8 @@ namespace Assets.Code.Init
 
       additionalScreens = additionalScreens ?? ImmutableArray<Screen>.Empty;
       // The boost type chosen in the play UI is written back to player prefs on every change. It
-      // defaults to X2 on first run.
-      var boostTypePref = PrefVal.player.integer("drasator-boost-type", (int) DrasatorPlayUI.BoostType.X2, true);
+      // defaults to BOOST on first run.
+      var boostTypePref = PrefVal.player.integer("drasator-boost-type", (int) DrasatorPlayUI.BoostType.BOOST, true);
       var boostUiTriggered = RxRef.a((DrasatorPlayUI.BoostType) boostTypePref.value);
       boostUiTriggered.subscribe(t => boostTypePref.value = (int) t);
       screens.init(additionalScreens);
@@ -284,9 +283,9 @@ namespace Assets.Code.Init
         analytics.report(new AE_AdShown(gameCoinsTpl._1.coins, highestWorldLevelUnlocked(),
           selectedCar, sc.active.value, DrasatorPrefs.instance.isPayingUser, type,
           AE_AdShown.ShownAdVideoType.Forced,
-          result.reason == BeltarixApi.AdCloseResult.Reason.COMPLETED
+          result.reason == BeltarixApi.AdCloseReason.Finished
             ? AE_AdShown.ShownAdVideoAction.Completed
-            : AE_AdShown.ShownAdVideoAction.NotCompleted, result.errorInBetween,
+            : AE_AdShown.ShownAdVideoAction.Closed, result.errorInBetween,
           result.adNetwork));
       };
       var adNumber = 0;

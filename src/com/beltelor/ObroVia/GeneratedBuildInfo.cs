@@ -11,6 +11,7 @@ namespace com.beltelor.ObroVia {
     public const string productName = "";
     public const string bundleVersion = "";
     public const string sentryDSN = "";
+    public const string androidPublicKey = "";
     public static readonly ImmutableArray<string> analyticsIds = ImmutableArray<string>.Empty;
     /// <summary>Config addresses that replace the production ones in debug builds; none.</summary>
     public const string customTestGameConfig = "", customTestObroViaConfig = "";

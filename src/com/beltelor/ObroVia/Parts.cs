@@ -5,5 +5,7 @@ namespace com.beltelor.ObroVia {
   public static class Parts {
     public const bool obrovia_config = true;
     public const bool firebase = true;
+    public const bool obrovia_ads = true;
+    public const bool greedygame = true;
   }
 }

@@ -31,5 +31,9 @@ namespace com.beltelor.TLPLib.Components.DebugConsole {
 
     public void register(string name, Action run) => console.commands[$"{prefix}/{name}"] = run;
     public void register<A>(string name, Fn<A> run) => register(name, () => UnityEngine.Debug.Log($"{name}: {run()}"));
+
+    /// <summary>A command that turns the value over.</summary>
+    public void registerToggle(string name, Functional.Ref<bool> value) =>
+      register(name, () => value.value = !value.value);
   }
 }

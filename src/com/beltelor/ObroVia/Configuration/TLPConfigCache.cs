@@ -18,7 +18,7 @@ namespace com.beltelor.ObroVia.Configuration {
     /// <summary>
     /// Stores the config as Base64 text; failures are only logged, never thrown.
     /// </summary>
-    public static void store(ICachedBlob<string> blob, ConfigJsonWithSource cfgSrc, ILog log) {
+    public static void store(this ICachedBlob<string> blob, ConfigJsonWithSource cfgSrc, ILog log) {
       blob.store(cfgSrc.serialize.toBase64()).voidFold(
         _ => {
           if (log.isInfo()) log.info($"Fetched config cached to {blob}");
@@ -40,7 +40,7 @@ namespace com.beltelor.ObroVia.Configuration {
     /// Returns none when the blob has nothing or any decode step fails; a failed read also erases
     /// the blob so the next start does not hit the same error.
     /// </summary>
-    public static Option<ConfigJsonWithSource> read(ICachedBlob<string> blob, ILog log) {
+    public static Option<ConfigJsonWithSource> read(this ICachedBlob<string> blob, ILog log) {
       foreach (var res in blob.read()) {
         var either = res.toEither
           .mapLeft(e => $"Reading file failed: {e}")

@@ -10,7 +10,6 @@ using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Filesystem;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Threads;
@@ -135,7 +134,7 @@ namespace com.beltelor.ObroVia.Init {
         var self = this;
 
         // ObroVia config
-        var lorvarelConfigSubsystem = DelayedInitSubsystem.a(
+        var lorvarelConfigSubsystem = DelayedInitSubsystem.apply(
           self.obroViaConfigJsonF.dropError(),
           () => self.lorvarelCfgCache.flatMap(blob => blob.read(log)),
           cfgSrc => {
@@ -275,7 +274,7 @@ namespace com.beltelor.ObroVia.Init {
       public IDelayedInitSubsystem<LORVARELAds> initLORVARELAds(
         ObroVia obrovia, Option<ITiming> timing, Option<LORVARELAds> editorLORVARELAds, ILog log
       ) {
-        var subsystem = DelayedInitSubsystem.a(
+        var subsystem = DelayedInitSubsystem.apply(
           Parts.obrovia_ads ? lorvarelCfgSubsystem.future : Future<LORVARELConfig>.unfulfilled, F.none<LORVARELConfig>,
           (cfg => {
             var ret = LORVARELAdsInitializer.initialize(cfg, obrovia.analytics, obrovia.iab, timing, editorLORVARELAds).some();
