@@ -8,6 +8,7 @@ using System.Collections.Immutable;
 using com.beltelor.TLPLib.Components;
 using Assets.Code.GameType;
 using UnityEngine;
+using Assets.Code.Performance;
 
 namespace Assets.Code {
   public class Main : MonoBehaviour, IMB_Awake {

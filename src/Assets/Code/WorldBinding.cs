@@ -3,6 +3,7 @@ using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Forwarded;
 using com.beltelor.ObroVia.Purchases;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,6 +29,16 @@ namespace Assets.Code {
       public Achievment achievement1 = new Achievment(), achievement2 = new Achievment();
 
       public override string ToString() => $"[{achievement1}, {achievement2}]";
+    }
+
+    /// <summary>A background: a sprite, or a prefab made behind the screens when no sprite is set.</summary>
+    [Serializable]
+    public class SpriteOrPrefab {
+      public Sprite sprite;
+      public GameObject prefab;
+
+      public Either<Sprite, GameObject> value =>
+        sprite ? Either<Sprite, GameObject>.Left(sprite) : Either<Sprite, GameObject>.Right(prefab);
     }
 
     /// <summary>How the text of the world's button looks.</summary>
@@ -63,6 +74,9 @@ namespace Assets.Code {
     public Screens.PlayUI.PlayUI playUIPrefab;
     /// <summary>The car its races use, which the chosen car's sprites dress.</summary>
     public BaseCar carPhysics;
+    /// <summary>The world's background, and the one of its endless race where that has its own.</summary>
+    public SpriteOrPrefab backgroundEither, backgroundEitherEndless;
+    public bool useEndlessBackgorund;
     /// <summary>The start screen's play button.</summary>
     public Sprite playIcon;
     /// <summary>The world's downward pull, set for its races.</summary>

@@ -29,6 +29,8 @@ namespace com.beltelor.TLPLib.Android {
     public static readonly Activity activity = new Activity();
 
     public readonly TelephonyManager telephonyManager = new TelephonyManager();
+    public static readonly Bindings.android.content.pm.PackageManager packageManager =
+      new Bindings.android.content.pm.PackageManager();
 
     /// <summary>Where the install came from; unknown without the store.</summary>
     public static Option<string> installReferrer => F.none<string>();
@@ -61,6 +63,17 @@ namespace com.beltelor.TLPLib.Android.Bindings.com.beltelor.tlplib {
     /// <summary>The country of the last known location: an error without location services.</summary>
     public static Future<Either<string, Option<string>>> countryCodeFromLastKnownLocation =>
       Future.successful(Either<string, Option<string>>.Left("no location services"));
+  }
+}
+
+namespace com.beltelor.TLPLib.Android.Bindings.android.content.pm {
+  /// <summary>The apps installed on the phone: none that the game asks about.</summary>
+  public class PackageManager {
+    public enum GetPackageInfoFlags { GET_ACTIVITIES = 1 }
+
+    public class PackageInfo { }
+
+    public Option<PackageInfo> getPackageInfo(string packageName, GetPackageInfoFlags flags) => F.none<PackageInfo>();
   }
 }
 

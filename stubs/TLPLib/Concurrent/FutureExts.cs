@@ -46,6 +46,13 @@ namespace com.beltelor.TLPLib.Concurrent {
       return rx;
     }
 
+    /// <summary>whileNotCompleted until the reactive value comes, then that value as it changes.</summary>
+    public static Reactive.IRxVal<A> toRxVal<A>(this Future<Reactive.IRxVal<A>> future, A whileNotCompleted) {
+      var rx = new Reactive.RxRef<A>(whileNotCompleted);
+      future.onComplete(inner => inner.subscribe(a => rx.value = a));
+      return rx;
+    }
+
     /// <summary>The option of the value: None until it comes.</summary>
     public static Reactive.IRxVal<Option<A>> toRxVal<A>(this Future<A> future) => future.map(F.some).toRxVal(F.none<A>());
 

@@ -64,6 +64,17 @@ namespace com.beltelor.TLPLib.Extensions {
     public static bool isEmpty<A>(this ICollection<A> collection) => collection.Count == 0;
     public static bool nonEmpty<A>(this ICollection<A> collection) => collection.Count != 0;
 
+    /// <summary>The first element the function picks a value from; None when it picks none.</summary>
+    public static Option<B> collectFirst<A, B>(this IEnumerable<A> enumerable, Fn<A, Option<B>> collect) {
+      foreach (var a in enumerable) {
+        var b = collect(a);
+        if (b.isSome) return b;
+      }
+      return F.none<B>();
+    }
+
+    public static B[] map<A, B>(this A[] array, Fn<A, B> f) => array.Select(a => f(a)).ToArray();
+
     /// <summary>The first element that matches; None when none does.</summary>
     public static Option<A> find<A>(this IEnumerable<A> enumerable, Fn<A, bool> predicate) {
       foreach (var a in enumerable) if (predicate(a)) return F.some(a);

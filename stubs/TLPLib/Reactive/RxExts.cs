@@ -71,14 +71,13 @@ namespace com.beltelor.TLPLib.Extensions {
     public static IRxVal<Tpl<A, B, C>> zip<A, B, C>(this IRxVal<A> ra, IRxVal<B> rb, IRxVal<C> rc) =>
       ra.zip(rb).zip(rc).map(t => F.t(t._1._1, t._1._2, t._2));
 
-    /// <summary>Pairs of the previous value (None at first) and the new one, on every change.</summary>
-    public static Reactive.IObservable<Tpl<Option<A>, A>> changes<A>(this IRxVal<A> rx) {
-      var changes = new Subject<Tpl<Option<A>, A>>();
+    /// <summary>(previous, new) each time the value changes after this call.</summary>
+    public static Reactive.IObservable<Tpl<A, A>> changes<A>(this IRxVal<A> rx) {
+      var changes = new Subject<Tpl<A, A>>();
       var previous = F.none<A>();
       rx.subscribe(a => {
-        var prev = previous;
+        foreach (var prev in previous) changes.push(F.t(prev, a));
         previous = F.some(a);
-        changes.push(F.t(prev, a));
       });
       return changes;
     }

@@ -1,5 +1,4 @@
 using com.beltelor.TLPLib.Components;
-using MadMirror.Shared;
 using UnityEngine;
 
 namespace Assets.Code.Currency {

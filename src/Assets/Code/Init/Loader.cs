@@ -171,9 +171,9 @@ public class Loader : MonoBehaviour, IMB_Start, IMB_OnValidate {
     );
     // LoaderAnalytics drops every report in the editor.
     LORVARELAnalytics analytics = new LoaderAnalytics(new BeltarixTLPAnalytics(new LORVARELAnalyticsReal(
-      client: analyticsDeps.gaClient,
-      firebaseAnalytics: analyticsDeps.firebaseAnalytics,
-      flurry: analyticsDeps.flurry,
+      gaClient: analyticsDeps.gaClient,
+      firebaseClient: analyticsDeps.firebaseAnalytics,
+      flurryClient: analyticsDeps.flurry,
       settings: analyticsDeps.settings
     )));
 

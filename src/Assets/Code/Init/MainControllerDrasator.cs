@@ -75,10 +75,10 @@ namespace Assets.Code.Init {
                                              .zip(purchasing)
                                              .map(t => t._1 && !t._2);
 
-      var notifications = new LocalNotifications();
+      var notifications = new LocalNotifications(false);
 
       var fuelGameModel = new AdvancedGameModel(
-        new AdvancedSettings(10, 180.seconds())
+        new AdvancedSettings(10, 180.seconds(), false)
       );
       var gameEnergyView = gameData.currencyModule.GameEnergyView.clone(
         additionalButtonsPanel

@@ -131,7 +131,7 @@ namespace Assets.Code.Init {
             //Yes No
                 new These<ModalDialog.ButtonData, ModalDialog.ButtonData>(buttonYes, buttonNo),
                 dialogFactory.pool,
-                cancelAction: ba
+                closeAction: ba
             );
         }
 
@@ -191,7 +191,7 @@ namespace Assets.Code.Init {
                 int ii = i;
                 currentButton.button.onClick.subscribe(_ => {
                     PurchasesInitPart.purchaseItem(sc, useParentalGate, analytics, iab, currentIap.toPurchaseOrder, screens, dialogFactory).onComplete(success => {
-                        var action = success ? AE_StoreIAP.IAPAction.Purchase : AE_StoreIAP.IAPAction.Failed;
+                        var action = success ? AE_StoreIAP.IAPAction.PurchaseComplete : AE_StoreIAP.IAPAction.PurchaseFailed;
                         if (success) {
                             // Adds the coins to the saved balance before the animation runs; the
                             // displayed count catches up only after coinsAcquired completes.
@@ -222,13 +222,13 @@ namespace Assets.Code.Init {
                         // event.
                         analytics.report(new AE_StoreIAP(
                             gameCoins.coins,
-                            player_car: Option<CarsSkinModel>.None,
-                            pay_user: DrasatorPrefs.instance.isPayingUser,
-                            iap_type: AE_StoreIAP.IAPType.Coins,
-                            iap_action: action,
-                            amount: F.some(currentIap.totalAmount),
+                            car: Option<CarsSkinModel>.None,
+                            payingUser: DrasatorPrefs.instance.isPayingUser,
+                            iapType: AE_StoreIAP.IAPType.Coins,
+                            iapAction: action,
+                            value: F.some(currentIap.totalAmount),
                             price: F.some(price),
-                            highest_world_unlocked: screenInitPartFkr.highestWorldLevelUnlocked()
+                            highestUnlocked: screenInitPartFkr.highestWorldLevelUnlocked()
                         ));
                     });
                 });

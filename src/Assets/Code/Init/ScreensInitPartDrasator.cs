@@ -379,7 +379,7 @@ namespace Assets.Code.Init {
           , _iab => {
             PurchasesInitPart.purchaseItem(sc, false, analytics, _iab, gameData.refillFuel.toPurchaseOrder, screens, dialogFactory)
             .onComplete(success => {
-              var action = success ? AE_StoreIAP.IAPAction.Success : AE_StoreIAP.IAPAction.Fail;
+              var action = success ? AE_StoreIAP.IAPAction.PurchaseComplete : AE_StoreIAP.IAPAction.PurchaseFailed;
               if (success) {
                 analytics.report(new AE_BuyEnergyIAP(WorldModel.countLevelsCompleted(wModels), gameData.refillFuel.priceEuroCents));
                 refillEnergyModel.fullRefill();
@@ -389,7 +389,7 @@ namespace Assets.Code.Init {
               }
               // The store event is sent for both success and failure, after the specific buy
               // event.
-              analytics.report(new AE_StoreIAP(gameCoins.coins, Option<CarsSkinModel>.None, DrasatorPrefs.instance.isPayingUser, AE_StoreIAP.IAPType.RefillFuel,
+              analytics.report(new AE_StoreIAP(gameCoins.coins, Option<CarsSkinModel>.None, DrasatorPrefs.instance.isPayingUser, AE_StoreIAP.IAPType.Energy,
                 action, F.none<int>(), iab.getPurchase(gameData.refillFuel.skuForCurrentPlatform).details.value.map(sku => sku.price), highestWorldLevelUnlocked()));
             });
           });
@@ -400,7 +400,7 @@ namespace Assets.Code.Init {
               sc.setAdInvokedToTrue,
               reason => analytics.report(new AE_AdShown(gameCoins.coins, highestWorldLevelUnlocked(), selectedCar, sc.active.value,
                 DrasatorPrefs.instance.isPayingUser, AE_AdShown.ShownAdType.Video, AE_AdShown.ShownAdVideoType.Reward,
-                reason.reason == BeltarixApi.AdCloseReason.Finished ? AE_AdShown.ShownAdVideoAction.Watched : AE_AdShown.ShownAdVideoAction.Skipped, reason.errorInBetween, reason.adNetwork))
+                reason.reason == BeltarixApi.AdCloseReason.Finished ? AE_AdShown.ShownAdVideoAction.Completed : AE_AdShown.ShownAdVideoAction.Closed, reason.errorInBetween, reason.adNetwork))
             ).onComplete(reason => {
               // Only a fully watched video grants fuel. A skipped video still gets reported as an
               // ad shown, but adds nothing.
@@ -473,8 +473,8 @@ namespace Assets.Code.Init {
         // is reported as the endless mode.
         boostSelected = ((Act<DrasatorPlayUI.BoostType>)(boostType =>
           analytics.report(new AE_RaceStart(raceEventAnalyticsData, restarted.mapVal(r => r ? 
-          AE_RaceStart.AttemptType.Restarted : AE_RaceStart.AttemptType.New),
-          selectedLevelNumber.value == 6 ? EndlessLevel.GameMode.Endless : EndlessLevel.GameMode.NotEndless,
+          AE_RaceStart.AttemptType.RETRY : AE_RaceStart.AttemptType.NEW),
+          selectedLevelNumber.value == 6 ? EndlessLevel.GameMode.Endless : EndlessLevel.GameMode.Normal,
           gameCoins.coins, boostType, F.opt(screens.carSelect.currentScreen as CarSelectScreen).fold(() => "Error", 
           carSelectScreen => {
             // The upgrade flag is read and then cleared, so the next race start reports "No"

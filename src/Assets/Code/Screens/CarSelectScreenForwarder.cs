@@ -32,7 +32,11 @@ namespace Assets.Code.Screens {
 
     protected override string screenName { get { return "Car Select"; } }
 
-    protected override ISubscription initScreen() => currentScreen.carClick.subscribe(_carClick.push);
+    protected override ISubscription initScreen() {
+      foreach (var screen in F.opt(currentScreen as CarSelectScreen))
+        screen.initBoosts(boostModels, dialogFactory, gameCoinsModel, forceUpgrade);
+      return currentScreen.carClick.subscribe(_carClick.push);
+    }
 
     protected override CarSelectScreenBase getScreen(WorldModel world) {
       // The prefab comes from the world binding, so each world supplies its own screen.

@@ -61,7 +61,7 @@ namespace Assets.Code.Screens {
       return clicks(
         buttons.thisValue.map(b => F.t(b.common, new Fn<ButtonAction>(() => b.action(input.text)))),
         buttons.thatValue.map(b => F.t(b.common, new Fn<ButtonAction>(() => b.action(input.text)))),
-        showClose, F.some(closeAction)
+        showClose, F.opt(closeAction)
       );
     }
 

@@ -32,8 +32,22 @@ namespace com.beltelor.TLPLib.Components.DebugConsole {
     public void register(string name, Action run) => console.commands[$"{prefix}/{name}"] = run;
     public void register<A>(string name, Fn<A> run) => register(name, () => UnityEngine.Debug.Log($"{name}: {run()}"));
 
+    /// <summary>Commands that show the number and step it up or down.</summary>
+    public void registerNumeric(string name, Functional.Ref<int> value, Numeric numeric) {
+      register(name, () => value.value);
+      register($"{name} +", () => value.value += numeric.step);
+      register($"{name} -", () => value.value -= numeric.step);
+    }
+
     /// <summary>A command that turns the value over.</summary>
     public void registerToggle(string name, Functional.Ref<bool> value) =>
       register(name, () => value.value = !value.value);
+  }
+
+  /// <summary>How the console steps a number.</summary>
+  public class Numeric {
+    public static readonly Numeric integer = new Numeric(1);
+    public readonly int step;
+    Numeric(int step) { this.step = step; }
   }
 }

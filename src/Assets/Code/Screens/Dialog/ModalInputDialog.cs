@@ -30,7 +30,7 @@ namespace Assets.Code.Screens.Dialog {
       string placeholderText,
       These<ButtonData, ButtonData> buttons,
       GameObjectPool<DialogBinding> pool,
-      ButtonAction closeAction,
+      ButtonAction closeAction = null,
       bool showClose              = false,
       Vector2 size                = default(Vector2)
     ) {

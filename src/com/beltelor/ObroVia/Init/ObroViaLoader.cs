@@ -307,7 +307,22 @@ namespace com.beltelor.ObroVia.Init {
         DEFAULT_WAIT_FOR_BACKGROUND_FETCH_FOR_CACHING,
         DEFAULT_WAIT_FOR_GEOCODING_CACHED,
         DEFAULT_WAIT_FOR_GEOCODING_NOT_CACHED,
-        gameCfgVer, urls, analytics,
+        gameCfgVer, urls, analytics, log
+      );
+    }
+
+    /// <summary>
+    /// Uses the persistent string cache, and the real geocoder and fetcher when the config part is
+    /// enabled.
+    /// </summary>
+    public static StartFetchConfigsStageResult startFetchConfigs(
+      Duration waitForBackgroundFetchForCaching, Duration waitForGeocodingCachedDuration,
+      Duration waitForGeocodingNoCachedDuration, CfgVer gameCfgVer, ConfigUrls configUrls,
+      LORVARELAnalytics analytics, [NotNull] ILog log
+    ) {
+      return startFetchConfigs(
+        waitForBackgroundFetchForCaching, waitForGeocodingCachedDuration, waitForGeocodingNoCachedDuration,
+        gameCfgVer, configUrls, analytics,
         PersistentDataCache.stringInstance,
         Parts.obrovia_config ? (ITLPGeocoder) LORVARELGeocoder.instance : LORVARELGeocoderNoOp.instance,
         LORVARELGeocoder.cache.optToCachedBlob<GeocodeResult>(),
