@@ -1,8 +1,19 @@
 using System;
+using System.Collections.Immutable;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Assets.Code;
+using Assets.Code.Currency;
 using Assets.Code.Endless;
+using Assets.Code.GameType;
+using Assets.Code.Init;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Screens.Events;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Assets.Code.Endless.PlayerMissions;
 
@@ -71,6 +82,65 @@ namespace Game.Tests {
       Assert.Equal(MissionType.GoXMetersInEndless, readBack.data.type);
       Assert.Equal(500, readBack.data.goal);
       Assert.Equal(new WorldLevelId(2, 4), readBack.data.missionLevel.get);
+    }
+  
+    const BindingFlags anyField = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+    /// <summary>Sets the field in each class of the object that declares one of that name.</summary>
+    static void set(object o, string name, object value) {
+      for (var t = o.GetType(); t != null; t = t.BaseType) t.GetField(name, anyField)?.SetValue(o, value);
+    }
+
+    static A part<A>(string name) where A : Component => new GameObject(name, typeof(RectTransform)).AddComponent<A>();
+
+    /// <summary>
+    /// The screens part as far as the end of a race's mission needs it: the race screen, the
+    /// mission popup, the coins and their counter, the missions and the first world.
+    /// </summary>
+    static ScreensInitPartDrasator screensPart(PlayerMissions missions, GameCoinsModel coins, PlayScreen play) {
+      var popup = part<MissionPopup>("Mission popup");
+      foreach (var text in new[] { "description", "reward" }) set(popup, text, part<Text>(text));
+      foreach (var panel in new[] { "missionPanel", "completePanel", "failedPanel", "rewardButton" }) set(popup, panel, new GameObject(panel));
+      set(popup, "rewardCoin", part<RectTransform>("Coin"));
+      var binding = new GameObject("Screens").AddComponent<ScreensBinding>();
+      binding.play = play;
+      binding.missionPopup = popup;
+      var data = ScriptableObject.CreateInstance<DataForGameTypeDrasator>();
+      data.playerMissions = missions;
+      var counter = part<GameCoinsView>("Coins");
+      set(counter, "icon", counter.transform);
+      var world = WorldTests.world(WorldTests.binding("Forest"), 1);
+      world.unlockTemporary();
+
+      var screensPart = (ScreensInitPartDrasator) RuntimeHelpers.GetUninitializedObject(typeof(ScreensInitPartDrasator));
+      set(screensPart, "screens", binding);
+      set(screensPart, "gameData", data);
+      set(screensPart, "gameCoins", coins);
+      set(screensPart, "gameCoinsView", counter);
+      set(screensPart, "wModels", ImmutableArray.Create(world));
+      set(screensPart, "currentMission", RxRef.a(F.none<MissionDataWithDesc>()));
+      return screensPart;
+    }
+
+    [Theory]
+    [InlineData(true, true, 100)]
+    [InlineData(true, false, 0)]
+    [InlineData(false, true, 0)]
+    public void theMissionRewardIsGivenOnlyWhenTheMissionIsDoneAndTheRaceWon(bool done, bool won, int reward) {
+      var missions = playerMissions(new[] { mission(MissionType.CollectCoins, 50) }, new[] { mission(MissionType.DontUsePowerup) });
+      var coins = new GameCoinsModel(RxRef.a(false));
+      var play = part<PlayScreen>("Play");
+      play.missionCompleted = done;
+      typeof(PlayScreen).GetProperty(nameof(PlayScreen.levelWon)).SetValue(play, won);
+      var drasatorPart = screensPart(missions, coins, play);
+      var current = missions.currentMission(new WorldLevelId(1, 1)).get;
+
+      typeof(ScreensInitPartDrasator).GetMethod("handleScreenEvent", BindingFlags.Instance | BindingFlags.NonPublic)
+        .Invoke(drasatorPart, new object[] { new ScreenEventMission(ScreenEventMission.PopupMode.Summary, current) });
+
+      Assert.Equal(reward, coins.savedCoins);
+      Assert.Equal(reward == 0 ? MissionType.CollectCoins : MissionType.DontUsePowerup,
+        missions.currentMission(new WorldLevelId(1, 1)).get.data.type);
     }
   }
 }

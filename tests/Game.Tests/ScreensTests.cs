@@ -96,7 +96,7 @@ namespace Game.Tests {
       sc.back();
       Assert.Same(worlds, sc.active.value);
       Assert.False(unanswered.value.isSome);
-      Assert.Empty(Object.FindObjectsOfType<DialogBinding>().Where(d => d.gameObject.activeInHierarchy && d.transform.parent != null));
+      Assert.DoesNotContain(Object.FindObjectsOfType<DialogBinding>(), d => d.gameObject.activeInHierarchy && d.transform.parent != null);
     }
   }
 }

@@ -14,14 +14,14 @@ namespace Game.Tests {
   public class WorldTests : EngineTest {
     public WorldTests() => OpenIAB.StandIn.reset();
 
-    static CarSprites car(string name) {
+    internal static CarSprites car(string name) {
       var car = new GameObject(name).AddComponent<CarSprites>();
       car.iapData.androidSku = name.ToLowerInvariant();
       car.types = new[] { WorldCarType.Car };
       return car;
     }
 
-    static WorldBinding binding(string prefix, params CarSprites[] cars) {
+    internal static WorldBinding binding(string prefix, params CarSprites[] cars) {
       var binding = new GameObject(prefix).AddComponent<WorldBinding>();
       binding.prefix = prefix;
       binding.iapData.androidSku = prefix.ToLowerInvariant();
@@ -30,7 +30,7 @@ namespace Game.Tests {
       return binding;
     }
 
-    static WorldModel world(WorldBinding binding, uint worldNr = 2, IPrefStoredPurchaseProvider iab = null) =>
+    internal static WorldModel world(WorldBinding binding, uint worldNr = 2, IPrefStoredPurchaseProvider iab = null) =>
       new WorldModel(
         iab ?? BillingTests.startBilling(), binding, ImmutableArray<CarsSkinModel>.Empty,
         AnalyticsTests.noOpAnalytics(), worldNr
