@@ -5,7 +5,6 @@ using com.beltelor.TLPLib.Concurrent;
 using TypeSafe;
 using UnityEngine;
 using UnityEngine.UI;
-using strange.extensions.signal.impl;
 using Spine.Unity;
 
 namespace Assets.Code {

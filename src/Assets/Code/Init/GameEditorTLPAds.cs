@@ -24,8 +24,8 @@ namespace Assets.Code.Init {
 
     public IRxVal<Option<AdNetwork>> bannerShowing => _bannerShowing;
 
-    public Future<Option<TlpOfferwall>> offerwall =>
-      Future.successful(F.none<TlpOfferwall>());
+    public Future<Option<LorvarelOfferwall>> offerwall =>
+      Future.successful(F.none<LorvarelOfferwall>());
     
     public GameEditorTLPAds(DialogFactory factory) {
       this.factory = factory;

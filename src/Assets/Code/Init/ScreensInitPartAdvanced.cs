@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Linq;
-using App;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
 using Assets.Code.Models;

@@ -1,6 +1,4 @@
 using Assets.Code.Models;
-using Screens;
-using Screens.Util;
 using UnityEngine.UI;
 using UnityEngine;
 using com.beltelor.TLPLib.Extensions;

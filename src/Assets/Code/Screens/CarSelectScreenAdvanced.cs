@@ -4,6 +4,7 @@ using Assets.Code.Models;
 using Assets.Code.UI;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Extensions;
+using GeneralBehaviours;
 using UnityEngine;
 using UnityEngine.UI;
 

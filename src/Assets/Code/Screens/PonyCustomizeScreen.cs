@@ -5,7 +5,6 @@ using Assets.Code.Lib;
 using Assets.Code.Pony;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Disposable;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;

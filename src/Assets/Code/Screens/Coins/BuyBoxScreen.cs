@@ -9,8 +9,6 @@ using DG.Tweening;
 using com.beltelor.TLPLib.Components;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.Factories;
-using Rackspace.Collections.Immutable;
-using Tonic;
 
 namespace Assets.Code.Screens.Coins
 {

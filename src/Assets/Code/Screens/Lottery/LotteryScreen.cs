@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Code.Configuration.CoinsSettings;
-using Assets.Code.Configuration.Interfaces;
+using static Assets.Code.Configuration.CoinsSettings;
 using Assets.Code.Currency;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
-using DefaultNamespace;
 using DG.Tweening;
 using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Dispose;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Components;
@@ -230,7 +227,7 @@ namespace Assets.Code.Screens.Lottery {
             }
             ASync.WithDelay(
               timeToPlayBoxOutAnimation,
-              () => eventStream.push(new ScreenEventBackClicked())
+              () => eventStream.push(ScreenEventBackClicked.once)
             );
           });
       });

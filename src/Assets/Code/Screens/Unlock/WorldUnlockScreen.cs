@@ -1,5 +1,6 @@
 using static Assets.Code.Endless.PlayerMissions;
 using com.beltelor.TLPLib.Components;
+using JetBrains.Annotations;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
