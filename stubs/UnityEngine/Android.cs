@@ -12,7 +12,6 @@ namespace UnityEngine {
     public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
     public void CallStatic(string methodName, params object[] args) { }
     public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;
-    public FieldType Get<FieldType>(string fieldName) => default;
     public FieldType GetStatic<FieldType>(string fieldName) => default;
     public IntPtr GetRawObject() => IntPtr.Zero;
     public IntPtr GetRawClass() => IntPtr.Zero;

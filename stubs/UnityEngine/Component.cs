@@ -43,7 +43,6 @@ namespace UnityEngine {
       }
     }
 
-    public bool isActiveAndEnabled => enabledFlag && go is not null && go.activeInHierarchy;
   }
 
   public class MonoBehaviour : Behaviour {
@@ -64,7 +63,6 @@ namespace UnityEngine {
 
     public void StopCoroutine(Coroutine routine) => Scheduler.stop(routine);
     public void StopCoroutine(IEnumerator routine) => Scheduler.stop(this, routine);
-    public void StopAllCoroutines() => Scheduler.stopAll(this);
   }
 
   public class ScriptableObject : Object {

@@ -77,7 +77,6 @@ namespace UnityEngine {
       pendingDestroy.Add((obj, Time.nowD + Math.Max(t, 0f)));
     }
 
-    public static void DestroyImmediate(Object obj) => destroyNow(obj);
 
     // Takes a root object (or that of a component) out of its scene, so that no scene change or unload
     // destroys it; as in Unity, an object under a parent is refused with a warning.

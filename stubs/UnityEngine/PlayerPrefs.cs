@@ -87,12 +87,6 @@ namespace UnityEngine {
       }
     }
 
-    public static void DeleteKey(string key) => change(s => {
-      s.ints.Remove(key);
-      s.floats.Remove(key);
-      s.strings.Remove(key);
-    });
-
     public static void DeleteAll() => change(s => {
       s.ints.Clear();
       s.floats.Clear();

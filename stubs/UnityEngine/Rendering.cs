@@ -115,7 +115,6 @@ namespace UnityEngine {
     public void SetInt(string name, int value) => set(Shader.PropertyToID(name), new Vector4(value, 0, 0, 0));
     public int GetInt(string name) => (int)get(Shader.PropertyToID(name)).x;
     public void SetVector(int nameID, Vector4 vector) => set(nameID, vector);
-    public Vector4 GetVector(int nameID) => get(nameID);
 
     void set(int id, Vector4 value) {
       properties.RemoveAll(p => p.id == id);

@@ -74,8 +74,6 @@ namespace UnityEngine {
       parentT = null;
     }
 
-    public int childCount => children.Count;
-    public Transform GetChild(int index) => children[index];
 
     // A child by name, or a descendant by a path of names ("Panel/Button"); inactive ones too.
     public Transform Find(string name) {
@@ -98,7 +96,6 @@ namespace UnityEngine {
     }
 
     public void SetAsFirstSibling() => SetSiblingIndex(0);
-    public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
     public Vector3 localPosition {
       get => getLocalPosition();

@@ -7,6 +7,7 @@ using UnityEngine;
 namespace Assets.Code.GameType {
     public class DataForGameTypeFKR : DataForGameType {
         public CurrencyModule currencyModule;
+        public IAP refillFuel;
 
         public override IEnumerable<UnvalidatedIAP> allIAPs() {
             var allIAPs = base.allIAPs();
@@ -19,7 +20,7 @@ namespace Assets.Code.GameType {
                     $"{nameof(DataForGameTypeAdvanced)}.buyCoin{i+1}", buyCoinIAP
                 ));
             }
-            return allIAPs;
+            return allIAPs.Concat(new UnvalidatedIAP($"{nameof(DataForGameTypeFKR)}.{nameof(refillFuel)}", refillFuel));
         }
     }
 }

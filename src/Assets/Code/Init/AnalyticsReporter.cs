@@ -1,14 +1,13 @@
+using Assets.Code.Utils;
 using com.beltelor.ObroVia.Analytics;
 
 namespace Assets.Code.Init {
   /// <summary>
   /// Reports analytics events for screens that are made in the scene and get no analytics handed
-  /// in. Set up by <see cref="InitializationController"/>.
+  /// in, through the analytics InitializationController gives the scene's components.
   /// </summary>
   public static class AnalyticsReporter {
-    public static LORVARELAnalytics analytics;
-
     public static void report(IBaseAnalyticsEvent data, bool skipWhitelist) =>
-      analytics.report(data, skipWhitelist);
+      AnalyticsOnTrigger.analytics.report(data, skipWhitelist);
   }
 }

@@ -193,7 +193,6 @@ namespace Assets.Code.Init {
       // This is only used in the AnalyticsOnTrigger class which is a Unity monobehaviour and therefore it's hard to
       // pass in the constructor
       AnalyticsOnTrigger.analytics = obrovia.analytics;
-      AnalyticsReporter.analytics = obrovia.analytics;
 
       return obrovia;
     }
