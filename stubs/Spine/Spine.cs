@@ -1,6 +1,7 @@
 // Stand-in for the Spine runtime (Spine, 3.x): skeletons and animation states that hold what is set.
-// There is no skeleton data to load: a SkeletonData starts empty, and slots and animations are made
-// on first use by name (FindSlot, SetAnimation), so any name is found. Nothing is posed or drawn.
+// There is no skeleton data to load: a SkeletonData starts empty, and slots, attachments and
+// animations are made on first use by name (FindSlot, SetAttachment, SetAnimation), so any name is
+// found; the setup pose has white slots without attachments. Nothing is posed or drawn.
 // SetAnimation makes the track's entry current; the entry's Complete fires once, at the start of the
 // next frame of the engine's loop, if it is still current then (a looping one too, as after its first
 // loop). Fields that are internal in real Spine and that the game reads (Skeleton.data,
@@ -49,6 +50,10 @@ namespace Spine {
     public float G { get; set; } = 1;
     public float B { get; set; } = 1;
     public float A { get; set; } = 1;
+    public float R2 { get; set; }
+    public float G2 { get; set; }
+    public float B2 { get; set; }
+    public Attachment Attachment { get; set; }
   }
 
   public class Skeleton {
@@ -69,6 +74,17 @@ namespace Spine {
     }
 
     public void SetSkin(Skin newSkin) => Skin = newSkin;
+
+    public void SetSlotsToSetupPose() {
+      foreach (var slot in slots.Values) {
+        slot.R = slot.G = slot.B = slot.A = 1;
+        slot.R2 = slot.G2 = slot.B2 = 0;
+        slot.Attachment = null;
+      }
+    }
+
+    public void SetAttachment(string slotName, string attachmentName) =>
+      FindSlot(slotName).Attachment = new RegionAttachment(attachmentName);
   }
 
   public abstract class Attachment {

@@ -21,6 +21,14 @@ namespace Assets.Code {
       public AchievementType type;
       public int value;
 
+      /// <summary>The goal as the player reads it, e.g. "3 Backflips" or "Finish in 1:15".</summary>
+      public string description() => type switch {
+        AchievementType.BACKFLIPS => $"{value} Backflips",
+        AchievementType.FRONTFLIPS => $"{value} Frontflips",
+        AchievementType.STAR => "Find the star",
+        _ => $"Finish in {LevelFinishedScreenAdvanced.timeFormat(value, false)}"
+      };
+
       public override string ToString() => $"{type} {value}";
     }
 

@@ -1,5 +1,5 @@
 // Replacement of the maker's utility library (com.beltelor.TLPLib): Durations from numbers,
-// rounding, numbers from bytes.
+// rounding, random numbers in a range, numbers from bytes.
 using System;
 using com.beltelor.TLPLib.Data;
 
@@ -10,6 +10,7 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Duration second(this int seconds) => Duration.fromSeconds(seconds);
     public static Duration toDuration(this TimeSpan span) => new Duration((int) span.TotalMilliseconds);
     public static int roundToInt(this float value) => UnityEngine.Mathf.RoundToInt(value);
+    public static float nextFloat(this Random random, float from, float to) => from + (float) random.NextDouble() * (to - from);
 
     /// <summary>The two bytes from startIndex as a ushort, in BitConverter's order.</summary>
     public static Functional.Try<ushort> toUShort(this byte[] bytes, int startIndex = 0) =>

@@ -61,6 +61,8 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static Color withAlpha(this Color color, float alpha) => new Color(color.r, color.g, color.b, alpha);
 
+    public static void applyAlpha(this Graphic graphic, float alpha) => graphic.color = graphic.color.withAlpha(alpha);
+
     public static void setLayerRecursively(this GameObject go, int layer) {
       go.layer = layer;
       foreach (Transform child in go.transform) child.gameObject.setLayerRecursively(layer);

@@ -98,6 +98,13 @@ namespace com.beltelor.TLPLib.Extensions {
       return sub;
     }
 
+    /// <summary>Delivers each event with its subscription, so the handler can end it.</summary>
+    public static ISubscription subscribe<A>(this Reactive.IObservable<A> observable, Act<A, ISubscription> onEvent) {
+      ISubscription sub = null;
+      sub = observable.subscribe(a => onEvent(a, sub));
+      return sub;
+    }
+
     /// <summary>Delivers the next event only.</summary>
     public static ISubscription subscribeForOneEvent<A>(this Reactive.IObservable<A> observable, Act<A> onEvent) {
       ISubscription sub = null;

@@ -49,7 +49,7 @@ namespace Assets.Code.Init {
         r.register($"{nameof(_bannerShowing)}?", () => _bannerShowing);
         r.register(
           $"{nameof(_bannerShowing)}={true}",
-          () => _bannerShowing.value = F.some(AdNetwork.Fake)
+          () => _bannerShowing.value = F.some(AdNetwork.TestNetwork)
         );
         r.register(
           $"{nameof(_bannerShowing)}={false}",
@@ -63,8 +63,8 @@ namespace Assets.Code.Init {
       // opened.
       if (!hasInterstitial) return Future.successful(F.none<AdNetwork>());
       var shown = factory.createQuestion("Interstitial shown?", "Yes", "No");
-      // Answering "Yes" yields AdNetwork.Fake, and "No" yields none.
-      return shown.map(wasShown => wasShown.opt(AdNetwork.Fake));
+      // Answering "Yes" yields AdNetwork.TestNetwork, and "No" yields none.
+      return shown.map(wasShown => wasShown.opt(AdNetwork.TestNetwork));
     }
 
     /// <summary>

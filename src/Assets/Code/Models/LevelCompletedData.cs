@@ -1,4 +1,5 @@
 using Assets.Code.Endless;
+using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Models {
@@ -17,6 +18,9 @@ namespace Assets.Code.Models {
     public readonly float distance;
     public readonly Option<FinishPlace> finishPlaceOpt;
     public readonly EndlessLevel.GameMode gameMode;
+    static readonly PrefVal<int> racesWon = PrefVal.player.integer("races-won", 0);
+    /// <summary>Races won since installation, this one included: a car prize is sure at some counts.</summary>
+    public readonly Ref<uint> finishedTimes;
 
     public LevelCompletedData(
       bool won, int coins, int achievementStars, int clickedGoTimes, float time, float averageFPS,
@@ -33,6 +37,8 @@ namespace Assets.Code.Models {
       this.distance = distance;
       this.finishPlaceOpt = finishPlaceOpt;
       this.gameMode = gameMode;
+      if (won) racesWon.value++;
+      finishedTimes = Ref.a((uint) racesWon.value);
     }
 
     /// <summary>Whether the race met the goal: time beaten, star found, or flips done.</summary>

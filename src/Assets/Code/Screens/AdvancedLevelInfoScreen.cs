@@ -19,8 +19,8 @@ namespace Assets.Code.Screens {
     /// visible, matching its current value.
     /// </summary>
     protected override void init() {
-      uiClick(controlsTilt).subscribe(_ => changeControls(_));
-      uiClick(controlsButtons).subscribe(_ => changeControls(_));
+      controlsTilt.uiClick().subscribe(_ => changeControls(_));
+      controlsButtons.uiClick().subscribe(_ => changeControls(_));
       Settings.accelerometerControls.subscribe(accel => {
         controlsTilt.gameObject.SetActive(accel);
         controlsButtons.gameObject.SetActive(!accel);

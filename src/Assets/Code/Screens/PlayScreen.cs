@@ -451,6 +451,7 @@ namespace Assets.Code.Screens {
 
       foreach (var tp in F.opt(playUI as TankPlayUI)) tp.init(car);
       foreach (var fp in F.opt(playUI as FirefighterPlayUI)) fp.init(car);
+      foreach (var ui in F.opt(playUI as AdvancedPlayUI)) ui.init(this, (AdvancedCar) car, world.getAchievements(levelId));
 
       car.init(true);
       foreach (var aCar in F.opt(car as AdvancedCar)) aCar.initAdvanced(_state);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Code.Lib;
 using Assets.Code.Pony;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Components;
@@ -69,7 +68,7 @@ namespace Assets.Code.Screens
         public Image colorButtonPrefab;
         public RectTransform colorBar;
         public UIClickForwarder buyAll;
-        public IObservable<Unit> onLockedItemClick;
+        public com.beltelor.TLPLib.Reactive.IObservable<Unit> onLockedItemClick;
 
         const int ITEMS_PER_PANEL = 6;
 

@@ -15,6 +15,9 @@ namespace com.beltelor.TLPLib.Components.DebugConsole {
     public event Act<DConsole> onShow;
 #pragma warning restore CS0067
 
+    /// <summary>Both values of a bool, for commands that set one.</summary>
+    public static readonly bool[] bools = { true, false };
+
     public readonly Dictionary<string, Action> commands = new Dictionary<string, Action>();
 
     public DConsoleRegistrar registrarFor(string prefix) => new DConsoleRegistrar(this, prefix);

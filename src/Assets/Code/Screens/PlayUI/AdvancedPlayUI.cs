@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using DG.Tweening;
 using TypeSafe;
