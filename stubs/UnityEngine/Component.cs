@@ -66,8 +66,10 @@ namespace UnityEngine {
   }
 
   public class ScriptableObject : Object {
-    public static T CreateInstance<T>() where T : ScriptableObject {
-      var so = (T)Activator.CreateInstance(typeof(T), true);
+    public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+    public static ScriptableObject CreateInstance(Type type) {
+      var so = (ScriptableObject)Activator.CreateInstance(type, true);
       Serial.fillDefaults(so);
       Messages.send(so, "Awake");
       Messages.send(so, "OnEnable");

@@ -5,7 +5,10 @@
 // adds it. UnloadScene destroys that scene's root objects at once. New objects belong to the active
 // scene; DontDestroyOnLoad takes a root object out of all scenes. Build indexes: a name gets the next
 // free index when first loaded; LoadScene of an unknown index makes a scene named by that number.
-// Before any load there is one empty scene, named "", not in the build (index -1).
+// Before any load there is one empty scene, named "", not in the build (index -1). The start program
+// gives the build's scenes in order with the stand-in-only addToBuild, each with the code that makes
+// its objects when it loads (the scene files are engine assets that this source does not have).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement {
@@ -44,6 +47,8 @@ namespace UnityEngine.SceneManagement {
 
     // Scene names by build index (null where no name is known yet).
     static readonly List<string> build = new List<string>();
+    // What makes each scene's objects, by scene name.
+    static readonly Dictionary<string, Action> contents = new Dictionary<string, Action>();
     // Loaded scenes in the order they were loaded.
     static readonly List<SceneData> loaded = new List<SceneData>();
     static SceneData active;
@@ -58,6 +63,13 @@ namespace UnityEngine.SceneManagement {
         }
         return active;
       }
+    }
+
+    // Stand-in only: the next scene of the build, and what makes its objects when it is loaded (the
+    // objects it makes belong to that scene).
+    public static void addToBuild(string sceneName, Action content) {
+      indexOf(sceneName);
+      contents[sceneName] = content;
     }
 
     public static Scene GetActiveScene() => new Scene(activeData);
@@ -114,6 +126,14 @@ namespace UnityEngine.SceneManagement {
         active = activeData;
       }
       loaded.Add(scene);
+      if (!contents.TryGetValue(scene.name, out var content) || content == null) return;
+      var was = active;
+      active = scene;
+      try {
+        content();
+      } finally {
+        if (mode == LoadSceneMode.Additive) active = was;
+      }
     }
 
     // As in Unity, the last loaded scene cannot be unloaded.
@@ -135,6 +155,7 @@ namespace UnityEngine.SceneManagement {
 
     internal static void reset() {
       build.Clear();
+      contents.Clear();
       loaded.Clear();
       active = null;
     }

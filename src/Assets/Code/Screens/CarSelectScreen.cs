@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace Assets.Code.Screens {
   /// <summary>
   /// The car select screen of this version: a button for each car of the world, the unlocked ones
-  /// first, and the boost upgrade bought with coins.
+  /// first, a locked car bought with coins at its price, and the boost upgrade bought with coins.
   /// </summary>
   public class CarSelectScreen : CarSelectScreenBase {
     [SerializeField] CarButton carButton;
@@ -23,15 +23,32 @@ namespace Assets.Code.Screens {
     /// <summary>Whether the boost was upgraded since the start of the last race read it.</summary>
     public bool boostUpgraded;
 
+    GameCoinsModel gameCoinsModel;
+
     protected override void init() {
       foreach (var car in world.getSortedCarsSkinModels()) {
         var button = Instantiate(carButton);
         button.transform.SetParent(carGrid, false);
         button.setCar(car.prefab);
-        button.gameObject.uiClick().subscribe(_ => _carClick.push(car));
+        button.gameObject.uiClick().subscribe(_ => {
+          _carClick.push(car);
+          if (!car.isUnlocked.value) buy(car);
+        });
       }
       carButton.gameObject.SetActive(false);
     }
+
+    /// <summary>A locked car is offered at its price; it is bought when the player agrees and has the coins.</summary>
+    void buy(CarsSkinModel car) =>
+      aad.createQuestion($"Buy {car.iapData.defaultLanguageListing.title} for {car.price} coins?").onComplete(yes => {
+        if (!yes) return;
+        if (gameCoinsModel.coins < car.price) {
+          aad.createShortInfo("You need more coins for this car.");
+          return;
+        }
+        gameCoinsModel.coins -= car.price;
+        car.unlockPermanently();
+      });
 
     /// <summary>
     /// The upgrade button buys the next level of the speed boost; the message that asks for it
@@ -41,6 +58,7 @@ namespace Assets.Code.Screens {
       Dictionary<DrasatorPlayUI.BoostType, DrasatorBoostModel> boostModels, DialogFactory dialogFactory,
       GameCoinsModel gameCoinsModel, IRxVal<bool> forceUpgrade
     ) {
+      this.gameCoinsModel = gameCoinsModel;
       var boost = boostModels[DrasatorPlayUI.BoostType.BOOST];
       boost.level.subscribeWhileAlive(this, _ => upgradePrice.text = boost.priceForNextUpgrade().ToString());
       forceUpgrade.subscribeWhileAlive(this, upgradeMessage.SetActive);

@@ -1,17 +1,22 @@
 using Assets.Code.Init;
 using com.beltelor.ObroVia;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using Assets.Code.Screens.Bindings;
 using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens {
   /// <summary>
-  /// Settings screen with close, a redeem-code row and a restore-purchases button.
+  /// Settings screen with close, the music and sounds toggles, a redeem-code row and a
+  /// restore-purchases button.
   /// </summary>
   public class SettingsScreen : Screen {
     public UIClickForwarder restorePurchases, redeemCode, close;
+    public ToggleBinding music, sounds;
     [SerializeField] GameObject redeemCodeLine;
     public InputField redeemField;
 
@@ -32,11 +37,19 @@ namespace Assets.Code.Screens {
         });
       }
       close.onClick.subscribe(_ => eventStream.push(Events.ScreenEventBackClicked.once));
+      bind(music, Settings.musicEnabled);
+      bind(sounds, Settings.soundsEnabled);
       redeemField.text = "";
       // Redeem row shows only off Android and only when batch operations are available.
       redeemCodeLine.gameObject.SetActive(
         AppUtils.targetPlatform != AppTargetPlatform.ANDROID && batch.isDefined
       );
+    }
+
+    /// <summary>A toggle turns its setting over, and shows whether it is on.</summary>
+    void bind(ToggleBinding toggle, IRxRef<bool> setting) {
+      toggle.uiClick.subscribe(_ => setting.value = !setting.value);
+      setting.subscribeWhileAlive(toggle, toggle.setEnabled);
     }
   }
 }

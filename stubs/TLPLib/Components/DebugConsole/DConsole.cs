@@ -1,6 +1,6 @@
 // Replacement of the maker's utility library (com.beltelor.TLPLib): the in-game debug console.
-// There is no console UI: the handlers that register its commands are kept, and the commands they
-// register when it shows are kept by name.
+// There is no console UI: the handlers that register its commands are kept; show raises them and
+// keeps the commands they register by name, and run runs one.
 using System;
 using System.Collections.Generic;
 using com.beltelor.TLPLib.Functional;
@@ -11,14 +11,25 @@ namespace com.beltelor.TLPLib.Components.DebugConsole {
     DConsole() {}
 
     /// <summary>Runs each time the console shows, to register its commands; no UI shows it here.</summary>
-#pragma warning disable CS0067
     public event Act<DConsole> onShow;
-#pragma warning restore CS0067
 
     /// <summary>Both values of a bool, for commands that set one.</summary>
     public static readonly bool[] bools = { true, false };
 
     public readonly Dictionary<string, Action> commands = new Dictionary<string, Action>();
+
+    /// <summary>Opens the console: its commands are registered anew.</summary>
+    public void show() {
+      commands.Clear();
+      onShow?.Invoke(this);
+    }
+
+    /// <summary>Runs the command of that name; false when there is none.</summary>
+    public bool run(string name) {
+      if (!commands.TryGetValue(name, out var command)) return false;
+      command();
+      return true;
+    }
 
     public DConsoleRegistrar registrarFor(string prefix) => new DConsoleRegistrar(this, prefix);
   }

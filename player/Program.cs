@@ -1,0 +1,117 @@
+// The start of the game: the Unity player's part on the engine stand-in. It gives the engine the
+// build's scenes, loads the first one (whose Loader starts the game) and runs the frame loop, turning
+// typed lines into the device's input. `dotnet run --project player`, then one command a line:
+//   tap NAME       a click on the active UI object named NAME (or whose path ends in NAME)
+//   back           the device's back key, for one frame
+//   wait SECONDS   the frame loop runs that long
+//   screen         what the screen shows: the active screen, then the active objects and their texts
+//   console        the debug console opens: its commands are listed
+//   console NAME   runs one of them
+//   quit
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+using Screen = Assets.Code.Screens.Screen;
+
+namespace Player {
+  public static class Program {
+    // The frame loop runs 60 frames a second; after each command it runs half a second.
+    const float settle = 0.5f;
+
+    public static void Main() {
+      start();
+      string line;
+      while (!Frames.quitRequested && (line = Console.ReadLine()) != null) {
+        var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) continue;
+        var arg = words.Length > 1 ? words[1].Trim() : "";
+        if (words[0] == "quit") break;
+        if (!command(words[0], arg)) Console.WriteLine($"? {line.Trim()}");
+        wait(settle);
+      }
+    }
+
+    /// <summary>The build's scenes, then the first of them, as the player does when it opens.</summary>
+    public static void start() {
+      Scenes.addToBuild();
+      SceneManager.LoadScene(SRScenes.Loader.name);
+      wait(settle);
+    }
+
+    public static void wait(float seconds) => Frames.run(Mathf.RoundToInt(seconds * 60));
+
+    static bool command(string name, string arg) {
+      switch (name) {
+        case "tap": return tap(arg);
+        case "back":
+          Input.setKey(KeyCode.Escape, true);
+          Frames.run();
+          Input.setKey(KeyCode.Escape, false);
+          return true;
+        case "wait":
+          if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var s)) return false;
+          wait(s);
+          return true;
+        case "screen":
+          Console.Write(screen());
+          return true;
+        case "console":
+          if (arg == "") {
+            DConsole.instance.show();
+            foreach (var c in DConsole.instance.commands.Keys) Console.WriteLine($"console: {c}");
+            return true;
+          }
+          return DConsole.instance.run(arg);
+        default: return false;
+      }
+    }
+
+    static string path(Transform t) => t.parent ? path(t.parent) + "/" + t.name : t.name;
+
+    static string shown(Transform t) =>
+      t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text ?? t.GetComponent<Slider>()?.value.ToString("0.00");
+
+    /// <summary>
+    /// The engine's event system: the click goes to the handlers of the object named NAME (or whose
+    /// path ends in NAME, or that shows NAME), or of its nearest parent that has one; the last one
+    /// drawn, over the others, takes it.
+    /// </summary>
+    static bool tap(string name) {
+      var target = Object.FindObjectsOfType<Transform>()
+        .Where(t => t.name == name || path(t).EndsWith("/" + name) || shown(t) == name)
+        .Select(t => t.GetComponentInParent<IPointerClickHandler>())
+        .LastOrDefault(h => h != null);
+      if (target == null) return false;
+      var data = new PointerEventData();
+      var go = ((Component)target).gameObject;
+      Console.WriteLine($"tap: {path(go.transform)}");
+      foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+      foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+      foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+      return true;
+    }
+
+    /// <summary>The active screens, then the active objects of the scenes, each with the text it shows.</summary>
+    public static string screen() {
+      var text = new StringBuilder();
+      foreach (var s in Object.FindObjectsOfType<Screen>()) text.AppendLine($"screen: {s.name} ({s.GetType().Name})");
+      foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => !t.parent && t.localScale != Vector3.zero)) tree(root, 1, text);
+      return text.ToString();
+    }
+
+    static void tree(Transform t, int depth, StringBuilder text) {
+      var s = shown(t);
+      text.AppendLine($"{new string(' ', 2 * depth)}{t.name}{(string.IsNullOrEmpty(s) ? "" : ": " + s)}");
+      // What is scaled to nothing is not seen.
+      foreach (Transform child in t)
+        if (child.gameObject.activeSelf && child.localScale != Vector3.zero) tree(child, depth + 1, text);
+    }
+  }
+}
