@@ -1,7 +1,9 @@
 // The start of the game: the Unity player's part on the engine stand-in. It gives the engine the
 // build's scenes, loads the first one (whose Loader starts the game) and runs the frame loop, turning
 // typed lines into the device's input. `dotnet run --project player`, then one command a line:
-//   tap NAME       a click on the active UI object named NAME (or whose path ends in NAME)
+//   tap NAME       a click on the active UI object named NAME (or whose path ends in NAME, or that
+//                  shows NAME)
+//   type TEXT      the keyboard: TEXT goes into the input field shown last
 //   back           the device's back key, for one frame
 //   wait SECONDS   the frame loop runs that long
 //   screen         what the screen shows: the active screen, then the active objects and their texts
@@ -28,14 +30,16 @@ namespace Player {
     public static void Main() {
       start();
       string line;
-      while (!Frames.quitRequested && (line = Console.ReadLine()) != null) {
-        var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0) continue;
-        var arg = words.Length > 1 ? words[1].Trim() : "";
-        if (words[0] == "quit") break;
-        if (!command(words[0], arg)) Console.WriteLine($"? {line.Trim()}");
-        wait(settle);
-      }
+      while (!Frames.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        if (line.Trim() != "" && !run(line)) Console.WriteLine($"? {line.Trim()}");
+    }
+
+    /// <summary>One typed command, then the frame loop runs a moment; false when it is unknown or names nothing.</summary>
+    public static bool run(string line) {
+      var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+      var done = command(words[0], words.Length > 1 ? words[1].Trim() : "");
+      wait(settle);
+      return done;
     }
 
     /// <summary>The build's scenes, then the first of them, as the player does when it opens.</summary>
@@ -50,6 +54,11 @@ namespace Player {
     static bool command(string name, string arg) {
       switch (name) {
         case "tap": return tap(arg);
+        case "type":
+          var field = Object.FindObjectsOfType<InputField>().LastOrDefault();
+          if (field == null) return false;
+          field.text = arg;
+          return true;
         case "back":
           Input.setKey(KeyCode.Escape, true);
           Frames.run();
@@ -75,8 +84,12 @@ namespace Player {
 
     static string path(Transform t) => t.parent ? path(t.parent) + "/" + t.name : t.name;
 
-    static string shown(Transform t) =>
-      t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text ?? t.GetComponent<Slider>()?.value.ToString("0.00");
+    /// <summary>What the object shows: its text, a slider's value, or how full a part-filled image is.</summary>
+    static string shown(Transform t) {
+      var fill = t.GetComponent<Image>()?.fillAmount ?? 1;
+      return t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text ??
+        t.GetComponent<Slider>()?.value.ToString("0.00") ?? (fill < 1 ? $"filled {fill:0.00}" : null);
+    }
 
     /// <summary>
     /// The engine's event system: the click goes to the handlers of the object named NAME (or whose
