@@ -4,6 +4,8 @@
 //   tap NAME       a click on the active UI object named NAME (or whose path ends in NAME, or that
 //                  shows NAME)
 //   type TEXT      the keyboard: TEXT goes into the input field shown last
+//   hold NAME SECONDS  a finger held on the UI object named NAME while the frame loop runs that long
+//   touch NAME     the car meets the collider or trigger of the object named NAME
 //   back           the device's back key, for one frame
 //   wait SECONDS   the frame loop runs that long
 //   screen         what the screen shows: the active screen, then the active objects and their texts
@@ -14,6 +16,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Assets.Code;
 using com.beltelor.TLPLib.Components.DebugConsole;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -59,6 +62,11 @@ namespace Player {
           if (field == null) return false;
           field.text = arg;
           return true;
+        case "hold":
+          var space = arg.LastIndexOf(' ');
+          if (space < 0 || !float.TryParse(arg.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var held)) return false;
+          return hold(arg.Substring(0, space), held);
+        case "touch": return touch(arg);
         case "back":
           Input.setKey(KeyCode.Escape, true);
           Frames.run();
@@ -97,17 +105,52 @@ namespace Player {
     /// drawn, over the others, takes it.
     /// </summary>
     static bool tap(string name) {
-      var target = Object.FindObjectsOfType<Transform>()
-        .Where(t => t.name == name || path(t).EndsWith("/" + name) || shown(t) == name)
-        .Select(t => t.GetComponentInParent<IPointerClickHandler>())
-        .LastOrDefault(h => h != null);
-      if (target == null) return false;
+      var go = pointed<IPointerClickHandler>(name);
+      if (go == null) return false;
       var data = new PointerEventData();
-      var go = ((Component)target).gameObject;
-      Console.WriteLine($"tap: {path(go.transform)}");
       foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
       foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
       foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+      return true;
+    }
+
+    /// <summary>A finger held down on the object (as tap finds it) while the frame loop runs, then lifted.</summary>
+    static bool hold(string name, float seconds) {
+      var go = pointed<IPointerDownHandler>(name);
+      if (go == null) return false;
+      var data = new PointerEventData();
+      foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+      wait(seconds);
+      if (go) foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+      return true;
+    }
+
+    static GameObject pointed<Handler>(string name) {
+      var handler = Object.FindObjectsOfType<Transform>()
+        .Where(t => t.name == name || path(t).EndsWith("/" + name) || shown(t) == name)
+        .Select(t => t.GetComponentInParent<Handler>())
+        .LastOrDefault(h => h != null);
+      var go = (handler as Component)?.gameObject;
+      if (go) Console.WriteLine($"pointed at: {path(go.transform)}");
+      return go;
+    }
+
+    /// <summary>
+    /// The engine's 2D physics: the car's body meets the collider of the object named NAME, and the
+    /// scripts of both get the message, a trigger's or a collision's.
+    /// </summary>
+    static bool touch(string name) {
+      var car = Object.FindObjectOfType<BaseCar>()?.body.GetComponent<Collider2D>();
+      var other = Object.FindObjectsOfType<Collider2D>().LastOrDefault(c => c.name == name || path(c.transform).EndsWith("/" + name));
+      if (!car || !other) return false;
+      if (other.isTrigger) {
+        other.gameObject.SendMessage("OnTriggerEnter2D", car);
+        car.gameObject.SendMessage("OnTriggerEnter2D", other);
+      } else {
+        var velocity = car.attachedRigidbody.velocity;
+        other.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(car, velocity));
+        car.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(other, -velocity));
+      }
       return true;
     }
 
@@ -115,6 +158,7 @@ namespace Player {
     public static string screen() {
       var text = new StringBuilder();
       foreach (var s in Object.FindObjectsOfType<Screen>()) text.AppendLine($"screen: {s.name} ({s.GetType().Name})");
+      foreach (var car in Object.FindObjectsOfType<BaseCar>()) text.AppendLine($"car: speed {car.body.velocity.magnitude:0.0}");
       foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => !t.parent && t.localScale != Vector3.zero)) tree(root, 1, text);
       return text.ToString();
     }

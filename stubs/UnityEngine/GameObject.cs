@@ -45,6 +45,12 @@ namespace UnityEngine {
 
     public bool CompareTag(string tag) => this.tag == tag;
 
+    // The message to each behaviour of this object that has a method of that name taking the value.
+    public void SendMessage(string methodName, object value) {
+      foreach (var c in components.ToArray())
+        if (c is MonoBehaviour mb && !mb.destroyed) Messages.send(mb, methodName, value);
+    }
+
     internal void attach(Component c) {
       c.go = this;
       components.Add(c);

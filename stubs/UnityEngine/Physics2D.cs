@@ -65,6 +65,7 @@ namespace UnityEngine {
 
   public class Collider2D : Behaviour {
     public PhysicsMaterial2D sharedMaterial { get; set; }
+    public bool isTrigger { get; set; }
 
     // The body on this object or the nearest one above it.
     public Rigidbody2D attachedRigidbody {

@@ -11,22 +11,24 @@ namespace UnityEngine {
   internal static class Messages {
     static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 
-    // The parameterless instance method of that name, looked up from the class towards its bases.
-    internal static MethodInfo find(Type type, string name) {
-      if (cache.TryGetValue((type, name), out var found)) return found;
+    // The instance method of that name, parameterless or taking the argument's type, looked up from
+    // the class towards its bases.
+    internal static MethodInfo find(Type type, string name, Type argument = null) {
+      if (cache.TryGetValue((type, name + argument), out var found)) return found;
       const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+      var parameters = argument == null ? Type.EmptyTypes : new[] { argument };
       for (var t = type; t != null && found == null; t = t.BaseType)
-        found = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
-      cache[(type, name)] = found;
+        found = t.GetMethod(name, flags, null, parameters, null);
+      cache[(type, name + argument)] = found;
       return found;
     }
 
     // Calls the message if the class has it; an exception is logged, as Unity does, and the caller goes on.
-    internal static void send(object target, string name) {
-      var m = find(target.GetType(), name);
+    internal static void send(object target, string name, object argument = null) {
+      var m = find(target.GetType(), name, argument?.GetType());
       if (m == null) return;
       try {
-        m.Invoke(target, null);
+        m.Invoke(target, argument == null ? null : new[] { argument });
       } catch (TargetInvocationException e) {
         Debug.LogError(e.InnerException);
       }

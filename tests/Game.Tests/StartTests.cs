@@ -20,6 +20,18 @@ namespace Game.Tests {
 
     static void tap(string name) => Assert.True(Program.run("tap " + name), name);
 
+    static string shown(string name) => Object.FindObjectsOfType<Text>().Single(t => t.name == name).text;
+
+    /// <summary>The first level of the first world, driven with the gas held.</summary>
+    static void race() {
+      start();
+      tap("start");
+      tap("Drasator World 1");
+      tap("1");
+      tap("Red car");
+      Assert.True(Program.run("hold goButton 1"));
+    }
+
     [Fact]
     public void theLoaderRunsItsStagesAndTheStartScreenShows() {
       start();
@@ -40,8 +52,34 @@ namespace Game.Tests {
       tap("Blue car");
       tap("Yes");
       Program.wait(2);
-      Assert.Equal("7", Object.FindObjectsOfType<Text>().Single(t => t.name == "currencyText").text);
+      Assert.Equal("7", shown("currencyText"));
       Assert.DoesNotContain(Object.FindObjectsOfType<Text>(), t => t.text == "You need more coins for this car.");
+    }
+
+    [Fact]
+    public void aLevelIsFinishedAtTheFinishAndItsCompletionKept() {
+      race();
+      Assert.True(Program.run("touch Finish"));
+      Program.wait(1);
+      Assert.IsType<LevelFinishedScreenForwarder>(active);
+      Assert.Equal("level 1 finished", shown("levelFinishText"));
+      Assert.Equal(1, PrefVal.player.integer("completed|Drasator World 1", 0).value);
+    }
+
+    [Fact]
+    public void aLostCarIsRevivedForCoinsAndOtherwiseTheRaceEndsLost() {
+      PrefVal.player.integer("game-coins", 0).value = 100;
+      race();
+      Assert.True(Program.run("touch Die"));
+      Assert.IsType<ReviveScreen>(active);
+      tap("reviveButton");
+      Assert.IsType<PlayScreen>(active);
+      Assert.Equal(52, PrefVal.player.integer("game-coins", 0).value);
+
+      Assert.True(Program.run("touch Die"));
+      tap("cancelButton");
+      Assert.IsType<LevelFinishedScreenForwarder>(active);
+      Assert.Equal("level failed", shown("levelFailedText"));
     }
   }
 }

@@ -80,6 +80,8 @@ namespace Assets.Code.Init {
       this.gameData = gameData;
       this.isLevelTestMode = isLevelTestMode;
       this.refillEnergyModel = refillEnergyModel;
+      // The base part set up the screens before the fuel model was here to hand to them.
+      foreach (var screen in screens.allScreens) screenAction(screen);
       this.gameEnergyView = gameEnergyView;
       this.dailyRewards = dailyRewards;
       this.dailyRewardsModel = dailyRewardsModel;

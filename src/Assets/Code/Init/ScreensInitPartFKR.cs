@@ -104,7 +104,8 @@ namespace Assets.Code.Init {
         return true;
       }
       if (evt is ScreenEventCancelRevive) {
-        sc.back();
+        // Not through back, which the revive screen answers with this event again.
+        sc.backTo(screens.play);
         screens.play.levelEnded(false);
         return true;
       }
@@ -113,7 +114,7 @@ namespace Assets.Code.Init {
 
     /// <summary>Back to the race, which goes on from where the car was lost.</summary>
     void revive() {
-      sc.back();
+      sc.backTo(screens.play);
       screens.play.continueGame();
     }
   }
