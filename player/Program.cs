@@ -8,7 +8,8 @@
 //   touch NAME     the car meets the collider or trigger of the object named NAME
 //   back           the device's back key, for one frame
 //   wait SECONDS   the frame loop runs that long
-//   screen         what the screen shows: the active screen, then the active objects and their texts
+//   screen         what the screen shows: the active screens, the car's speed, then the active
+//                  objects and their texts
 //   console        the debug console opens: its commands are listed
 //   console NAME   runs one of them
 //   quit

@@ -65,25 +65,25 @@ namespace Player {
 
     static void mainScene() => scene(main, root => {
       hideShown(Blank.make<Main>("Main", root, m => {
-      m.gameData = gameData();
-      m.screens = Blank.make<ScreensBinding>("screens", root, s => {
-        s.jaltavanPromoAnimation = Blank.prefab<JaltavanPromoAnimationHelper>("jaltavanPromoAnimation");
-        s.worldSelect = Blank.make<WorldSelectScreen>("worldSelect", s.transform, w => {
-          var grid = Blank.make<Transform>("grid", w.transform);
-          Blank.set(w, "grid", grid.gameObject);
-          // The world's name is on its button.
-          Blank.set(w, "button", Blank.make<WorldButton>("world", grid, b => {
-            var click = Blank.make<UIClickForwarder>("worldClick", b.transform);
-            Blank.set(b, "worldClick", click);
-            Blank.set(b, "label", Blank.make<Text>("label", click.transform));
-          }));
-          var popup = Blank.make<BuyWorldPopUpBinding>("buyWorldPopUp", w.transform);
-          popup.gameObject.SetActive(false);
-          Blank.set(w, "buyWorldPopUp", popup);
+        m.gameData = gameData();
+        m.screens = Blank.make<ScreensBinding>("screens", root, s => {
+          s.jaltavanPromoAnimation = Blank.prefab<JaltavanPromoAnimationHelper>("jaltavanPromoAnimation");
+          s.worldSelect = Blank.make<WorldSelectScreen>("worldSelect", s.transform, w => {
+            var grid = Blank.make<Transform>("grid", w.transform);
+            Blank.set(w, "grid", grid.gameObject);
+            // The world's name is on its button.
+            Blank.set(w, "button", Blank.make<WorldButton>("world", grid, b => {
+              var click = Blank.make<UIClickForwarder>("worldClick", b.transform);
+              Blank.set(b, "worldClick", click);
+              Blank.set(b, "label", Blank.make<Text>("label", click.transform));
+            }));
+            var popup = Blank.make<BuyWorldPopUpBinding>("buyWorldPopUp", w.transform);
+            popup.gameObject.SetActive(false);
+            Blank.set(w, "buyWorldPopUp", popup);
+          });
         });
-      });
-      m.audioBinding = Blank.prefab<AudioBinding>("audioBinding");
-      m.splashGo = Blank.prefab<Transform>("splash").gameObject;
+        m.audioBinding = Blank.prefab<AudioBinding>("audioBinding");
+        m.splashGo = Blank.prefab<Transform>("splash").gameObject;
         m.smokeGo = Blank.prefab<Transform>("smoke").gameObject;
       }));
       // The main scene's objects stay while the levels' scenes come and go, and so do the prefabs,
@@ -228,7 +228,6 @@ namespace Player {
 
     static CarSprites car(string name) => Blank.prefab<CarSprites>(name, c => {
       c.iapData = iap(name.ToLowerInvariant().Replace(' ', '_'), name, 99);
-      c.types = new[] { WorldCarType.Car };
       Blank.make<DrasatorCarSpritesBinding>("driver", c.transform);
     });
 

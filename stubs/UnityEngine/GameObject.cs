@@ -2,6 +2,8 @@
 // transform hierarchy. Components are really attached and found by type (interfaces too); SetActive,
 // reparenting and AddComponent send Awake/OnEnable/OnDisable by name as Unity does (see Lifecycle).
 // A new object belongs to the active scene; an object under a parent belongs to its root's scene.
+// SendMessage calls the behaviours' method of that name that takes the value (a trigger's or a
+// collision's message, as the start's physics input sends it).
 using System;
 using System.Collections.Generic;
 
