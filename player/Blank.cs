@@ -33,7 +33,8 @@ namespace Player {
     /// <summary>A prefab: made under the inactive holder.</summary>
     public static T prefab<T>(string name, Action<T> setup = null) where T : Component => make(name, prefabs, setup);
 
-    static Component make(Type type, string name, Transform parent, int depth) {
+    /// <summary>As make, for a component type known by name only (one the game keeps internal).</summary>
+    public static Component make(Type type, string name, Transform parent, int depth = 0) {
       var c = child(name, parent).AddComponent(type);
       fill(c, c.transform, depth + 1);
       return c;

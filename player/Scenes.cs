@@ -212,11 +212,8 @@ namespace Player {
     }
 
     /// <summary>A screen element of the game's that only scenes name.</summary>
-    static Component element(string type, string name, Transform parent) {
-      var c = Blank.make<Transform>(name, parent).gameObject.AddComponent(typeof(Level).Assembly.GetType("Assets.Code.Screens.ScreenElements." + type));
-      Blank.fill(c, c.transform);
-      return c;
-    }
+    static Component element(string type, string name, Transform parent) =>
+      Blank.make(typeof(Level).Assembly.GetType("Assets.Code.Screens.ScreenElements." + type), name, parent);
 
     /// <summary>The art of the coin piles, smallest first.</summary>
     static List<GameObject> tiers(Transform parent) =>

@@ -35,6 +35,17 @@ namespace Assets.Code.Models {
     public void unlockPermanently() => permanentlyUnlocked.value = true;
     public void unlockTemporary() => temporarilyUnlocked.value = true;
 
+    /// <summary>
+    /// Buys the car for good: its price is taken from the coins; with too few coins nothing changes
+    /// and this answers false.
+    /// </summary>
+    public bool buy(GameCoinsModel coins) {
+      if (coins.coins < price) return false;
+      coins.coins -= price;
+      unlockPermanently();
+      return true;
+    }
+
     public override string ToString() => $"{nameof(CarsSkinModel)}[{prefab.name}, {nameof(price)}: {price}]";
   }
 }
