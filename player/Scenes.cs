@@ -68,6 +68,13 @@ namespace Player {
         m.gameData = gameData();
         m.screens = Blank.make<ScreensBinding>("screens", root, s => {
           s.jaltavanPromoAnimation = Blank.prefab<JaltavanPromoAnimationHelper>("jaltavanPromoAnimation");
+          // The redeem button and its field are in the redeem row.
+          s.settings = Blank.make<SettingsScreen>("settings", s.transform, st => {
+            var line = Blank.make<Transform>("redeemCodeLine", st.transform);
+            Blank.set(st, "redeemCodeLine", line.gameObject);
+            st.redeemCode = Blank.make<UIClickForwarder>("redeemCode", line);
+            st.redeemField = Blank.make<InputField>("redeemField", line);
+          });
           s.worldSelect = Blank.make<WorldSelectScreen>("worldSelect", s.transform, w => {
             var grid = Blank.make<Transform>("grid", w.transform);
             Blank.set(w, "grid", grid.gameObject);

@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine): Application, Screen and Input of an Android player
 // build on a phone with no network and no one touching it. The platform is Android, not the editor;
 // persistentDataPath is a folder on this machine (environment variable UNITY_STANDIN_DATA_DIR, else
-// under the system temp folder); Quit ends the frame loop (Frames.quitRequested); OpenURL only records
-// the URL. Screen has fixed values. Input has no keys, buttons or tilt unless a stand-in-only setter
-// (Input.setKey, setMouseButton, setAcceleration) gives them.
+// under the system temp folder); Quit ends the frame loop (Frames.quitRequested); OpenURL writes the
+// URL to the log, where a phone would open it, and records it. Screen has fixed values. Input has no
+// keys, buttons or tilt unless a stand-in-only setter (Input.setKey, setMouseButton, setAcceleration)
+// gives them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,9 +32,12 @@ namespace UnityEngine {
 
     public static void Quit() => Frames.quitRequested = true;
 
-    public static void OpenURL(string url) => lastOpenedURL = url;
+    public static void OpenURL(string url) {
+      Debug.Log($"OpenURL: {url}");
+      lastOpenedURL = url;
+    }
 
-    // Stand-in only: the URL last given to OpenURL (nothing is opened).
+    // Stand-in only: the URL last given to OpenURL.
     public static string lastOpenedURL { get; private set; }
 
     internal static void reset() {

@@ -1,11 +1,17 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Code.Screens;
+using Assets.Code.Screens.Coins;
 using com.beltelor.TLPLib.Data;
 using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 using Screen = Assets.Code.Screens.Screen;
 
 namespace Game.Tests {
@@ -30,6 +36,27 @@ namespace Game.Tests {
       tap("1");
       tap("Red car");
       Assert.True(Program.run("hold goButton 1"));
+    }
+
+    /// <summary>
+    /// Starts of the game as a phone makes them: each session is the player in a process of its own,
+    /// with the prefs kept in one folder; the commands are typed after the start screen shows. Each
+    /// session's printed text.
+    /// </summary>
+    static string[] sessions(params string[] commands) {
+      var prefs = Path.Combine(Path.GetTempPath(), $"game-tests-{Guid.NewGuid()}");
+      return commands.Select(typed => {
+        var player = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll")) {
+          RedirectStandardInput = true, RedirectStandardOutput = true
+        };
+        player.Environment["UNITY_STANDIN_PREFS_DIR"] = player.Environment["UNITY_STANDIN_DATA_DIR"] = prefs;
+        using var process = Process.Start(player);
+        process.StandardInput.Write($"wait 12\n{typed}\nquit\n");
+        process.StandardInput.Close();
+        var output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output;
+      }).ToArray();
     }
 
     [Fact]
@@ -80,6 +107,49 @@ namespace Game.Tests {
       tap("cancelButton");
       Assert.IsType<LevelFinishedScreenForwarder>(active);
       Assert.Equal("level failed", shown("levelFailedText"));
+    }
+
+    [Fact]
+    public void onTheSecondStartPlayOpensTheDailyRewardsWhoseCollectPaysTheFirstDay() {
+      var second = sessions("", "tap start\nscreen\ntap collect\nwait 5\nscreen")[1];
+      var collected = second.IndexOf("pointed at: Main/screens/dailyRewards(Clone)/collect");
+      Assert.True(collected > 0);
+      Assert.Contains("screen: dailyRewards(Clone)", second.Substring(0, collected));
+      Assert.Contains("currencyText: 0", second.Substring(0, collected));
+      Assert.Contains("screen: worldSelect", second.Substring(collected));
+      Assert.Contains("currencyText: 25", second.Substring(collected));
+    }
+
+    [Fact]
+    public void musicAndSoundsTurnedOffStayOffAfterARestart() {
+      var second = sessions("tap settingsButton(Clone)\ntap music/clickForwarder\ntap sounds/clickForwarder",
+        "tap settingsButton(Clone)\nscreen")[1];
+      Assert.Contains("screen: settings", second);
+      Assert.Equal(2, Regex.Matches(second, "disableGradiant").Count);
+      Assert.DoesNotContain("enabledGradiant", second);
+    }
+
+    [Fact]
+    public void theConsolesClearEnergyEmptiesTheTankSoPlayOpensTheShopsEnergyTab() {
+      start();
+      Assert.True(Program.run("console"));
+      Assert.True(Program.run("console Drasator/Clear energy"));
+      tap("start");
+      tap("Drasator World 1");
+      tap("1");
+      tap("Red car");
+      Assert.True(Assert.IsType<ShopScreen>(active).buyEnergyTab.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void theStartScreensFloaterOpensThePromoWhoseDownloadOpensThePartnersLink() {
+      start();
+      tap("jaltavanFloatingPrefab(Clone)");
+      var promo = Object.FindObjectOfType<JaltavanPromoAnimationHelper>();
+      Assert.True(promo.downloadButton.activeInHierarchy && promo.closeButton.activeInHierarchy);
+      tap("downloadButton");
+      Assert.Contains("CBSR_WS_", Application.lastOpenedURL);
+      Assert.False(Object.FindObjectOfType<JaltavanPromoAnimationHelper>());
     }
   }
 }
