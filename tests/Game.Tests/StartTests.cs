@@ -39,13 +39,13 @@ namespace Game.Tests {
     }
 
     /// <summary>
-    /// Starts of the game as a phone makes them: each session is the player in a process of its own,
-    /// with the prefs kept in one folder; the commands are typed after the start screen shows. Each
-    /// session's printed text.
+    /// Two starts of the game as a phone makes them: each is the player in a process of its own, with
+    /// the prefs kept in one folder, and its commands are typed once the start screen shows. What the
+    /// second start printed.
     /// </summary>
-    static string[] sessions(params string[] commands) {
+    static string secondStart(string typedFirst, string typedSecond) {
       var prefs = Path.Combine(Path.GetTempPath(), $"game-tests-{Guid.NewGuid()}");
-      return commands.Select(typed => {
+      string session(string typed) {
         var player = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll")) {
           RedirectStandardInput = true, RedirectStandardOutput = true
         };
@@ -56,7 +56,9 @@ namespace Game.Tests {
         var output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();
         return output;
-      }).ToArray();
+      }
+      session(typedFirst);
+      return session(typedSecond);
     }
 
     [Fact]
@@ -111,7 +113,7 @@ namespace Game.Tests {
 
     [Fact]
     public void onTheSecondStartPlayOpensTheDailyRewardsWhoseCollectPaysTheFirstDay() {
-      var second = sessions("", "tap start\nscreen\ntap collect\nwait 5\nscreen")[1];
+      var second = secondStart("", "tap start\nscreen\ntap collect\nwait 5\nscreen");
       var collected = second.IndexOf("pointed at: Main/screens/dailyRewards(Clone)/collect");
       Assert.True(collected > 0);
       Assert.Contains("screen: dailyRewards(Clone)", second.Substring(0, collected));
@@ -122,8 +124,8 @@ namespace Game.Tests {
 
     [Fact]
     public void musicAndSoundsTurnedOffStayOffAfterARestart() {
-      var second = sessions("tap settingsButton(Clone)\ntap music/clickForwarder\ntap sounds/clickForwarder",
-        "tap settingsButton(Clone)\nscreen")[1];
+      var second = secondStart("tap settingsButton(Clone)\ntap music/clickForwarder\ntap sounds/clickForwarder",
+        "tap settingsButton(Clone)\nscreen");
       Assert.Contains("screen: settings", second);
       Assert.Equal(2, Regex.Matches(second, "disableGradiant").Count);
       Assert.DoesNotContain("enabledGradiant", second);
