@@ -147,7 +147,8 @@ namespace SydaTec
 			AndroidJavaObject arrayObject = arrayClass.CallStatic<AndroidJavaObject>("newInstance", new AndroidJavaClass("java.lang.String"), values.Length);
 
 			for (int i = 0; i < values.Length; i++) {
-				arrayClass.CallStatic("set", arrayObject, i, new AndroidJavaObject("java.lang.String", values[i]));
+				using (var value = new AndroidJavaObject("java.lang.String", values[i]))
+					arrayClass.CallStatic("set", arrayObject, i, value);
 			}
 
 			return arrayObject;

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Net;
+using Assets.Code;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.GoogleAnalytics.Implementations;
 using com.beltelor.ObroVia;
@@ -9,6 +11,7 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
 using com.beltelor.TLPLib.Android.Bindings.com.google.firebase.analytics;
 using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 using Xunit;
 
 namespace Game.Tests {
@@ -62,6 +65,21 @@ namespace Game.Tests {
       Assert.Empty(gaServer.requestBodies);
       Assert.Empty(firebase.events);
       gaServer.Dispose();
+    }
+
+    [Fact]
+    public void aFailedGeocodingInTheBackgroundIsReportedAsAFailure() {
+      analytics().report(new AE_Loader_GeocodingInBackground(F.none<AE_Loader_GeocodingInBackground.Data>()), skipWhitelist: true);
+      runUntil(() => gaServer.requestBodies.Count == 1);
+
+      Assert.Contains("ea=failure", gaServer.requestBodies.Single().Split('&'));
+      gaServer.Dispose();
+    }
+
+    [Fact]
+    public void anEventsTimeIsOnA24HourClock() {
+      var evening = new Dictionary<string, string>().addDateTime(new DateTime(2017, 3, 1, 14, 0, 0, DateTimeKind.Utc));
+      Assert.Equal("19:30:00", evening["Time"]);
     }
   }
 }

@@ -25,13 +25,26 @@ namespace Game.Tests {
     public void aNewDayStartsTheDaysCountAgain() {
       launch();
       launch();
-      PrefVal.player.dateTime("first-launch-date", DateTime.UtcNow).value = DateTime.Now.AddDays(-1).AddMinutes(-1);
+      PrefVal.player.dateTime("first-launch-date", DateTime.UtcNow).value = DateTime.UtcNow.AddDays(-1).AddMinutes(-1);
 
       var nextDay = launch();
 
       Assert.Equal(1, nextDay.daySinceInstallation);
       Assert.Equal(3, nextDay.sessionNumber);
       Assert.Equal(1, nextDay.sessionNumberOfDay);
+    }
+
+    [Fact]
+    public void theFirstLaunchIsDayZeroInATimeZoneBehindUtc() {
+      var zone = Environment.GetEnvironmentVariable("TZ");
+      Environment.SetEnvironmentVariable("TZ", "America/New_York");
+      TimeZoneInfo.ClearCachedData();
+      try {
+        Assert.Equal(0, launch().daySinceInstallation);
+      } finally {
+        Environment.SetEnvironmentVariable("TZ", zone);
+        TimeZoneInfo.ClearCachedData();
+      }
     }
   }
 }

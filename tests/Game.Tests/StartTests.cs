@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Assets.Code;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Coins;
 using com.beltelor.TLPLib.Data;
@@ -83,6 +84,15 @@ namespace Game.Tests {
       Program.wait(2);
       Assert.Equal("7", shown("currencyText"));
       Assert.DoesNotContain(Object.FindObjectsOfType<Text>(), t => t.text == "You need more coins for this car.");
+    }
+
+    [Fact]
+    public void aWorldUnlockedForHalfAnHourShowsTheTimeLeftOnItsButton() {
+      PrefVal.player.dateTime("time|Drasator World 2", default).value = DateTime.Now.AddMinutes(30);
+      start();
+      tap("start");
+      var button = Object.FindObjectsOfType<WorldButton>().Single(b => b.GetComponentInChildren<Text>().text == "Drasator World 2");
+      Assert.Matches("^(29|30):[0-5][0-9]$", button.GetComponentsInChildren<Text>().Single(t => t.name == "timeText").text);
     }
 
     [Fact]

@@ -100,9 +100,9 @@ namespace Assets.Code {
     /// </summary>
     public static string beltarixDateS(this DateTime dt) => (dt.ToUniversalTime() + indiaTimeZone).ToString("dd:MM:yyyy");
     /// <summary>
-    /// "hh" is a 12-hour clock with no AM/PM marker, so 13:05 and 01:05 both format as "01:05".
+    /// "HH" is a 24-hour clock, so 13:05 and 01:05 stay apart.
     /// </summary>
-    public static string beltarixTimeS(this DateTime dt) => (dt.ToUniversalTime() + indiaTimeZone).ToString("hh:mm:ss");
+    public static string beltarixTimeS(this DateTime dt) => (dt.ToUniversalTime() + indiaTimeZone).ToString("HH:mm:ss");
 
     /// <summary>
     /// Any reachability other than NotReachable counts as online.

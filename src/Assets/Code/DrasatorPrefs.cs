@@ -19,7 +19,7 @@ namespace Assets.Code {
     public readonly int sessionNumber;
     public readonly int sessionNumberOfDay;
     /// <summary>
-    /// Defaults to UtcNow the first time, but the day count below subtracts it from local Now.
+    /// Defaults to UtcNow the first time, and the day count below subtracts it from UtcNow.
     /// </summary>
     public readonly PrefVal<DateTime> launchDate =
       PrefVal.player.dateTime("first-launch-date", DateTime.UtcNow);
@@ -52,7 +52,7 @@ namespace Assets.Code {
       // Whole days, rounded down: 1.9 days after install counts as day 1.
       daySinceInstallation =
         Mathf.FloorToInt(
-          (float) (DateTime.Now - launchDate.value).TotalDays
+          (float) (DateTime.UtcNow - launchDate.value).TotalDays
         );
       var lastSessionDayNumber =
         PrefVal.player.integer("last-session-day-number", daySinceInstallation);
@@ -67,6 +67,7 @@ namespace Assets.Code {
     }
 
     public static void init() {
+      _ = instance;
     }
 
     public void newRace() => races.value++;

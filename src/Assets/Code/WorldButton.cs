@@ -73,6 +73,7 @@ namespace Assets.Code {
             if (car != null) Destroy(car.gameObject);
 
             this.world = world;
+            activeTimer = world.isUnlockedTimed;
             var binding = world.binding;
             label.text = binding.iapData.defaultLanguageListing.title;
             binding.worldButtonTextStyle.applyStyle(label);

@@ -35,8 +35,8 @@ namespace Assets.Code.Configuration {
 
     public override int GetHashCode() {
       unchecked {
-        // Hashes the dictionary reference, not its contents.
-        return ((bannedAdNetworks != null ? bannedAdNetworks.GetHashCode() : 0) * 397) ^ (int) offerwallVsBanner;
+        // Hashes the entry count, which equal contents share.
+        return ((bannedAdNetworks != null ? bannedAdNetworks.Count : 0) * 397) ^ (int) offerwallVsBanner;
       }
     }
 

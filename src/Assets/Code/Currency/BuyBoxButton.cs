@@ -14,12 +14,12 @@ namespace Assets.Code.Currency {
     [SerializeField] private GameObject grayBox;
 
     /// <summary>
-    /// Subscribes to coins, so every balance change re-applies the look. Lit only when coins
-    /// strictly exceed the price, so an equal balance stays gray.
+    /// Subscribes to coins, so every balance change re-applies the look. Lit when the coins
+    /// cover the price, an equal balance included.
     /// </summary>
     public BuyBoxButton init(IRxVal<int> coins, int lotteryBoxPrice) {
       coins.subscribe(amount => {
-        var isCanBuy = amount > lotteryBoxPrice;
+        var isCanBuy = amount >= lotteryBoxPrice;
         glitter.gameObject.SetActive(isCanBuy);
         colorBox.SetActive(isCanBuy);
         grayBox.SetActive(!isCanBuy);

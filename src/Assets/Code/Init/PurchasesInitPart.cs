@@ -223,8 +223,7 @@ namespace Assets.Code.Init {
                 }
               }
 
-              // This runs whether or not the purchase succeeded.
-              DrasatorPrefs.instance.userMadeAnIAP();
+              if (opt.isDefined) DrasatorPrefs.instance.userMadeAnIAP();
             }
           );
         };

@@ -309,7 +309,7 @@ namespace Assets.Code.Init {
     }
 
     void UnlockNextWorld() {
-      foreach (var w in wModels.First(a => !a.isUnlocked.value).opt()) w.unlockPermanently();
+      foreach (var w in wModels.FirstOrDefault(a => !a.isUnlocked.value).opt()) w.unlockPermanently();
     }
 
     void UnlockAllLevels() {

@@ -65,7 +65,7 @@ namespace com.beltelor.ObroVia {
         ad => new GAClientImpl(
           ad.trackingIds, analyticsUserId, ad.applicationName, 
           ad.applicationVersion, 
-          "http://www.google-analytics.com/collect"
+          "https://www.google-analytics.com/collect"
         )
       );
 

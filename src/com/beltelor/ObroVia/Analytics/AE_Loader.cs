@@ -23,7 +23,7 @@ namespace com.beltelor.ObroVia.Analytics {
     GAEvent IConvertableToGAEvent.toGA() {
       // The action is "success" or "failure". On failure the label is null, because there is no
       // url to report.
-      return new GAEvent(eventName, successData.fold("success", "failure"), successData.fold((string) null, _ => _.url));
+      return new GAEvent(eventName, successData.fold("failure", "success"), successData.fold((string) null, _ => _.url));
     }
 
     /// <summary>

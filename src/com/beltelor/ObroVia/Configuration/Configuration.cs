@@ -280,11 +280,10 @@ namespace com.beltelor.ObroVia.Configuration {
     }
 
     /// <summary>
-    /// This hash comes from the array itself rather than its elements, so it does not follow the
-    /// element-wise Equals above.
+    /// This hash comes from the number of dimensions, which the element-wise Equals above keeps.
     /// </summary>
     public override int GetHashCode() {
-      return dimensions.GetHashCode();
+      return dimensions.Length;
     }
 
     public static bool operator ==(GADimensionData left, GADimensionData right) {
@@ -333,8 +332,8 @@ namespace com.beltelor.ObroVia.Configuration {
 
     public override int GetHashCode() {
       unchecked {
-        return ((gaWhitelist != null ? gaWhitelist.GetHashCode() : 0) * 397) 
-          ^ (firebaseWhitelist != null ? firebaseWhitelist.GetHashCode() : 0);
+        return ((gaWhitelist != null ? gaWhitelist.Count : 0) * 397) 
+          ^ (firebaseWhitelist != null ? firebaseWhitelist.Count : 0);
       }
     }
 

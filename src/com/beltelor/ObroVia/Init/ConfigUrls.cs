@@ -9,7 +9,7 @@ namespace com.beltelor.ObroVia.Init {
         /// Three mirror addresses numbered 1 to 3, shared by both config kinds.
         /// </summary>
         public static readonly ConfigUrls PRODUCTION_URLS = new ConfigUrls(
-            F.iArrayFill(3, idx => $"http://{idx + 1}.config.gamestudio.example/configs-v2/configs.json")
+            F.iArrayFill(3, idx => $"https://{idx + 1}.config.gamestudio.example/configs-v2/configs.json")
         );
 
         public readonly ImmutableArray<string> game, obroVia;
