@@ -50,6 +50,7 @@ namespace Assets.Code.Daily {
     bool claimed;
     bool canGoBack;
     List<TimerData> numbers;
+    ISubscription collectSubscription = Subscription.empty;
 
     public void Awake() { numbers = new List<TimerData>(); }
 
@@ -74,6 +75,9 @@ namespace Assets.Code.Daily {
       // claim in the same run.
       claimed = canGoBack    = false;
       collectSinusoidScale.enabled = false;
+      // The cards and the collect click of an earlier init go, so only this init's show and pay.
+      collectSubscription.unsubscribe();
+      if (days != null) foreach (var day in days) if (day) Destroy(day.gameObject);
       
       days = new List<DailyRewardBinding>();
       var streakLength = dailyRewardsModel.StreakLength;
@@ -104,7 +108,7 @@ namespace Assets.Code.Daily {
           dayBinding.activeBackground.SetActive(true);
           // Exactly one collect click is taken here. A second subscription is added only after the
           // double-up popup answers.
-          collect.onClick.subscribeForOneEvent(_ => rewardConfig.reward.voidFold<DailyRewardsModel.DailyReward.CoinReward, DailyRewardsModel.DailyReward.BoostReward>(coinReward => {
+          collectSubscription = collect.onClick.subscribeForOneEvent(_ => rewardConfig.reward.voidFold<DailyRewardsModel.DailyReward.CoinReward, DailyRewardsModel.DailyReward.BoostReward>(coinReward => {
             var isVideoAvailable = BeltarixApi.isVideoAvailable();
               var coinsToAdd = coinReward.amount;
               if (isVideoAvailable) {
@@ -118,7 +122,7 @@ namespace Assets.Code.Daily {
                   doubleDailyRewardPopUp.gameObject.SetActive(false);
                   // After the popup closes, another collect click claims the plain amount.
                   // Whichever claim runs first wins, because of the claimed guard.
-                  collect.onClick.subscribeForOneEvent(__ => {
+                  collectSubscription = collect.onClick.subscribeForOneEvent(__ => {
                     claimCoinsWithAnimations(coinsToAdd, false, false);
                   });
                   if (wantToWatch) {
@@ -212,7 +216,7 @@ namespace Assets.Code.Daily {
 
     void outro() {
       currentDay.transform.DOScale(Vector3.zero, 0.25f).OnComplete(() => {
-        Destroy(currentDay);
+        Destroy(currentDay.gameObject);
         // Set before pushing the back event so handleBack no longer swallows it.
         canGoBack = true;
         eventStream.push(ScreenEventBackClicked.once);
