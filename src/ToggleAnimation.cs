@@ -18,7 +18,7 @@ public class ToggleAnimation : MonoBehaviour {
 
     public void ToggleY()
     {
-        gameObject.transform.Rotate(0f, 0f, 180f, Space.Self);
+        gameObject.transform.Rotate(180f, 0f, 0f, Space.Self);
 
 
     }

@@ -8,6 +8,7 @@ using com.beltelor.ObroVia;
 using com.beltelor.TLPLib.Functional;
 using OnePF;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
@@ -122,6 +123,22 @@ namespace Game.Tests {
       Assert.True(CarsSkinModel.a(iab, car("Jeep")).isUnlocked.value);
       Assert.True(CarsSkinModel.a(iab, car("Truck")).isUnlocked.value);
       Assert.False(CarsSkinModel.a(iab, car("Bus")).isUnlocked.value);
+    }
+
+    [Fact]
+    public void aLotteryCarButtonShowsThePriceUntilTheCarItShowsNowIsUnlocked() {
+      var iab = BillingTests.startBilling();
+      var jeep = CarsSkinModel.a(iab, car("Jeep"));
+      var button = new GameObject("carButton").AddComponent<CarButtonLottery>();
+      button.priceTextGO = new GameObject("priceText");
+      button.carNameGO = new GameObject("carName");
+      button.priceText = button.priceTextGO.AddComponent<Text>();
+      button.carName = button.carNameGO.AddComponent<Text>();
+      button.setModel(jeep, 23);
+      button.setModel(CarsSkinModel.a(iab, car("Truck")), 115);
+
+      jeep.unlockPermanently();
+      Assert.True(button.priceTextGO.activeSelf && !button.carNameGO.activeSelf);
     }
 
     [Fact]

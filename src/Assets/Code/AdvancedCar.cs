@@ -149,7 +149,7 @@ public class AdvancedCar : BaseCar {
         }
 
         if (flippedOver &&
-            Time.time - Math.Max(lastWheelCollision * Time.fixedDeltaTime, this.lastMoveTime) > cantMoveDelaySeconds) {
+            Time.time - Math.Max(Time.time - lastWheelCollision * Time.fixedDeltaTime, this.lastMoveTime) > cantMoveDelaySeconds) {
             lost = true;
         }
 

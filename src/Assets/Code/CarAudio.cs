@@ -22,8 +22,10 @@ public class CarAudio : MonoBehaviour, IMB_Update {
     protected BaseCar car;
     protected AudioSource audio;
 
-    private float volumeMultiplier = 1f;
-    private float secondMultiplier = 1f;
+    protected float volumeMultiplier = 1f;
+    protected float secondMultiplier = 1f;
+    // The level that onlyOnTouch fades, before the multipliers.
+    private float touchVolume;
     private bool goForward;
 
     /// <summary>
@@ -49,6 +51,7 @@ public class CarAudio : MonoBehaviour, IMB_Update {
         audio.clip = audioClip;
         audio.loop = true;
         audio.volume = volume * volumeMultiplier * secondMultiplier;
+        touchVolume = volume;
         audio.outputAudioMixerGroup = carAudioGroup;
         // Starts on the DSP clock, so an audioDelay of 0.5 starts the loop half a second after
         // init.
@@ -59,7 +62,7 @@ public class CarAudio : MonoBehaviour, IMB_Update {
         this.goForward = goForward;
     }
 
-    public void Update() {
+    public virtual void Update() {
         if (car == null) return;
         var velocity = car.body.velocity.magnitude;
         // Pitch rises with speed while goForward is set. For example, 0.8 + 20 × 0.05 = 1.8, and
@@ -77,9 +80,8 @@ public class CarAudio : MonoBehaviour, IMB_Update {
             }
             // Eases toward volume while a wheel touches a layer and toward 0 otherwise. It uses
             // unscaled time, so it still fades when timeScale is 0.
-            audio.volume = volumeMultiplier * secondMultiplier * Mathf.Lerp(
-                audio.volume, tv, Time.unscaledDeltaTime * touchFadeSpeed
-            );
+            touchVolume = Mathf.Lerp(touchVolume, tv, Time.unscaledDeltaTime * touchFadeSpeed);
+            audio.volume = volumeMultiplier * secondMultiplier * touchVolume;
         }
         else {
             audio.volume = volume * volumeMultiplier * secondMultiplier;

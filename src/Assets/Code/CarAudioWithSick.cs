@@ -13,8 +13,8 @@ namespace Assets.Code {
 
         public override void fixedUpdate(bool goForward) {
             if (car == null) return;
-            // While sick, base.fixedUpdate is skipped, so the pitch and volume set on entering
-            // stay as they are.
+            // While sick, base.fixedUpdate is skipped and Update keeps the pitch and volume set on
+            // entering, the volume still muted and paused as the engine's.
             if (car.materialChanged) {
                 if (!previousState) {
                     audio.clip = sickAudio;
@@ -37,6 +37,11 @@ namespace Assets.Code {
             // Saved after the checks so each clip switch and its one-shot sound fire only on the
             // update where the state flips.
             previousState = car.materialChanged;
+        }
+
+        public override void Update() {
+            if (!previousState) base.Update();
+            else audio.volume = sickVolume * volumeMultiplier * secondMultiplier;
         }
     }
 }

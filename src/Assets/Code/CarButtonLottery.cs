@@ -1,4 +1,6 @@
 using Assets.Code.Models;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,6 +10,7 @@ namespace Assets.Code {
         public GameObject carNameGO;
         public Text priceText;
         CarsSkinModel model;
+        ISubscription unlockedSub = Subscription.empty;
 
         public void setModel(CarsSkinModel model, int price) {
             this.model = model;
@@ -18,8 +21,9 @@ namespace Assets.Code {
             priceText.text = price.ToString();
             carName.text = model.prefab.iapData.defaultLanguageListing.title;
             showNameOrPrice(this.model.isUnlocked.value);
-            // Not tied to this object's lifetime, unlike in the lockable button.
-            this.model.isUnlocked.subscribe(showNameOrPrice);
+            // Ends with this object, as in the lockable button, or with the next model set.
+            unlockedSub.unsubscribe();
+            unlockedSub = this.model.isUnlocked.subscribeWhileAlive(this, showNameOrPrice);
         }
 
         void showNameOrPrice(bool showName) {

@@ -58,8 +58,10 @@ namespace Assets.Code.Sounds {
         volumeMultiplier = Mathf.Lerp(startMultiplier, 0, p.value);
         yield return null;
       }
-      // Pin the multiplier to exactly zero whatever the last interpolation step was.
+      // Pin the multiplier to exactly zero whatever the last interpolation step was, then hand
+      // the silent sound to LateUpdate's destroy.
       volumeMultiplier = 0;
+      stop();
     }
 
     public static ContinuousSoundHelper playWithVolume(

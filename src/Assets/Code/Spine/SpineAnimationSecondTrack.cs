@@ -21,6 +21,10 @@ namespace Assets.Code.Spine {
       animation.UpdateLocal += update;
     }
 
+    void OnDestroy() {
+      if (animation) animation.UpdateLocal -= update;
+    }
+
     void update(ISkeletonAnimation renderer) {
       // timeScale 0.5 plays this track at half speed, independent of the main animation.
       float delta = this.timeScale * Time.deltaTime;

@@ -25,7 +25,7 @@ namespace Assets.Code.Spine {
     void refresh() {
       Material material;
       // 0.01 is the scale from atlas pixels to world units.
-      mf.mesh = atlasAsset.GenerateMesh(atlasRegion, null, out material, 0.01f);
+      mf.mesh = atlasAsset.GenerateMesh(atlasRegion, mf.mesh, out material, 0.01f);
       SpineHelpers.setMesh2Colors(mf.mesh, color1, color2);
       // Without a prototype, the atlas material is used as generated.
       if (material != null && materialPrototype != null) {

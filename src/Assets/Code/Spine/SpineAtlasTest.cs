@@ -22,12 +22,11 @@ namespace Assets.Code.Spine {
       // A copy is changed so the shared atlas texture is left untouched.
       Texture2D texture = Texture2D.Instantiate((Texture2D)material.mainTexture);
       Color32[] pixels = texture.GetPixels32();
-      // All four bounds are scaled by width, so a region maps to pixels right only on a square
-      // texture.
+      // The u bounds are scaled by width and the v bounds by height, to the region's pixels.
       int u = (int)(atlasRegion.u * texture.width);
-      int v = (int)(atlasRegion.v * texture.width);
+      int v = (int)(atlasRegion.v * texture.height);
       int u2 = (int)(atlasRegion.u2 * texture.width);
-      int v2 = (int)(atlasRegion.v2 * texture.width);
+      int v2 = (int)(atlasRegion.v2 * texture.height);
       for (int i = u; i < u2; i++) {
         // Runs from v2 up to v, so v must be the larger of the two values.
         for (int j = v2; j < v; j++) {

@@ -8,9 +8,8 @@ namespace Assets.Code.Spine {
     void Start() {
       SkeletonAnimation sa = GetComponent<SkeletonAnimation>();
       ExposedList<Skin> skins = sa.skeleton.data.skins;
-      // The upper bound is exclusive and skin 0 is skipped; with a single skin, Range(1,1) returns
-      // 1, which is out of range.
-      int skinID = UnityEngine.Random.Range(1, skins.Count);
+      // The upper bound is exclusive and skin 0 is skipped, unless it is the only skin.
+      int skinID = skins.Count > 1 ? UnityEngine.Random.Range(1, skins.Count) : 0;
       SkeletonData sd = sa.skeleton.data;
       // A new skeleton so the skin change does not touch other instances sharing the data.
       sa.skeleton = new Skeleton(sd);

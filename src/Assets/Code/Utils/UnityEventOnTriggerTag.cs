@@ -7,7 +7,7 @@ using UnityEngine.Events;
 namespace Assets.Code.Utils {
   [AdvancedInspector(true)]
   public class UnityEventOnTriggerTag : MonoBehaviour {
-    [TextField(TextFieldType.TAG)]
+    [TextField(TextFieldType.Tag)]
     public String tag;
     public UnityEvent onTrigger;
     public bool onlyOnce = true;
