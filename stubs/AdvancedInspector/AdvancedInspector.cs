@@ -39,7 +39,7 @@ namespace AdvancedInspector {
     public RangeValueAttribute(float min, float max) {}
   }
 
-  public enum TextFieldType { Standard, TAG, Tag }
+  public enum TextFieldType { Standard, Tag }
 
   [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
   public class TextFieldAttribute : Attribute {

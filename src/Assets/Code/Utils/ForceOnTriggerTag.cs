@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Assets.Code.Utils {
   public class ForceOnTriggerTag : MonoBehaviour {
-    [TextField(TextFieldType.TAG)]
+    [TextField(TextFieldType.Tag)]
     public String tag;
 
     public Vector2 force = new Vector2(0, 10);
