@@ -3,8 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Assets.Code;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Coins;
+using Assets.Code.Screens.Forwarded;
 using com.beltelor.TLPLib.Data;
 using Player;
 using UnityEngine;
@@ -92,7 +94,22 @@ namespace Game.Tests {
       Program.wait(1);
       Assert.IsType<LevelFinishedScreenForwarder>(active);
       Assert.Equal("level 1 finished", shown("levelFinishText"));
+      Assert.Equal("level finished", Object.FindObjectOfType<LevelFinishedScreenDrasator>()
+        .GetComponentsInChildren<Text>(true).Single(t => t.name == "levelFailedText").text);
       Assert.Equal(1, PrefVal.player.integer("completed|Drasator World 1", 0).value);
+    }
+
+    [Fact]
+    public void theHighestLevelsMissionIsNotDoneByTheFinishOfTheRaceBefore() {
+      PrefVal.player.integer("completed|Drasator World 1", 0).value = 1;
+      DrasatorPrefs.instance.missionFunnelMissonsCompleted.value = 1;
+      race();
+      Assert.True(Program.run("touch Finish"));
+      Program.wait(1);
+      tap("next");
+      Program.wait(2);
+      var play = Assert.IsType<PlayScreen>(active);
+      Assert.False(play.missionCompleted);
     }
 
     [Fact]
@@ -109,6 +126,28 @@ namespace Game.Tests {
       tap("cancelButton");
       Assert.IsType<LevelFinishedScreenForwarder>(active);
       Assert.Equal("level failed", shown("levelFailedText"));
+    }
+
+    [Fact]
+    public void aCarWithoutItsOwnSoundIsLostAndRevived() {
+      PrefVal.player.integer("game-coins", 0).value = 100;
+      race();
+      PlayScreen.carInstance.get.carSprites.customAudio = null;
+      Assert.True(Program.run("touch Die"));
+      tap("reviveButton");
+      Assert.Equal(PlayScreen.PlayState.PLAYING, Assert.IsType<PlayScreen>(active).state.value);
+    }
+
+    [Fact]
+    public void theTimeShiftGoesBackAsFarAsItsOwnLevelGives() {
+      PrefVal.player.boolean("permanent|Drasator World 6", false).value = true;
+      PrefVal.player.integer("boost-level|SANDS_OF_TIME", 0).value = 3;
+      PrefVal.player.boolean("boost-tutorial|SANDS_OF_TIME", false).value = true;
+      race();
+      var body = PlayScreen.carInstance.get.body;
+      var before = body.velocity.magnitude;
+      tap("SANDS_OF_TIME(Clone)");
+      Assert.True(body.velocity.magnitude < before);
     }
 
     [Fact]

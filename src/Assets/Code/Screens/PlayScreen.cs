@@ -259,6 +259,7 @@ namespace Assets.Code.Screens {
     }
 
     public void LateUpdate() {
+      if (!initialized) return;
       if (TestingShortcuts.enabled) {
         if (Input.GetKeyDown(KeyCode.R)) eventStream.push(ScreenEventRestartClicked.instance);
         if (Input.GetKeyDown(KeyCode.A)) toggledGoButton = !toggledGoButton;
@@ -354,20 +355,20 @@ namespace Assets.Code.Screens {
       specialObjectsFound.Clear();
 
       levelGO = GameObject.Find("Level");
-      level = levelGO.GetComponent<Level>();
+      level = levelGO?.GetComponent<Level>();
 
       endless = FindObjectOfType<EndlessLevel>();
 
       // A missing world binding part is logged, and an empty one is used in its place so the rest
       // of the setup can go on.
-      worldLp = F.opt(level.worldBindingLp).getOrElse(() => {
+      worldLp = F.opt(level?.worldBindingLp).getOrElse(() => {
         Log.error($"{nameof(Level)}.{nameof(Level.worldBindingLp)} is empty on {label}");
         return new WorldBindingLevelPart();
       });
 
       WaterSplash.initWorld(worldLp.splashParticles);
 
-      finishDelaySeconds = level.useFinishDelay ? level.finishDelaySeconds : 0.5f;
+      finishDelaySeconds = level != null && level.useFinishDelay ? level.finishDelaySeconds : 0.5f;
       var startPos = GameObject.Find("Level/Start Position");
       if (levelGO == null || startPos == null) {
         Log.error(
@@ -388,6 +389,7 @@ namespace Assets.Code.Screens {
       startedDrivingTime = Time.time;
       startFrame = Time.frameCount;
       _state.value = PlayState.PLAYING;
+      _levelEnded.value = false;
 
       // Car
       car = Instantiate(carPrefab);
@@ -590,6 +592,7 @@ namespace Assets.Code.Screens {
       _onPlayScreenInitialized?.Invoke(this);
       _onPlayScreenInitialized = null;
 
+      missionPinger?.stop();
       missionPinger = ASync.EveryXSeconds(1, () => {
         refreshMission();
         return true;
@@ -600,6 +603,7 @@ namespace Assets.Code.Screens {
       highestWorldLevel = highestLevel;
       // A mission only becomes current when it applies to this world level. Otherwise any earlier
       // mission is cleared.
+      currentMission = F.none<MissionDataWithDesc>();
       foreach (var mission in missionOpt) {
         if (mission.isMissionForWorldLevel(currentWorldLevel, highestLevel)) {
           currentMission = missionOpt;
@@ -664,7 +668,7 @@ namespace Assets.Code.Screens {
       // that, the level ends as failed.
       if (reviveCount < 6) {
         eventStream.push(new ScreenEventOpenReviveScreen(reviveCount));
-        car.carSprites.customAudio.pause();
+        if (car.carSprites && car.carSprites.customAudio) car.carSprites.customAudio.pause();
       } else {
         levelEnded(false);
       }
@@ -679,7 +683,7 @@ namespace Assets.Code.Screens {
       // part if there is one, or else to the start of the current part, and all of its motion is
       // cleared.
       if (_state.value != PlayState.LOST) return;
-      car.carSprites.customAudio.resume();
+      if (car.carSprites && car.carSprites.customAudio) car.carSprites.customAudio.resume();
       stopTime.active = false;
       playUI.gameObject.SetActive(true);
       _state.value = PlayState.PLAYING;

@@ -88,19 +88,19 @@ namespace Assets.Code.Screens.Forwarded {
 					}));
 				}
 			} else {
-				levelFailedText.text = "level failed";
+				levelFailedText.text = data.won ? "level finished" : "level failed";
 			}
 			doubleAd.gameObject.SetActive(false);
 
 			foreach(var gameCoinsEls in gameCoinsTpl) {
 				gameCoinsModel = gameCoinsEls._1;
-				// The display is set to data.coins and counts up to three times that, while the
-				// model gains data.coins once. For example, 50 counts from 50 to 150 and adds 50.
+				// The display is set to data.coins and counts up to twice that, while the model
+				// gains data.coins once. For example, 50 counts from 50 to 100 and adds 50.
 				addCoins = () => {
 					incentivizedButtonClicked = true;
 					shownCoins.value = data.coins;
 					gameCoinsModel.coins += data.coins;
-					numbers.Add(new LinearTweenData(shownCoins, data.coins * 3));
+					numbers.Add(new LinearTweenData(shownCoins, data.coins * 2));
 				};
 				if(gameCoinsEls._1.incentivizedAdAvailable.value) {
 					incentivizedButtonShown = true;

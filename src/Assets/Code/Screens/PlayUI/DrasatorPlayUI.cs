@@ -188,7 +188,7 @@ namespace Assets.Code.Screens.PlayUI
     {
       this.car = car;
       this.drasatorEvents = drasatorEvents;
-      this.boostModel = boostModels[BoostType.BOOST];
+      this.boostModel = boostModels[BoostType.SANDS_OF_TIME];
       this.analytics = analytics;
       this.coins = coins;
       this.camera = camera;
@@ -215,9 +215,9 @@ namespace Assets.Code.Screens.PlayUI
       // values.
       var initialParameters = new RCPlayUI.CarSpeedParameters(car);    
 
-      // History length in physics steps, computed once here from the model assigned just above.
-      // For example, 1.5 s at a fixedDeltaTime of 0.02 gives 75 frames. A result of 0 keeps the
-      // history empty, so a time shift then skips the replay.
+      // History length in physics steps, computed once here from the time-shift model assigned
+      // just above. For example, 1.5 s at a fixedDeltaTime of 0.02 gives 75 frames. A result of 0
+      // keeps the history empty, so a time shift then skips the replay.
       timeShiftFrames = (calculateTimeShiftDuration() / Time.fixedDeltaTime).roundToInt();      
 
       // NONE is excluded, so the popup shows only when a real boost is unlocked.
@@ -611,9 +611,9 @@ namespace Assets.Code.Screens.PlayUI
           initialParameters.apply(car);
           foreach (var p in drasatorParticles.boostParticles)
             p.setEmissionEnabled(false);
+          boostRunning = false;
         }, monoBehaviourToAttachTo: this
       );
-      boostRunning = false;
     }
 
     public void Update()
