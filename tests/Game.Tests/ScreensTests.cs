@@ -1,9 +1,24 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Linq;
+using Assets.Code;
+using Assets.Code.Configuration;
+using Assets.Code.Currency;
+using Assets.Code.Endless;
 using Assets.Code.Models;
+using Assets.Code.Pony;
 using Assets.Code.Screens;
+using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Factories;
+using Assets.Code.Screens.Forwarded;
+using Assets.Code.Screens.Lottery;
+using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
+using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -36,6 +51,21 @@ namespace Game.Tests {
     }
 
     static void click(UIClickForwarder button) => button.OnPointerClick(new PointerEventData());
+
+    /// <summary>
+    /// A screen as the player's scenes make one: inactive, with each reference it leaves empty given
+    /// the player's blank; the caller wakes it once the test's own parts are set.
+    /// </summary>
+    static T made<T>(string name) where T : Component {
+      var go = new GameObject(name, typeof(RectTransform));
+      go.SetActive(false);
+      var screen = go.AddComponent<T>();
+      typeof(Program).Assembly.GetType("Player.Blank").GetMethod("fill").Invoke(null, new object[] { screen, screen.transform, 0 });
+      return screen;
+    }
+
+    static IRxRef<WorldModel> world(string name, params string[] cars) =>
+      RxRef.a(WorldTests.world(WorldTests.binding(name, cars.Select(WorldTests.car).ToArray()), 1));
 
     static DialogBinding openDialog() =>
       Object.FindObjectsOfType<DialogBinding>().Single(d => d.gameObject.activeInHierarchy && d.transform.parent != null);
@@ -97,6 +127,90 @@ namespace Game.Tests {
       Assert.Same(worlds, sc.active.value);
       Assert.False(unanswered.value.isSome);
       Assert.DoesNotContain(Object.FindObjectsOfType<DialogBinding>(), d => d.gameObject.activeInHierarchy && d.transform.parent != null);
+    }
+
+    [Fact]
+    public void aLotteryRoundAfterOneWithFewerLockedSkinsOffersEveryBox() {
+      var lottery = made<LotteryScreen>("Lottery");
+      lottery.targets = Enumerable.Range(1, 3).Select(i => part<Transform>($"Target {i}", lottery.transform)).ToArray();
+      lottery.gameObject.SetActive(true);
+      var selected = world("Forest", "Red", "Blue");
+      lottery.init(selected, null, null, null, null, _ => { }, null);
+      lottery.play();
+      selected.value = world("Desert", "Green", "Pink", "White", "Black").value;
+      lottery.play();
+      Assert.All(lottery.targets, t => Assert.True(t.GetComponentsInChildren<LotteryBoxBinding>(true).Single().gameObject.activeSelf));
+    }
+
+    /// <summary>A level finished screen with coins, shown in a world of a free car and a locked one.</summary>
+    static T finishedScreen<T>() where T : LevelFinishedScreenWithCoins {
+      var finished = made<T>("Level finished");
+      finished.gameObject.SetActive(true);
+      finished.init(world("Forest", "Red", "Blue").value, new Subject<ScreenEvent>(), AnalyticsTests.noOpAnalytics(), DefaultGameConfigs.fkrs, null, null);
+      return finished;
+    }
+
+    /// <summary>A race won at the count of wins that is sure to give the locked car.</summary>
+    static void wonRound(LevelFinishedScreenWithCoins finished) {
+      var won = new LevelCompletedData(true, 0, 0, 0, 30, 60, F.none<LevelCompletedAdvancedData>(), 100, F.none<FinishPlace>(), EndlessLevel.GameMode.Normal);
+      won.finishedTimes.value = 5;
+      var coins = F.t(new GameCoinsModel(RxRef.a(false)), made<GameCoinsView>("Coins"));
+      finished.refresh(new LevelId(0), won, F.none<AdvancedLevelResult>(), F.some(coins), F.none<uint>(), (_, _) => { });
+    }
+
+    [Fact]
+    public void theWonCarsButtonIsAsLargeInEveryRound() {
+      var finished = finishedScreen<LevelFinishedScreenWithCoins>();
+      wonRound(finished);
+      wonRound(finished);
+      Assert.Equal(Vector3.one * 1.9f, finished.GetComponentsInChildren<CarButtonWon>(true).Single().transform.localScale);
+    }
+
+    [Fact]
+    public void theRCBoxFadedByItsOutroIsShownAgainInTheNextRound() {
+      var finished = finishedScreen<LevelFinishedScreenRC>();
+      var box = finished.GetComponentsInChildren<WinningBoxRc>(true).Single();
+      wonRound(finished);
+      runUntil(() => box.background.color.a == 0, 900);
+      finished.gameObject.SetActive(false);
+      finished.gameObject.SetActive(true);
+      wonRound(finished);
+      Assert.Equal(1, box.background.color.a);
+    }
+
+    /// <summary>
+    /// The pony's customize screen with one colour and one tab of four items: the first three are
+    /// free, the mane is not.
+    /// </summary>
+    static PonyCustomizeScreen ponyScreen(bool unlockedAll) {
+      var pony = made<PonyCustomizeScreen>("Pony");
+      pony.colorTabData = new List<PonyCustomizeScreen.ColorTabData> { new PonyCustomizeScreen.ColorTabData() };
+      pony.tabsData = new List<PonyCustomizeScreen.TabData> { new PonyCustomizeScreen.TabData {
+        items = new[] { "wing", "horn", "tail", "mane" }.Select(n => new PonyCustomizeScreen.ItemData { name = n, additionalNames = new string[0] }).ToList()
+      } };
+      pony.gameObject.SetActive(true);
+      pony.init(RxRef.a(unlockedAll), Future.unfulfilled<LORVARELAds>(),
+        TLPIAB.create(AnalyticsTests.noOpAnalytics(), new TLPIAB.AndroidInitData(""), ImmutableArray<string>.Empty));
+      return pony;
+    }
+
+    [Fact]
+    public void aWornItemThatWasNeverUnlockedIsTakenOffByItsClick() {
+      var worn = new PonySkin(new List<PonyCustomizeScreen.ColorTabData> { new PonyCustomizeScreen.ColorTabData() });
+      worn.setItem("mane", 0);
+      worn.savePrefs();
+      var pony = ponyScreen(false);
+      click(pony.itemsPanel.Cast<Transform>().ElementAt(3).GetComponent<UIClickForwarder>());
+      Assert.False(PonyCustomizeScreen.ponySkin.containsItem("mane", 0));
+    }
+
+    [Fact]
+    public void randomAfterUnlockingAllCanPutOnAnItemNotUnlockedByItself() {
+      var pony = ponyScreen(true);
+      Assert.Contains(true, Enumerable.Range(0, 20).Select(_ => {
+        click(pony.random);
+        return PonyCustomizeScreen.ponySkin.containsItem("mane", 0);
+      }));
     }
   }
 }

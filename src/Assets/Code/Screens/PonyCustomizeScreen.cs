@@ -189,10 +189,10 @@ namespace Assets.Code.Screens
 
             itemClick.subscribe(button => {
                 ItemWithColor item = button.item;
-                // Unlocked items toggle; locked ones unlock directly in the editor or Windows
-                // player, via a rewarded ad when one is available, or else raise
+                // Unlocked or equipped items toggle; locked ones unlock directly in the editor or
+                // Windows player, via a rewarded ad when one is available, or else raise
                 // onLockedItemClick.
-                if (unlockables.isUnlocked(new PonyItemData(item)) || unlockedAll.value) {
+                if (unlockables.isUnlocked(new PonyItemData(item)) || unlockedAll.value || ponySkin.containsItem(item.item.name, item.colorData.index)) {
                     addOrRemoveItem(item);
                     refreshSelection();
                     button.sparkle();
@@ -228,7 +228,7 @@ namespace Assets.Code.Screens
                 foreach (var tab in allTabItems) {
                     // Picks at most one unlocked item per tab, in whatever colour the random entry
                     // has, starting from the default skin.
-                    foreach (var item in tab.Where(item => unlockables.isUnlocked(new PonyItemData(item))).ToArray().random()) {
+                    foreach (var item in tab.Where(item => unlockedAll.value || unlockables.isUnlocked(new PonyItemData(item))).ToArray().random()) {
                         addOrRemoveItem(item);
                     }
                 }
@@ -268,7 +268,7 @@ namespace Assets.Code.Screens
                 ponySkin.setItem(itemName, colorId);
                 foreach (var name in item.item.additionalNames) { ponySkin.setItem(name, colorId); }
             }
-            if (itemName.StartsWith("galva")) {
+            if (itemName.StartsWith("galva") && ponySkin.containsItem(itemName, colorId)) {
                 // galva does not work unless kunas is there too (for some reason), so let's add it if we've
                 // added galva
                 ponySkin.setItem("kunas", colorId);

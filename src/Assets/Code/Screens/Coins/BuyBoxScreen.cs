@@ -17,10 +17,10 @@ namespace Assets.Code.Screens.Coins
     public BuySupriseBoxBinding buySupriseBoxBinding;
 
     /// <summary>
-    /// Holds the box transform itself, so its local position is read at each show as the resting
-    /// point.
+    /// The box's resting local position, read once at init, so a show during the fly-in still
+    /// ends there.
     /// </summary>
-    Transform stopAnimationPosition;
+    Vector3 stopAnimationPosition;
 
     public bool isActive => buySupriseBoxBinding.delayStuff.activeSelf;
 
@@ -35,7 +35,7 @@ namespace Assets.Code.Screens.Coins
       buySupriseBoxBinding.gameObject.SetActive(false);
       buySupriseBoxBinding.delayStuff.SetActive(false);
 
-      stopAnimationPosition = buySupriseBoxBinding.boxGameObject.transform;
+      stopAnimationPosition = buySupriseBoxBinding.boxGameObject.transform.localPosition;
 
       buySupriseBoxBinding.closeButton.onClick.subscribe(_ => hideAnimated());
 
@@ -48,7 +48,7 @@ namespace Assets.Code.Screens.Coins
       // The extra content stays hidden until the box animation finishes.
       buySupriseBoxBinding.delayStuff.gameObject.SetActive(false);
 
-      buySupriseBoxBinding.boxGameObject.transform.localPosition = stopAnimationPosition.localPosition;
+      buySupriseBoxBinding.boxGameObject.transform.localPosition = stopAnimationPosition;
       buySupriseBoxBinding.boxGameObject.transform.localScale = Vector3.one;
       // From makes the box fly in from the start position and grow from 0.11 scale to its resting
       // place over one second.

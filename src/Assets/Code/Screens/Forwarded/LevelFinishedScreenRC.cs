@@ -23,13 +23,16 @@ namespace Assets.Code.Screens.Forwarded {
 
 		private int siblingIndex;
 		private float backgroundAlpha;
+		private bool originalsCaptured;
 
 		/// <summary>
-		/// Captures the box's original alpha and hierarchy position. The outro fades and reorders
-		/// the box, and refresh restores both.
+		/// Captures the box's original alpha and hierarchy position on the first enable only, before
+		/// any outro. The outro fades and reorders the box, and refresh restores both.
 		/// </summary>
 		protected override void OnEnable() {
 			base.OnEnable();
+			if(originalsCaptured) return;
+			originalsCaptured = true;
 			backgroundAlpha = winningBoxRc.background.color.a;
 			siblingIndex = winningBoxRc.transform.GetSiblingIndex();
 		}

@@ -366,7 +366,7 @@ namespace Assets.Code.Screens.Forwarded
                     car =>
                     {
                         winningsBox.carButton.setModel(car.car);
-                        winningsBox.carButton.transform.localScale *= 1.9f;
+                        winningsBox.carButton.transform.localScale = Vector3.one * 1.9f;
                         // Drops the previous round's car-button handler so an old car is not
                         // unlocked as well.
                         lastsub?.unsubscribe();

@@ -81,6 +81,7 @@ namespace Assets.Code.Screens.Lottery {
     }
 
     static void prepareBox(LotteryBoxBinding lotteryBoxBinding) {
+      lotteryBoxBinding.gameObject.SetActive(true);
       lotteryBoxBinding.opened = false;
       lotteryBoxBinding.openingFlash.gameObject.SetActive(false);
       lotteryBoxBinding.openingFlashBang.gameObject.SetActive(false);
