@@ -611,9 +611,9 @@ namespace Assets.Code.Screens.PlayUI
           initialParameters.apply(car);
           foreach (var p in drasatorParticles.boostParticles)
             p.setEmissionEnabled(false);
-          boostRunning = false;
         }, monoBehaviourToAttachTo: this
       );
+      boostRunning = false;
     }
 
     public void Update()
