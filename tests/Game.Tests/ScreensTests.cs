@@ -60,7 +60,7 @@ namespace Game.Tests {
       var go = new GameObject(name, typeof(RectTransform));
       go.SetActive(false);
       var screen = go.AddComponent<T>();
-      typeof(Program).Assembly.GetType("Player.Blank").GetMethod("fill").Invoke(null, new object[] { screen, screen.transform, 0 });
+      Blank.fill(screen, screen.transform);
       return screen;
     }
 
