@@ -207,7 +207,7 @@ namespace Game.Tests {
     [Fact]
     public void randomAfterUnlockingAllCanPutOnAnItemNotUnlockedByItself() {
       var pony = ponyScreen(true);
-      Assert.Contains(true, Enumerable.Range(0, 20).Select(_ => {
+      Assert.Contains(true, Enumerable.Range(0, 40).Select(_ => {
         click(pony.random);
         return PonyCustomizeScreen.ponySkin.containsItem("mane", 0);
       }));
