@@ -39,7 +39,7 @@ namespace AdvancedInspector {
     public RangeValueAttribute(float min, float max) {}
   }
 
-  public enum TextFieldType { Standard, Tag }
+  public enum TextFieldType { Tag }
 
   [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
   public class TextFieldAttribute : Attribute {
