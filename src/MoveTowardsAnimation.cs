@@ -5,7 +5,7 @@ public class MoveTowardsAnimation : MonoBehaviour {
 
     public Transform moveTo ;
     public bool onlyOnce =true ;
-    private float spd = 0;
+    private float currentSpeed = 0;
     public float speed;
     public float accelaration;
     public UnityEvent afterReached;
@@ -14,10 +14,10 @@ public class MoveTowardsAnimation : MonoBehaviour {
     {
         // Speed grows every frame, not every second. For example, speed 2 with accelaration 4 adds
         // 0.5 per frame.
-        spd = spd + (speed / accelaration);
+        currentSpeed = currentSpeed + (speed / accelaration);
         
         if(moveTo !=null)
-        gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, moveTo.position, spd * Time.deltaTime);
+        gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, moveTo.position, currentSpeed * Time.deltaTime);
 
         if (moveTo != null && moveTo.position == gameObject.transform.position)
         {

@@ -24,9 +24,9 @@ public class NSDK : MonoBehaviour
 
     bool isRewardOn= false;
 
-    private Rect rect1 = new Rect(50, 50, 100, 100);
-    private Rect rect2 = new Rect(200, 50, 100, 100);
-    private Rect rect3 = new Rect(350, 50, 100, 100);
+    private Rect tdEventButtonRect = new Rect(50, 50, 100, 100);
+    private Rect showVideoButtonRect = new Rect(200, 50, 100, 100);
+    private Rect showInterstitialButtonRect = new Rect(350, 50, 100, 100);
 
     void Awake()
     {
@@ -43,8 +43,8 @@ public class NSDK : MonoBehaviour
         instance = this;
 
         // Fetches the current Android activity, which the SDK init calls take as their context.
-        AndroidJavaClass u = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        context = u.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        context = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         
         AskPermissionObserver observer = new AskPermissionObserver();
     
@@ -238,7 +238,7 @@ public class NSDK : MonoBehaviour
         map.Add("game_time", NAZARASDK.Util.getCurrentTime());
         map.Add("game_version", NAZARASDK.Util.getAppVersion());
         map.Add("user_id", NAZARASDK.Util.getUserId());
-        // Shows internet, meaning user is that user is an online user.
+        // Whether the user is online.
         map.Add("user_type", NAZARASDK.Util.isOnline().ToString());
         NAZARASDK.Analytics.TDLogEvent("First_BeltarixSplash_Screen_Open", map);
 
@@ -297,7 +297,7 @@ public class NSDK : MonoBehaviour
     {
         // Draws debug buttons at fixed pixel rects every frame. Each ad is shown only when the SDK
         // reports it ready.
-        if (GUI.Button(rect2, "ShowVideo"))
+        if (GUI.Button(showVideoButtonRect, "ShowVideo"))
         {
             
 
@@ -311,7 +311,7 @@ public class NSDK : MonoBehaviour
         }
 
 
-        if (GUI.Button(rect3, "ShowInterstitial"))
+        if (GUI.Button(showInterstitialButtonRect, "ShowInterstitial"))
         {
             if (NAZARASDK.Mediation.isAdReady())
             {
@@ -320,7 +320,7 @@ public class NSDK : MonoBehaviour
         }
 
 
-        if (GUI.Button(rect1, "TD Event"))
+        if (GUI.Button(tdEventButtonRect, "TD Event"))
         {
 
             // Logs the ID and title for the ALL_TIME and MATCH leaderboard keys to check the app

@@ -21,12 +21,12 @@ public class RandomForceOnEnable : MonoBehaviour
         {
             // Each axis is drawn separately between its From and To values, so the push varies in
             // both direction and strength.
-            var v = new Vector2(Random.Range(movementFrom.x, movementTo.x), Random.Range(movementFrom.y, movementTo.y));
-            var t = Random.Range(torqueFrom, torqueTo);
-            rBody.AddForce(v, ForceMode2D.Impulse);
+            var force = new Vector2(Random.Range(movementFrom.x, movementTo.x), Random.Range(movementFrom.y, movementTo.y));
+            var torque = Random.Range(torqueFrom, torqueTo);
+            rBody.AddForce(force, ForceMode2D.Impulse);
 
-            if (t != 0)
-                rBody.AddTorque(t, ForceMode2D.Impulse);
+            if (torque != 0)
+                rBody.AddTorque(torque, ForceMode2D.Impulse);
         }
     }
 }

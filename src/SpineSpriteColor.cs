@@ -10,13 +10,13 @@ public class SpineSpriteColor : MonoBehaviour {
 	void Update () {
 
 		if (spriteToGetColorFrom) {
-			var me = GetComponent<SkeletonRenderer>();
+			var skeletonRenderer = GetComponent<SkeletonRenderer>();
 
-            Color tmp = me.skeleton.GetColor();
+            Color color = skeletonRenderer.skeleton.GetColor();
             // Only alpha is copied, so fades follow the sprite while the skeleton keeps its own
             // RGB.
-            tmp.a = spriteToGetColorFrom.color.a;
-            me.skeleton.SetColor(tmp);
+            color.a = spriteToGetColorFrom.color.a;
+            skeletonRenderer.skeleton.SetColor(color);
         }
 
 	}

@@ -156,8 +156,8 @@ namespace SydaTec
 
 		private IntPtr ConvertToStringJNIArray(string[] array) {
 			IntPtr stringClass = AndroidJNI.FindClass("java/lang/String");
-			IntPtr stringClass2 = AndroidJNI.NewStringUTF("");
-			IntPtr arrayObject = AndroidJNI.NewObjectArray(array.Length, stringClass, stringClass2);
+			IntPtr emptyString = AndroidJNI.NewStringUTF("");
+			IntPtr arrayObject = AndroidJNI.NewObjectArray(array.Length, stringClass, emptyString);
 
 			for (int i=0; i<array.Length; i++)
 				AndroidJNI.SetObjectArrayElement(arrayObject, i, AndroidJNI.NewStringUTF(array[i]));

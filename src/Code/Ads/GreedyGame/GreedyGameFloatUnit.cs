@@ -13,7 +13,7 @@ namespace Code.Ads.GreedyGame
     /// Sponsored float unit that stays inactive until its ad unit resolves. Subclasses choose which
     /// shared future to wait on.
     /// </summary>
-    public abstract class GreedyGameFloatUnit : MonoBehaviour, IMB_Awake //inherits MonoBehaviour
+    public abstract class GreedyGameFloatUnit : MonoBehaviour, IMB_Awake
     {
         [SerializeField]
         private UnityEngine.UI.Image image;
