@@ -11,7 +11,7 @@ public class MovePathAnimation : MonoBehaviour
     public Transform[] Path;
     public float speed = 2.5f;
 
-    int i = 0;
+    int waypoint = 0;
     // Update is called once per frame
     void Update()
     {
@@ -20,15 +20,15 @@ public class MovePathAnimation : MonoBehaviour
 
                 // MoveTowards lands exactly on the waypoint, so this check then moves on to the
                 // next one.
-                if (transform.position == Path[i].position)
+                if (transform.position == Path[waypoint].position)
                 {
-                    i++;
+                    waypoint++;
 
                     // Wrap to the first waypoint so the path repeats.
-                    if (i >= Path.Length ) i = 0;
+                    if (waypoint >= Path.Length ) waypoint = 0;
                 }
 
-                transform.position = Vector3.MoveTowards(transform.position, Path[i].position, dynamicSpeed);
+                transform.position = Vector3.MoveTowards(transform.position, Path[waypoint].position, dynamicSpeed);
             }
 
         
