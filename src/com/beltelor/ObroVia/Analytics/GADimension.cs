@@ -45,7 +45,7 @@ namespace com.beltelor.ObroVia.Analytics {
     }
 
     public override string ToString() {
-      return $"{"GADimension"}[" +
+      return $"{nameof(GADimension)}[" +
         $"{nameof(index)}: {index}, " +
         $"{nameof(value)}: {value}" +
         $"]";
