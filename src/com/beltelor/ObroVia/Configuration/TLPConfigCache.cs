@@ -26,9 +26,9 @@ namespace com.beltelor.ObroVia.Configuration {
         e => {
           // Only IOExceptions whose message lacks "Disk full." are warned about; other exception
           // types and full disks pass silently.
-          var e2 = F.opt(e as IOException);
+          var ioExceptionOpt = F.opt(e as IOException);
           if (
-            e2.exists(_e => !_e.Message.Contains("Disk full.")) &&
+            ioExceptionOpt.exists(ioException => !ioException.Message.Contains("Disk full.")) &&
             log.isWarn()
           )
             log.warn($"Can't cache fetched config to {blob}: {e}");
