@@ -61,7 +61,7 @@ namespace com.beltelor.ObroVia.Services {
       androidCountryCode = Application.platform != RuntimePlatform.Android
         ? Future<string>.unfulfilled
         : AndroidActivity.current.telephonyManager.phoneCountryIso.fold(() =>
-          LORVARELBridge.countryCodeFromLastKnownLocation.flatMap(_0 => _0.rightValue.flatten().toFuture()),
+          LORVARELBridge.countryCodeFromLastKnownLocation.flatMap(countryCodeE => countryCodeE.rightValue.flatten().toFuture()),
           Future.successful
         );
     }
