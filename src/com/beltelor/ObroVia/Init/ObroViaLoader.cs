@@ -338,10 +338,10 @@ namespace com.beltelor.ObroVia.Init {
       Option<ICache<string>> cacheOpt,
       ITLPGeocoder geocoder, ICachedBlob<GeocodeResult> geocoderCache, 
       ITLPConfigFetcher cfgFetcher, ILog log,
-      [CanBeNull] ITimeContext __timeContext = null
+      [CanBeNull] ITimeContext timeContextOrNull = null
     ) {
       OnMainThread.init();
-      var timeContext = TimeContext.orDefault(__timeContext);
+      var timeContext = TimeContext.orDefault(timeContextOrNull);
       var geocodeF = fetchGeocode(
         waitForBackgroundFetchForCaching, waitForGeocodingCached, waitForGeocodingNotCached,
         analytics, geocoder, geocoderCache, log, timeContext
