@@ -77,13 +77,13 @@ namespace com.beltelor.ObroVia {
       var firebaseUserId = FirebaseUserId.create(analyticsUserId);
       return firebaseUserId.map(
         err => $"Can't create firebase user id from '{analyticsUserId}': {err}",
-        firebaseUserId_ => {
+        userId => {
           // The user id and session timeout are applied whether the real or the no-op instance is
           // chosen.
           var instance = Parts.firebase 
             ? FirebaseAnalytics.instance 
             : (IFirebaseAnalytics) new FirebaseAnalyticsNoOp();
-          instance.setUserId(firebaseUserId_);
+          instance.setUserId(userId);
           instance.setSessionTimeoutDuration(5.minutes());
           return instance;
         }
