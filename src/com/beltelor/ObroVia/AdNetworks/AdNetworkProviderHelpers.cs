@@ -163,9 +163,9 @@ namespace com.beltelor.ObroVia.AdNetworks {
                     showBanner: () => {
                         // Visibility is only turned on when the loaded check passes; the returned
                         // flag reports whether the banner could be shown.
-                        var dl = getBannerLoaded();
-                        if (dl) banner.setVisibility(true);
-                        return dl;
+                        var loaded = getBannerLoaded();
+                        if (loaded) banner.setVisibility(true);
+                        return loaded;
                     },
                     hideBanner: () => banner.setVisibility(false)
             );
