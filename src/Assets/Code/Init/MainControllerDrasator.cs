@@ -153,7 +153,7 @@ namespace Assets.Code.Init {
           var sessionStart = DateTime.Now;
 
           // network reachability
-          var internerReachable = Application.internetReachability;
+          var internetReachable = Application.internetReachability;
           
           // Samples reachability every 10 seconds, so the end-of-session event may carry a value
           // up to that old.
@@ -161,7 +161,7 @@ namespace Assets.Code.Init {
             10f, 
             () => {
               // check network reachability
-              internerReachable = Application.internetReachability;  
+              internetReachable = Application.internetReachability;  
               return true;
             }
           );
@@ -170,7 +170,7 @@ namespace Assets.Code.Init {
           // send game end analytics event 
           DrasatorAnalytics.onAppAbandoned.subscribe(_ =>
             analytics.report(new AE_GameEndSession(
-              internerReachable,
+              internetReachable,
               gameState.gameCoins.coins, 
               (DateTime.Now - sessionStart).toDuration(), screensPart.sc.active.value, screensPart.sc.adShownFromCurrentScreen
             ), false)
