@@ -239,7 +239,7 @@ namespace Assets.Code.Init {
           analytics.report(new AE_DrasatorFirstGooglePlayServices(AE_DrasatorFirstGooglePlayServices.Action.SignInFailed), false);
         }
       });
-      achievmentsButton.gameObject.uiClick().subscribe(_ => {
+      achievementsButton.gameObject.uiClick().subscribe(_ => {
         analytics.report(new AE_DrasatorHomeScreen(DrasatorPrefs.instance, AE_DrasatorHomeScreen.Action.TapAchievement), false);
         achievements.showAchievements();
       });

@@ -29,7 +29,7 @@ namespace Assets.Code.Init {
     protected readonly GameCoinsModel gameCoins;
     protected readonly GameCoinsView gameCoinsView;
     protected readonly ShopScreen shopScreen;
-    protected readonly RectTransform achievmentsButton;
+    protected readonly RectTransform achievementsButton;
 
     public ScreensInitPartFKR(
       DataForGameTypeFKR gameData, ImmutableArray<WorldModel> wModels, ScreensBinding screens,
@@ -47,7 +47,7 @@ namespace Assets.Code.Init {
       this.gameCoins = gameCoins;
       this.gameCoinsView = gameCoinsView;
       this.shopScreen = shopScreen;
-      achievmentsButton = gameData.gamePrefabs.leaderBoardButton.clone(null, null, additionalButtonsPanel);
+      achievementsButton = gameData.gamePrefabs.leaderBoardButton.clone(null, null, additionalButtonsPanel);
       inBuyScreenPromise.complete(sc.active.map(s => s is ShopScreen));
       screens.revive.init(gameCoins);
       screens.levelFinished.showIncentivized.subscribe(p => p.complete(showRewardedVideo()));
@@ -75,7 +75,7 @@ namespace Assets.Code.Init {
     protected override void screenChanged(Screen s) {
       base.screenChanged(s);
       gameCoinsView.gameObject.SetActive(showResourceSystems(s));
-      achievmentsButton.gameObject.SetActive(s is StartScreen);
+      achievementsButton.gameObject.SetActive(s is StartScreen);
     }
 
     protected override bool handleScreenEvent(ScreenEvent evt) {
