@@ -26,7 +26,7 @@ namespace Assets.Code.Init {
     private readonly ImmutableArray<CarsSkinModel> cModels;
     private readonly ImmutableArray<WorldModel> wModels;
     private readonly Future<LORVARELAds> adsF;
-    protected readonly ScreensInitPart aeb;
+    protected readonly ScreensInitPart screensPart;
     private readonly UIClickForwarder noAds;
     private readonly ScreensBinding screens;
     private readonly GameIAPs iaps;
@@ -38,9 +38,9 @@ namespace Assets.Code.Init {
     protected readonly DialogFactory dialogFactory;
     protected readonly Future<Unit> noAdsDisabled;
 
-    protected ScreenController sc { get { return aeb.sc; } }
-    protected bool useParentalGate { get { return aeb.useParentalGate; } }
-    protected IRxRef<WorldModel> selectedWorld { get { return aeb.selectedWorld; } }
+    protected ScreenController sc { get { return screensPart.sc; } }
+    protected bool useParentalGate { get { return screensPart.useParentalGate; } }
+    protected IRxRef<WorldModel> selectedWorld { get { return screensPart.selectedWorld; } }
 
     public PurchasesInitPart(
       ImmutableArray<CarsSkinModel> cModels, ImmutableArray<WorldModel> wModels, Future<LORVARELAds> adsF,
@@ -52,7 +52,7 @@ namespace Assets.Code.Init {
       this.cModels = cModels;
       this.wModels = wModels;
       this.adsF = adsF;
-      this.aeb = screenInitPart;
+      this.screensPart = screenInitPart;
       this.noAds = noAds;
       this.screens = screens;
       this.iaps = iaps;
@@ -73,8 +73,7 @@ namespace Assets.Code.Init {
           // the ads future completes, even if it completes later.
           disableAdsRef.subscribe(purchased => {
             if (purchased) {
-              var f = adsF;
-              f.onComplete(ads => ads.suicide());
+              adsF.onComplete(ads => ads.suicide());
             }
             // This runs on every emission, false included. refreshPurchase itself does nothing
             // unless everything is unlocked.
@@ -85,7 +84,7 @@ namespace Assets.Code.Init {
 
       noAdsDisabled.onComplete(_ => {
         {
-          foreach (var i in unlockScreens) i.disableNoAds();
+          foreach (var unlockScreen in unlockScreens) unlockScreen.disableNoAds();
           screens.worldSelect.disableNoAds();
         }
       });
@@ -114,7 +113,7 @@ namespace Assets.Code.Init {
           // This is rechecked on each change because items bought one by one can unlock everything
           // after this point.
           var active = !purchased && !boughtEverythingSeparately(wModels, cModels);
-          aeb.buyAllSetActive(active, active, buyWholeGameScreens, screens);
+          screensPart.buyAllSetActive(active, active, buyWholeGameScreens, screens);
         });
         iab.purchaseState(iaps.fullGame.skuForPlatform(Application.platform))
           .subscribe(purchased => {

@@ -188,7 +188,7 @@ namespace Assets.Code.Init {
                 // Copies the loop index so each click handler keeps its own pack position, which
                 // is cast to AE_BuyCoinsPack.PackSize; button order therefore has to match the
                 // enum order.
-                int ii = i;
+                int packIndex = i;
                 currentButton.button.onClick.subscribe(_ => {
                     PurchasesInitPart.purchaseItem(sc, useParentalGate, analytics, iab, currentIap.toPurchaseOrder, screens, dialogFactory).onComplete(success => {
                         var action = success ? AE_StoreIAP.IAPAction.PurchaseComplete : AE_StoreIAP.IAPAction.PurchaseFailed;
@@ -199,7 +199,7 @@ namespace Assets.Code.Init {
                             analytics.report(new AE_BuyCoinsPack(
                                 WorldModel.countLevelsCompleted(wModels),
                                 currentIap.totalAmount,
-                                (AE_BuyCoinsPack.PackSize) ii
+                                (AE_BuyCoinsPack.PackSize) packIndex
                             ));
                             shopScreen.coinsAcquired(currentIap.totalAmount).onComplete(f => {
                                 // Syncs the shown coins once the acquisition animation finishes,
