@@ -78,7 +78,7 @@ namespace Assets.Code.Init {
       yield return null;
 
       // This depends on obrovia.iab and obrovia.analytics, so it must come after initObroVia.
-      var mc = new ModelsInitPart(gameData, obrovia.iab, obrovia.analytics, timing);
+      var modelsInitPart = new ModelsInitPart(gameData, obrovia.iab, obrovia.analytics, timing);
       var dialogFactory = new DialogFactory(
         main.canvasForeground, main.gameData.gamePrefabs.dialogPrefab
       );
@@ -94,15 +94,13 @@ namespace Assets.Code.Init {
       // The batch cfg is optional, and BatchSupport.init runs only when one is returned. Passing
       // batchUnlockedAll lets a batch unlock feed into unlockedAll.
       var batchOpt =
-        BatchGameSupport.instance.createBatchCfg(mc.wModels, batchUnlockedAll, obrovia.analytics, dialogFactory)
+        BatchGameSupport.instance.createBatchCfg(modelsInitPart.wModels, batchUnlockedAll, obrovia.analytics, dialogFactory)
         .map(BatchSupport.init);
 
       stageReporting.finish(InitStageName.BatchInit);
 
       /////////// LORVARELAds Init ///////////
       stageReporting.start(InitStageName.LORVARELAdsInit);
-
-      var gameConfig = configs;
 
       stageReporting.finish(InitStageName.LORVARELAdsInit);
 
@@ -117,9 +115,9 @@ namespace Assets.Code.Init {
         stageReporting, main.gameData.cast().to<DataForGameTypeDrasator>(), main.screens, obrovia.iab, main.rateUs,
         main.additionalButtonsPanel, main.background, main.noAds, isLevelTestMode, main.offerwallButtonPositions,
         main.menuTerrain, main.backgroundAudio, main.unlockScreens, main.unlockScreensWithAds,
-        main.buyWholeGameScreens, unlockedAll, mc, obrovia.analytics, batchOpt,
+        main.buyWholeGameScreens, unlockedAll, modelsInitPart, obrovia.analytics, batchOpt,
         // Configuration
-        gameConfig.cast().to<FKRsGameConfig>(),
+        configs,
         // ad
         dialogFactory, noAdsDisabled, mainLogoTextureReplacement, ggManager
       );
