@@ -76,7 +76,7 @@ namespace Assets.Code.Init {
     ) {
       // Delay is rounded to whole seconds, e.g. 1.6 s becomes 2.
       manager.ScheduleNotification(
-        (int) notifyAfter.seconds.roundToInt(), title, text, id.value,
+        notifyAfter.seconds.roundToInt(), title, text, id.value,
         notificationProfile: notificationProfile
       );
     }
@@ -85,7 +85,7 @@ namespace Assets.Code.Init {
       Duration notifyAfter, Duration interval, string title, string text, GroupingId id = default
     ) {
       manager.ScheduleNotificationRepeating(
-        (int) notifyAfter.seconds.roundToInt(), (int) interval.seconds.roundToInt(), title, text, 
+        notifyAfter.seconds.roundToInt(), interval.seconds.roundToInt(), title, text, 
         id.value
       );
     }
