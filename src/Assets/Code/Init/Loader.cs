@@ -129,14 +129,13 @@ public class Loader : MonoBehaviour, IMB_Start, IMB_OnValidate {
   /// missing status text keeps the old text.
   /// </summary>
   void loadProgress(Option<string> statusText) {
-    var _current_step = currentStep;
     foreach (var s in statusText) status.text = s;
     const string scope = nameof(Loader);
 
     // E.g. step 3 of 10 stages with sceneLoadEnd 0.7 gives 0.7 + 2*0.1*0.3 = 0.76.
-    slider.value = _current_step == 0 ? 0 : 
-      sceneLoadEnd + (_current_step-1) * (1.0f / REST_TOTAL_STEPS) * restLoadRange;
-    if (Log.isDebug) Log.rdebug($"[{scope} {nameof(loadProgress)}] step={_current_step} slider={slider.value} {statusText}");
+    slider.value = currentStep == 0 ? 0 : 
+      sceneLoadEnd + (currentStep-1) * (1.0f / REST_TOTAL_STEPS) * restLoadRange;
+    if (Log.isDebug) Log.rdebug($"[{scope} {nameof(loadProgress)}] step={currentStep} slider={slider.value} {statusText}");
     currentStep++;
   }
   
