@@ -127,7 +127,6 @@ namespace Assets.Code.Init
       loadLORVARELConfigAt = gameConfig.init.initTLPConfigAtNthLevelLoad;
       loadLORVARELAdsAt = gameConfig.init.initTLPAdsAtNthLevelLoad;
 
-      this.dialogFactory = dialogFactory;
       // With a single world, Start goes straight to car select. See onStartClickChangeScreen.
       singleLevelPack = wModels.Length == 1;
 
@@ -387,7 +386,7 @@ namespace Assets.Code.Init
       var advLevelRes = selectedWorld.value.levelCompleted(selectedLevelNumber, data);
       screens.levelFinished.refresh(
         selectedLevelNumber, data, advLevelRes, Option<Tpl<GameCoinsModel, GameCoinsView>>.None, nextWorldUnlocked,
-        (appRated, fiveStarAish) => { }
+        (incentivizedShown, incentivizedClicked) => { }
       );
     }
 
