@@ -130,11 +130,11 @@ namespace Assets.Code.Init {
         return false;
       }
       else {
-        var ret = base.loadSelectedLevel(restarted, screenName);
+        var loaded = base.loadSelectedLevel(restarted, screenName);
         // Fuel is only spent when the base class reports that the level actually loaded. A failed
         // load costs nothing.
-        if (ret) model.useFuel();
-        return ret;
+        if (loaded) model.useFuel();
+        return loaded;
       }
     }
   }
