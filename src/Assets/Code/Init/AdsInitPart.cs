@@ -47,16 +47,16 @@ namespace Assets.Code.Init {
       // Runs on every console show. The toggle lets the console flip bannerIsShowing, and the
       // GreedyGame entry is read when displayed.
       DConsole.instance.onShow += console => {
-        var log = console.registrarFor("AdsInitPart");
-        log.registerToggle("bannerIsShowing", bannerIsShowing);
-        log.register("greedyGameNativeAdsAvailable", () => greedyGameNativeAdsAvailable);
+        var registrar = console.registrarFor("AdsInitPart");
+        registrar.registerToggle("bannerIsShowing", bannerIsShowing);
+        registrar.register("greedyGameNativeAdsAvailable", () => greedyGameNativeAdsAvailable);
       };
     }
 
     public virtual void init() {
       ads.onComplete(_ads => {
-                       foreach (var a in unlockScreensWithAds) {
-                         a.init(_ads);
+                       foreach (var screen in unlockScreensWithAds) {
+                         screen.init(_ads);
                        }
                        _ads.bannerShowing.subscribe(opt => { bannerIsShowing.value = opt.isSome; });
                      });
@@ -68,7 +68,7 @@ namespace Assets.Code.Init {
     /// <summary>
     /// false when no GreedyGame manager is given.
     /// </summary>
-    public bool greedyGameNativeAdsAvailable => greedyGameManager.fold(false, a => a.nativeAdsAvailable);
+    public bool greedyGameNativeAdsAvailable => greedyGameManager.fold(false, manager => manager.nativeAdsAvailable);
   }
 
   /// <summary>
@@ -96,8 +96,8 @@ namespace Assets.Code.Init {
       var dayNr = date.DayOfYear;
       // Rotates worlds by day of year: with 3 worlds, day 100 picks index 1. An empty array throws
       // DivideByZeroException.
-      var numOfWorldsWithDay = dayNr % wModels.Length;
-      var model = wModels[numOfWorldsWithDay];
+      var worldIndex = dayNr % wModels.Length;
+      var model = wModels[worldIndex];
       // Seconds to local midnight: at 13:45:20 this gives 40 + 14*60 + 10*3600 = 36880.
       var secondsLeft = (60 - date.Second);
       secondsLeft += (59 - date.Minute) * 60;
