@@ -42,7 +42,7 @@ namespace Assets.Code.Init {
       // The first model is the starting selection, so wModels must not be empty.
       var selectedWorld = RxRef.a(modelsInitPart.wModels[0]);
       // First throws if no model has this exact name, so startup stops before the ads stage.
-      var dholakpurWorld = modelsInitPart.wModels.First(a => { return a.name.Equals("Drasator World 5"); });
+      var dholakpurWorld = modelsInitPart.wModels.First(world => { return world.name.Equals("Drasator World 5"); });
 
       AdsPart ads;
       {
