@@ -82,7 +82,7 @@ namespace Assets.Code.Models {
           if(alreadyCreated == 3) model.price = 100;
           if(alreadyCreated == 4) model.price = 1000;
           // Cars past the fourth keep their own price, still raised by 15%.
-          model.price = Mathf.RoundToInt((float)model.price * 1.15f);
+          model.price = Mathf.RoundToInt(model.price * 1.15f);
         }
         currentWorldCarsSkinModels = binding.cars.Select(car => CarsSkinModel.a(iab, car)).ToImmutableArray();
       }
@@ -150,8 +150,8 @@ namespace Assets.Code.Models {
     public void levelStarted(LevelId level) {
       timesPlayed[level.value].value++;
       if (isAdvanced) {
-        var achievments = binding.getAchievements(level);
-        if (Log.isDebug) Log.rdebug(string.Format("Achievements for level {0}: {1}", level, achievments));
+        var levelAchievements = binding.getAchievements(level);
+        if (Log.isDebug) Log.rdebug(string.Format("Achievements for level {0}: {1}", level, levelAchievements));
       }
     }
 
@@ -196,15 +196,15 @@ namespace Assets.Code.Models {
 
         if (isAdvanced) {
           var achV = achievements[levelId.value];
-          var binding = this.binding.getAchievements(levelId);
+          var levelAchievements = binding.getAchievements(levelId);
           // Bits 1, 2 and 4 hold the three achievements; they are only ever OR-ed in, so an earned
           // star is never lost.
           var achievementValues = new System.Collections.Specialized.BitVector32(achV.value);
           var ach1V = achievementValues[1];
           var ach2V = achievementValues[2];
           var ach3V = achievementValues[4];
-          var ach1C = data.checkAchievement(binding.achievement1);
-          var ach2C = data.checkAchievement(binding.achievement2);
+          var ach1C = data.checkAchievement(levelAchievements.achievement1);
+          var ach2C = data.checkAchievement(levelAchievements.achievement2);
           var ach3C = data.advanced.get.perfectRun;
 
           achievementValues[1] = ach1V || ach1C;
@@ -294,7 +294,7 @@ namespace Assets.Code.Models {
     }
 
     public int carRequiredStars(CarSprites car) {
-      var unlockCondition = car.GetComponent<CarUnlockCondition>() as CarUnlockCondition;
+      var unlockCondition = car.GetComponent<CarUnlockCondition>();
       if (unlockCondition) {
         return unlockCondition.starCount;
       }
