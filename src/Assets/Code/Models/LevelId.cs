@@ -20,6 +20,6 @@ namespace Assets.Code.Models
     /// The identifier is zero-based and the number is one-based: LevelId(0) converts to
     /// LevelNumber(1), LevelId(4) to LevelNumber(5).
     /// </summary>
-    public static implicit operator LevelNumber(LevelId ln) => new LevelNumber(ln.value + 1);
+    public static implicit operator LevelNumber(LevelId id) => new LevelNumber(id.value + 1);
   }
 }
