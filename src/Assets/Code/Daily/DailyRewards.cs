@@ -49,10 +49,10 @@ namespace Assets.Code.Daily {
     [NotNull] Func<HighestWorldLevelUnlocked> highestWorldLevelUnlocked;
     bool claimed;
     bool canGoBack;
-    List<TimerData> numbers;
+    List<TimerData> timers;
     ISubscription collectSubscription = Subscription.empty;
 
-    public void Awake() { numbers = new List<TimerData>(); }
+    public void Awake() { timers = new List<TimerData>(); }
 
     /// <summary>
     /// Returns true, swallowing back presses, until outro sets canGoBack.
@@ -201,7 +201,7 @@ namespace Assets.Code.Daily {
         // This timer is ticked from Update. Its done event starts the outro.
         var timer = new TimerData(new RxRef<int>(0), gotCoinAmount, 1);
         timer.done += outro;
-        numbers.Add(timer);
+        timers.Add(timer);
         gameCoinsModel.viewCoins += gotCoinAmount;
       });
     }
@@ -240,7 +240,7 @@ namespace Assets.Code.Daily {
     }
     public void Update() {
       // Timers whose update returns true are dropped.
-      if(numbers.nonEmpty()) numbers.RemoveAll(time => time.update());
+      if(timers.nonEmpty()) timers.RemoveAll(timer => timer.update());
     }
   }
 
