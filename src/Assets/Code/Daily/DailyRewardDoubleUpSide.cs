@@ -33,13 +33,13 @@ namespace Assets.Code.Daily {
     /// prompt, and the left side shows collect.
     /// </summary>
     public class Init {
-      public Init(DailyRewardDoubleUpSide backing, Action onButtonClick, int cointPile, string text, bool isRightSide) {
+      public Init(DailyRewardDoubleUpSide backing, Action onButtonClick, int coinPile, string text, bool isRightSide) {
         backing.x2.gameObject.SetActive(isRightSide);
         backing.amount.text = text;
-        backing.coinPiles.ForEach(coinP => coinP.SetActive(false));
-        // cointPile must be a valid index into coinPiles, otherwise an out-of-range exception is
+        backing.coinPiles.ForEach(pile => pile.SetActive(false));
+        // coinPile must be a valid index into coinPiles, otherwise an out-of-range exception is
         // thrown; all other piles are hidden first.
-        backing.coinPiles[cointPile].SetActive(true);
+        backing.coinPiles[coinPile].SetActive(true);
         backing.collect.SetActive(!isRightSide);
         backing.watchVideo.SetActive(isRightSide);
 
