@@ -61,21 +61,21 @@ namespace Assets.Code.Cars {
         ? 5 : -5;
       // The completion handler records which animation finished; eventRoutine waits on this name,
       // so it must be set for non-looping clips.
-      anims.animation.state.Complete += (state, i, l) => {
+      anims.animation.state.Complete += (state, trackIndex, loopCount) => {
         // On completion we set last completed animation to know that 
         // we can do post-cleanup.
-        lastCompletedAnimation = state.GetCurrent(i).animation;
+        lastCompletedAnimation = state.GetCurrent(trackIndex).animation;
       };
       waterEmission = anims.waterParticles.emission;
       waterEmission.enabled = false;
-      var ch = car.body.gameObject;
-      ch.EnsureComponent<Assets.Code.Utils.TriggerEnter2D>()
+      var bodyObject = car.body.gameObject;
+      bodyObject.EnsureComponent<Assets.Code.Utils.TriggerEnter2D>()
         .triggerEnter.filter(filter)
         .subscribe(c => {
           activeColliders.Add(c);
           refreshColliders();
         });
-      ch.EnsureComponent<Assets.Code.Utils.TriggerExit2D>()
+      bodyObject.EnsureComponent<Assets.Code.Utils.TriggerExit2D>()
         .triggerExit.filter(filter)
         .subscribe(c => {
           // Exit is ignored for a collider that was never recorded, so an exit without a matching
@@ -208,7 +208,7 @@ namespace Assets.Code.Cars {
         yield return null;
 
       // Event animations
-      var ano = eventAnimationName(ce.eventType, anims);
+      var actionAnimation = eventAnimationName(ce.eventType, anims);
 
       // Waterspray.
       if (ce.eventType == DrasatorEvent.EventType.FIRE) {
@@ -221,7 +221,7 @@ namespace Assets.Code.Cars {
       anims.animation.timeScale = ce.actionTimeScale;
       // The skeleton plays the action at the event's speed; it is reset to 1 after the clip
       // completes.
-      anims.animation.AnimationName = ano;
+      anims.animation.AnimationName = actionAnimation;
 
       ce.actionStart?.Invoke();
       // Fixed delay so ce.action fires partway into the action clip rather than on its first
@@ -232,7 +232,7 @@ namespace Assets.Code.Cars {
       ce.action?.Invoke();
 
       // Wait till it ends.
-      while (lastCompletedAnimation?.Name != ano) yield return null;
+      while (lastCompletedAnimation?.Name != actionAnimation) yield return null;
 
       // Waterspray disable.
       if (ce.eventType == DrasatorEvent.EventType.FIRE) {
@@ -292,11 +292,11 @@ namespace Assets.Code.Cars {
       // The int overload excludes the upper bound, so 5 to 15 coins are spawned, 0.05 s apart.
       var coinsToSpawn = Random.Range(5, 16);
       for (var i = 0; i < coinsToSpawn; i++) {
-        var co = UnityEngine.Object.Instantiate(coinPrefab);
-        co.position = pos;
+        var coin = UnityEngine.Object.Instantiate(coinPrefab);
+        coin.position = pos;
         // Launch angle 75 to 94 degrees, mostly upward with a slight tilt either way.
         var rads = Random.Range(75, 95) * Mathf.Deg2Rad;
-        co.AddForce(new Vector2(Mathf.Cos(rads), Mathf.Sin(rads)) * 2.5f, ForceMode2D.Impulse);
+        coin.AddForce(new Vector2(Mathf.Cos(rads), Mathf.Sin(rads)) * 2.5f, ForceMode2D.Impulse);
         yield return new WaitForSeconds(0.05f);
       }
     }
