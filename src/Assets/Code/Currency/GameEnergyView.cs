@@ -33,9 +33,9 @@ namespace Assets.Code.Currency {
       onBuyEnergyClicked = onClicked;
       
       viewEnergy.subscribe(
-        f => {
+        energy => {
           // The plus icon shows only while energy is below maxEnergy.
-          energyBar.activeActions = f; 
+          energyBar.activeActions = energy; 
           plusIcon.SetActive(
             energyBar.activeActions < maxEnergy
           );
@@ -45,7 +45,7 @@ namespace Assets.Code.Currency {
       energyBar.maxActions = (uint) maxEnergy;
       
       // The subscription lives only as long as this component.
-      buyEnergy.onClick.subscribeWhileAlive(this, f => {
+      buyEnergy.onClick.subscribeWhileAlive(this, _ => {
         // Pushes true only if energy was below max at the moment of the click.
         onClicked.push(viewEnergy.value < maxEnergy);
       });
