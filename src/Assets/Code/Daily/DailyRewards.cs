@@ -116,9 +116,9 @@ namespace Assets.Code.Daily {
                 doubleDailyRewardPopUp.transform.DOScale(Vector3.zero, 0.75f).From().Play();
                 Promise<bool> watchVideo;
                 // The popup's two sides complete watchVideo: left with false, right with true.
-                var onComplete = Future<bool>.async(out watchVideo);
+                var wantToWatchF = Future<bool>.async(out watchVideo);
                 new DoubleDailyRewardPopUp.Init(doubleDailyRewardPopUp, coinsToAdd, coinsCapped, watchVideo);
-                onComplete.onComplete(wantToWatch => {
+                wantToWatchF.onComplete(wantToWatch => {
                   doubleDailyRewardPopUp.gameObject.SetActive(false);
                   // After the popup closes, another collect click claims the plain amount.
                   // Whichever claim runs first wins, because of the claimed guard.
