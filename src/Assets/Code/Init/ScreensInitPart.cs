@@ -464,7 +464,7 @@ namespace Assets.Code.Init
     }
 
     protected virtual Screen onWorldSelectClickChangeScreen => screens.carSelect;
-    protected virtual Option<CarSprites> selectedCarSprites => selectedCar.map(a => a.prefab);
+    protected virtual Option<CarSprites> selectedCarSprites => selectedCar.map(car => car.prefab);
 
     protected virtual void nextLevel(string screenName) {
       selectedLevelNumber = selectedLevelNumber.next;
