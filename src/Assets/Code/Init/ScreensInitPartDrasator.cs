@@ -329,7 +329,7 @@ namespace Assets.Code.Init {
       var allElements = screen.GetComponentsInChildren<IAdvancedScreenElement>(true);
       // Passing true includes inactive children, so hidden elements also get the fuel model before
       // they are shown.
-      foreach (var p in allElements) p.initAdvanced(refillEnergyModel);
+      foreach (var element in allElements) element.initAdvanced(refillEnergyModel);
     }
 
     protected override void onLevelCompleted(LevelCompletedData data, Option<uint> nextWorldUnlocked) {
