@@ -127,7 +127,6 @@ namespace Assets.Code.Init
       loadLORVARELConfigAt = gameConfig.init.initTLPConfigAtNthLevelLoad;
       loadLORVARELAdsAt = gameConfig.init.initTLPAdsAtNthLevelLoad;
 
-      this.dialogFactory = dialogFactory;
       // With a single world, Start goes straight to car select. See onStartClickChangeScreen.
       singleLevelPack = wModels.Length == 1;
 
@@ -387,7 +386,7 @@ namespace Assets.Code.Init
       var advLevelRes = selectedWorld.value.levelCompleted(selectedLevelNumber, data);
       screens.levelFinished.refresh(
         selectedLevelNumber, data, advLevelRes, Option<Tpl<GameCoinsModel, GameCoinsView>>.None, nextWorldUnlocked,
-        (appRated, fiveStarAish) => { }
+        (incentivizedShown, incentivizedClicked) => { }
       );
     }
 
@@ -465,7 +464,7 @@ namespace Assets.Code.Init
     }
 
     protected virtual Screen onWorldSelectClickChangeScreen => screens.carSelect;
-    protected virtual Option<CarSprites> selectedCarSprites => selectedCar.map(a => a.prefab);
+    protected virtual Option<CarSprites> selectedCarSprites => selectedCar.map(car => car.prefab);
 
     protected virtual void nextLevel(string screenName) {
       selectedLevelNumber = selectedLevelNumber.next;

@@ -239,7 +239,7 @@ namespace Assets.Code.Init {
           analytics.report(new AE_DrasatorFirstGooglePlayServices(AE_DrasatorFirstGooglePlayServices.Action.SignInFailed), false);
         }
       });
-      achievmentsButton.gameObject.uiClick().subscribe(_ => {
+      achievementsButton.gameObject.uiClick().subscribe(_ => {
         analytics.report(new AE_DrasatorHomeScreen(DrasatorPrefs.instance, AE_DrasatorHomeScreen.Action.TapAchievement), false);
         achievements.showAchievements();
       });
@@ -329,7 +329,7 @@ namespace Assets.Code.Init {
       var allElements = screen.GetComponentsInChildren<IAdvancedScreenElement>(true);
       // Passing true includes inactive children, so hidden elements also get the fuel model before
       // they are shown.
-      foreach (var p in allElements) p.initAdvanced(refillEnergyModel);
+      foreach (var element in allElements) element.initAdvanced(refillEnergyModel);
     }
 
     protected override void onLevelCompleted(LevelCompletedData data, Option<uint> nextWorldUnlocked) {
