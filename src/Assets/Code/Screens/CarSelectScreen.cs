@@ -40,8 +40,8 @@ namespace Assets.Code.Screens {
 
     /// <summary>A locked car is offered at its price; it is bought when the player agrees and has the coins.</summary>
     void buy(CarsSkinModel car) =>
-      aad.createQuestion($"Buy {car.iapData.defaultLanguageListing.title} for {car.price} coins?").onComplete(yes => {
-        if (yes && !car.buy(gameCoinsModel)) aad.createShortInfo("You need more coins for this car.");
+      dialogFactory.createQuestion($"Buy {car.iapData.defaultLanguageListing.title} for {car.price} coins?").onComplete(yes => {
+        if (yes && !car.buy(gameCoinsModel)) dialogFactory.createShortInfo("You need more coins for this car.");
       });
 
     /// <summary>

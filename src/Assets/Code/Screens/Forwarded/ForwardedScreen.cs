@@ -3,7 +3,6 @@ using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
-using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia.Analytics;
@@ -19,7 +18,7 @@ namespace Assets.Code.Screens.Forwarded {
     protected LORVARELAnalytics analytics;
     protected GameConfigBase gameConfig;
     protected IRxRef< DrasatorPlayUI.BoostType > boostType;
-    protected DialogFactory aad;
+    protected DialogFactory dialogFactory;
     /// <summary>
     /// A shared buffer for every instance; it is cleared after each use, so init must not be
     /// reentered.
@@ -38,7 +37,7 @@ namespace Assets.Code.Screens.Forwarded {
       this.analytics = analytics;
       this.gameConfig = gameConfig;
       this.boostType = boostType;
-      this.aad = dialogFactory;
+      this.dialogFactory = dialogFactory;
       // The subclass hook runs after the fields are set, so overrides can use them.
       init();
 

@@ -83,7 +83,7 @@ namespace Assets.Code.Screens.Forwarded {
 			if(((LevelNumber) levelId).value == 5 && data.won) {
 				levelFailedText.text = "level finished";
 				foreach(var unlocked in nextWorldUnlocked) {
-					aad.createShortInfo("New world has been unlocked!", "Close", ModalDialog.ButtonColor.ORANGE, 200, new ModalDialog.BA_Code(() => {
+					dialogFactory.createShortInfo("New world has been unlocked!", "Close", ModalDialog.ButtonColor.ORANGE, 200, new ModalDialog.BA_Code(() => {
 						eventStream.push(new ScreenEventWorldUnlocked(unlocked));
 					}));
 				}
