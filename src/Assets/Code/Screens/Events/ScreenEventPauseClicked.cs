@@ -5,7 +5,7 @@ namespace Assets.Code.Screens.Events {
   public class ScreenEventPauseClicked : ScreenEventSimpleButtonClicked {
     public readonly bool forceAd;
     ScreenEventPauseClicked(bool forceAd) { this.forceAd = forceAd; }
-    public static ScreenEventPauseClicked instanceSkipdAd = new ScreenEventPauseClicked(false);
+    public static ScreenEventPauseClicked instanceSkipAd = new ScreenEventPauseClicked(false);
     public static ScreenEventPauseClicked instanceForceAd = new ScreenEventPauseClicked(true);
   }
 }

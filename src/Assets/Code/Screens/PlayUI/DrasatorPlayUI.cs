@@ -709,7 +709,7 @@ namespace Assets.Code.Screens.PlayUI
       stopTime.active = true;
       pausePanel.gameObject.SetActive(true);
       goIcon.SetActive(false);
-      eventStream.push(skipAd ?  ScreenEventPauseClicked.instanceSkipdAd :  ScreenEventPauseClicked.instanceForceAd);
+      eventStream.push(skipAd ?  ScreenEventPauseClicked.instanceSkipAd :  ScreenEventPauseClicked.instanceForceAd);
       analytics.report(new AE_DrasatorPauseGame(coins.coins));
     }
 
