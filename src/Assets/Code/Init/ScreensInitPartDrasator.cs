@@ -453,7 +453,7 @@ namespace Assets.Code.Init {
         sc.changeScreen(dailyRewards);
         return true;
       }
-      if (evt is ScreenEventBackToStarAndShowAnimation) {
+      if (evt is ScreenEventBackToStartAndShowAnimation) {
         sc.backTo(screens.start);
         screens.start.resetAnimations();
         return true;

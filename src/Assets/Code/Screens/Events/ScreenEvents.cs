@@ -55,5 +55,5 @@ namespace Assets.Code.Screens.Events {
   public class ScreenEventClaimDailyReward : ScreenEventSimple {}
 
   /// <summary>Go back to the start screen and play its animation.</summary>
-  public class ScreenEventBackToStarAndShowAnimation : ScreenEventSimple {}
+  public class ScreenEventBackToStartAndShowAnimation : ScreenEventSimple {}
 }
