@@ -46,12 +46,12 @@ namespace Assets.Code.Screens {
           binding != null && binding.worldImage != null
         ) {
           var img = Instantiate(
-            (worlds[i].binding as WorldBindingDrasator).worldImage);
+            binding.worldImage);
           b.worldIcon.localScale = Vector3.one*binding.worldImageScale;
           b.worldIcon.localPosition = binding.worldImageOffset;
           img.transform.SetParent(b.worldIcon, false);
-          // Layer 5 and the Foreground sorting layer keep the world artwork rendering with the UI.
-          img.setLayerRecursively(5);
+          // The UI layer and the Foreground sorting layer keep the world artwork rendering with the UI.
+          img.setLayerRecursively(SRLayers.UI);
           var sprites = img.GetComponentsInChildren<SpriteRenderer>();
           foreach (var sprite in sprites) {
             sprite.sortingLayerName = "Foreground";
@@ -143,9 +143,9 @@ namespace Assets.Code.Screens {
     }
 
     public override void tick() {
-      foreach (var world in buttons) {
-        if (world.gameObject.activeSelf) {
-          world.tick();
+      foreach (var worldButton in buttons) {
+        if (worldButton.gameObject.activeSelf) {
+          worldButton.tick();
         }
       }
     }
