@@ -247,7 +247,7 @@ namespace Assets.Code.Screens {
       // x = 0 when there is no endless level. Example: start x 10, car x 31 gives floor(21 / 4) =
       // 5. Negative results are clamped to 0 below.
       var distanceInt = Mathf.FloorToInt((car.body.transform.position.x - (endless?.playerStartPos.x ?? 0)) / 4);
-      distance = distanceInt > 0 ? (float)distanceInt : 0;
+      distance = distanceInt > 0 ? distanceInt : 0;
     }
 
     /// <summary>
@@ -328,8 +328,8 @@ namespace Assets.Code.Screens {
     }
 
     private bool drasatorBoostRunning() {
-      var chp = playUI as DrasatorPlayUI;
-      return chp?.boostRunning ?? false;
+      var drasatorUI = playUI as DrasatorPlayUI;
+      return drasatorUI?.boostRunning ?? false;
     }
 
     /// <summary>
@@ -400,9 +400,9 @@ namespace Assets.Code.Screens {
       playUI = world.playUIPrefab.clone(parent: transform);
 
       foreach (var ui in F.opt(playUI as StandardPlayUI)) ui.init(gameConfig, selectedWorld.value.binding, moveGUIUp);
-      foreach (var chui in F.opt(playUI as DrasatorPlayUI)) {
-        chui.restartButton.uiClick().subscribe(_ => eventStream.push(ScreenEventRestartClicked.instance));
-        chui.homeButton.uiClick().subscribe(_ => eventStream.push(ScreenEventHomeClicked.instance));
+      foreach (var drasatorUI in F.opt(playUI as DrasatorPlayUI)) {
+        drasatorUI.restartButton.uiClick().subscribe(_ => eventStream.push(ScreenEventRestartClicked.instance));
+        drasatorUI.homeButton.uiClick().subscribe(_ => eventStream.push(ScreenEventHomeClicked.instance));
       }
       var drasatorAnims = Instantiate(drasatorAnimsPrefab);
       boostUsed = false;
@@ -441,8 +441,8 @@ namespace Assets.Code.Screens {
       }
 
       foreach (var iCar in F.opt(car as Car)) {
-        foreach (var chui in F.opt(playUI as DrasatorPlayUI)) {
-          chui.init(iCar, drasatorEvents, () => boostUsed = true, analytics, coinsModel, boostModels, camera, boostChosen, eventStream);
+        foreach (var drasatorUI in F.opt(playUI as DrasatorPlayUI)) {
+          drasatorUI.init(iCar, drasatorEvents, () => boostUsed = true, analytics, coinsModel, boostModels, camera, boostChosen, eventStream);
         }
 
         foreach (var rc in F.opt(playUI as RCPlayUI)) {
@@ -771,9 +771,9 @@ namespace Assets.Code.Screens {
       if (sound == null) {
         Sprite sprite = null;
 
-        var collierGo = col.collider ? col.collider.gameObject : null;
-        if (collierGo) {
-          sprite = getSpriteForSound(collierGo);
+        var colliderGo = col.collider ? col.collider.gameObject : null;
+        if (colliderGo) {
+          sprite = getSpriteForSound(colliderGo);
         }
 
         if (!sprite) {
