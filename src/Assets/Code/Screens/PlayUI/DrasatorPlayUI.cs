@@ -131,7 +131,7 @@ namespace Assets.Code.Screens.PlayUI
     readonly Queue<RecordedFrame> positionHistory = new Queue<RecordedFrame>();
     int timeShiftFrames;
 
-    Rigidbody2D[] carBodys;
+    Rigidbody2D[] carBodies;
     bool runRocketBoost;
     Vector2 rocketVelocity;
     float currentRocketDirection;
@@ -210,7 +210,7 @@ namespace Assets.Code.Screens.PlayUI
         p => drasatorParticles = p
       );
 
-      carBodys = car.GetComponentsInChildren<Rigidbody2D>();
+      carBodies = car.GetComponentsInChildren<Rigidbody2D>();
       // Captured before any boost is used, so a turbo always restores the car to these starting
       // values.
       var initialParameters = new RCPlayUI.CarSpeedParameters(car);    
@@ -296,7 +296,7 @@ namespace Assets.Code.Screens.PlayUI
           return;
         boostUsed();
         // Camera overrides are cleared before each boost starts.
-        resetCarStuff();
+        resetCameraOverrides();
         cooldownLeft = getCooldown(boostModel);
         switch (boostModel.type)
         {
@@ -325,7 +325,7 @@ namespace Assets.Code.Screens.PlayUI
     );
     }
 
-    void resetCarStuff()
+    void resetCameraOverrides()
     {
       foreach (var screen in PlayScreen.instance)
       {
@@ -348,7 +348,7 @@ namespace Assets.Code.Screens.PlayUI
       while (Time.time < endTime)
       {
         car.body.rotation = rocketDirection;
-        foreach (var carBody in carBodys)
+        foreach (var carBody in carBodies)
           carBody.velocity = velocity;
 
         yield return waitFixed;
@@ -430,7 +430,7 @@ namespace Assets.Code.Screens.PlayUI
       timeShiftSound.playWithTarget(car.gameObject, 1);
       // Black copy of the car sprites, drawn behind everything with its audio off, marks the
       // rewind target. It is destroyed at the end of the routine.
-      var carShadow = (CarSprites)Object.Instantiate(car.carSprites);
+      var carShadow = Object.Instantiate(car.carSprites);
       carShadow.enabled = false;
       foreach (var sprite in carShadow.GetComponentsInChildren<SpriteRenderer>())
       {
@@ -674,7 +674,7 @@ namespace Assets.Code.Screens.PlayUI
         car.body.rotation = currentRocketDirection;
         // Every rigidbody of the car gets the same velocity, so the wheels stay with the body
         // while its rotation is frozen.
-        foreach (var carBody in carBodys)
+        foreach (var carBody in carBodies)
           carBody.velocity = new Vector2(Mathf.Cos(currentRocketDirection * Mathf.Deg2Rad), Mathf.Sin(currentRocketDirection * Mathf.Deg2Rad)) * rocketSpeed;
       }
     }
