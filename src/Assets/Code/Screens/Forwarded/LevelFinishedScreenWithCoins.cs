@@ -117,12 +117,12 @@ namespace Assets.Code.Screens.Forwarded
                                 ASync.WithDelay(winningsBox.doubleUpAnimation.duration, () =>
                                 {
                                     currencyTarget *= 2;
-                                    numbers.Add(new LinearTweenData(currencyCurrent, currencyTarget, (Action)(() =>
+                                    numbers.Add(new LinearTweenData(currencyCurrent, currencyTarget, () =>
                                     {
                                         doubleUp = false;
                                         winningsBox.doubleUpAnimation.DOPlayBackwards();
                                         ASync.WithDelay(winningsBox.doubleUpAnimation.duration, startTransfer);
-                                    })));
+                                    }));
                                 });
                             }
                             else
@@ -256,7 +256,7 @@ namespace Assets.Code.Screens.Forwarded
         protected virtual void currencyBoxOpened(CurrencyWinnings currency)
         {
             // transfer only allows startTransfer to proceed; it does not start it.
-            Action startTransferAt2seconds = () => transfer = true;
+            Action allowTransfer = () => transfer = true;
 
             // With an ad on offer, transfers stay blocked until the offer animation finishes.
             // Without one, they are allowed at once and start by themselves after 2 s.
@@ -264,11 +264,11 @@ namespace Assets.Code.Screens.Forwarded
             {
                 winningsBox.doubleCoins.gameObject.SetActive(true);
                 winningsBox.doubleAdAnimation.DORestart();
-                ASync.WithDelay(winningsBox.doubleAdAnimation.duration, startTransferAt2seconds);
+                ASync.WithDelay(winningsBox.doubleAdAnimation.duration, allowTransfer);
             }
             else
             {
-                startTransferAt2seconds();
+                allowTransfer();
                 ASync.WithDelay(2.0f, startTransfer);
             }
         }
