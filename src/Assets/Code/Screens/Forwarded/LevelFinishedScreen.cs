@@ -87,7 +87,7 @@ public abstract class LevelFinishedScreen : LevelFinishedScreenBase, IMB_Update 
   public virtual void Update() {
     // Entries are dropped when their update() reports the target reached; each counter moves one
     // unit toward its target per step, up or down.
-    if (numbers.nonEmpty()) numbers.RemoveAll(time => time.update());
+    if (numbers.nonEmpty()) numbers.RemoveAll(tween => tween.update());
   }
 }
 }
