@@ -62,8 +62,7 @@ namespace Assets.Code.Screens {
       // Saves accumulated play time once a minute, so a session that ends without a clean exit
       // loses under a minute.
       ASync.EveryXSeconds(60, () => {
-        var now = getTotalPlayTime();
-        totalTime.value = now;
+        totalTime.value = getTotalPlayTime();
         return true;
       });
     }
@@ -128,7 +127,7 @@ namespace Assets.Code.Screens {
       mascotPosSmall.gameObject.uiClick().join(dialogPosSmall.gameObject.uiClick())
         .subscribe(_ => {
           if (dialogPosSmall.gameObject.activeSelf) {
-            moveCarToBig();
+            moveMascotToBig();
             askDoYouLike();
           }
         });
@@ -153,7 +152,7 @@ namespace Assets.Code.Screens {
     /// Hides the bubble and slides the mascot off, reparents it, then slides it back in. The talk
     /// trigger set during the move is replayed at the end.
     /// </summary>
-    private void moveCarToBig() {
+    private void moveMascotToBig() {
       dialogPosSmall.gameObject.SetActive(false);
       // Skips the move when the mascot is already big, so a second call does not restart it.
       if (mascot.transform.parent != mascotPosBig) {
@@ -166,7 +165,7 @@ namespace Assets.Code.Screens {
     }
 
     private void runMascotAnimation(string animation) {
-      // Remembered so moveCarToBig can replay it after reparenting, which may reset the animator's
+      // Remembered so moveMascotToBig can replay it after reparenting, which may reset the animator's
       // state.
       lastTrigger = animation;
       mascotAnimator.SetTrigger(animation);
@@ -220,7 +219,7 @@ namespace Assets.Code.Screens {
     }
 
     private void sendForm(string text) {
-      moveCarToBig();
+      moveMascotToBig();
       dialogCompleted();
       // Blank or whitespace-only feedback is not posted, but the thanks dialog still shows.
       text = text.Trim();
