@@ -44,15 +44,15 @@ namespace Assets.Code.Screens {
         backing.tutorialParent.gameObject.SetActive(false);
         backing.raycastBlock.gameObject.SetActive(true);
 
-        var unselectedBoosts = boostModels
+        var unlockedBoosts = boostModels
           .Where(b => b.Value.unlocked.value && b.Value.type != DrasatorPlayUI.BoostType.NONE)
           .ToList();
         // With nothing unlocked the promise is never completed.
-        if (!unselectedBoosts.Any()) return;
+        if (!unlockedBoosts.Any()) return;
         // A single unlocked boost skips the grid: its tutorial plays if unseen, then it is chosen
         // automatically.
-        if (unselectedBoosts.Count == 1) {
-          var model = unselectedBoosts[0].Value;
+        if (unlockedBoosts.Count == 1) {
+          var model = unlockedBoosts[0].Value;
           backing.boostList.find(b => b.icon.boostType == model.type)
             .each(boost => {
               var ftr = tutorialFtr(model, boost);
@@ -65,7 +65,7 @@ namespace Assets.Code.Screens {
 
         // Only the first unlocked boost whose tutorial is unseen counts as new, and it alone gets
         // the hand pointer.
-        var maybeNewBoost = unselectedBoosts.find(b => !b.Value.tutorialShown.value).map(b => b.Key);
+        var maybeNewBoost = unlockedBoosts.find(b => !b.Value.tutorialShown.value).map(b => b.Key);
         Option<SinusoidMove> handAnim = F.none<SinusoidMove>();
         foreach (var boost in backing.boostList) {
           var model = boostModels[boost.icon.boostType];
@@ -99,7 +99,7 @@ namespace Assets.Code.Screens {
 
               var ftr = tutorialFtr(model, boost);
               ftr.onComplete(___ => {
-                foreach (var boostIcon2 in instList) if (boostIcon2 != boostIcon) boostIcon2.gameObject.SetActive(false);
+                foreach (var icon in instList) if (icon != boostIcon) icon.gameObject.SetActive(false);
 
                 // SetUpdate(true) and real-time delay keep the animation and completion running
                 // while game time is paused.
