@@ -55,14 +55,14 @@ namespace Assets.Code.Screens.PlayUI {
 
     public void shootProjectile(CarProjectileBinding binding, BaseCar car) {
         // The muzzle's local right axis is the firing direction.
-        var up = binding.shotPosition.right;
+        var direction = binding.shotPosition.right;
         // Recoil pushes the car the opposite way to the shot.
-        car.body.AddForce(-up * binding.pushBackForce, ForceMode2D.Impulse);
+        car.body.AddForce(-direction * binding.pushBackForce, ForceMode2D.Impulse);
 
         var projectile = Instantiate(binding.projectilePrefab);
         projectile.changeImageRotation(binding.shotPosition.rotation);
         projectile.transform.position = binding.shotPosition.position;
-        projectile.body.AddForce(up * binding.fireForce, ForceMode2D.Impulse);
+        projectile.body.AddForce(direction * binding.fireForce, ForceMode2D.Impulse);
     }
   }
 }
