@@ -108,15 +108,15 @@ public class LevelFinishedScreenAdvanced : LevelFinishedScreenBase {
   }
 
   private void doStarStuff(
-    AdvancedLevelResult.StarState starState, StarWithParticlesBinding go
+    AdvancedLevelResult.StarState starState, StarWithParticlesBinding star
   ) {
     // Stars earned before show at once; new ones start hidden and are revealed by the delayed
     // animation.
-    go.setActive(starState == AdvancedLevelResult.StarState.GOT_BEFORE);
+    star.setActive(starState == AdvancedLevelResult.StarState.GOT_BEFORE);
     if (starState == AdvancedLevelResult.StarState.GOT_NOW) {
       // Post-increment: each newly earned star gets the next slot, staggering reveals by 0.4
       // seconds in call order.
-      ASync.WithDelay(starDelay++ * DELAY_BETWEEN_STARS, go.animate);
+      ASync.WithDelay(starDelay++ * DELAY_BETWEEN_STARS, star.animate);
     }
   }
 }
