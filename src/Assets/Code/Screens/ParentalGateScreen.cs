@@ -27,12 +27,12 @@ namespace Assets.Code.Screens
             // Six answer buttons are cloned from the template and reused for every question.
             for (int i = 0; i < 6; i++)
             {
-                var par = Instantiate(button);
-                par.transform.SetParent(grid.transform, false);
-                par.gameObject.SetActive(true);
+                var answerButton = Instantiate(button);
+                answerButton.transform.SetParent(grid.transform, false);
+                answerButton.gameObject.SetActive(true);
 
-                par.onClick.subscribe(clicked);
-                buttons.Add(par);
+                answerButton.onClick.subscribe(clicked);
+                buttons.Add(answerButton);
             }
             button.gameObject.SetActive(false);
         }
@@ -69,13 +69,11 @@ namespace Assets.Code.Screens
         
         void randomQuestion()
         {
-            string s = "";
             var a = UnityEngine.Random.Range(5, 10);
             var b = 5; //multiplying only with 5
             // Answers are 25..45, as Range(5, 10) excludes 10.
             answer = a * b;
-            s += a + " x " + b + " = ?";
-            questionText.text = s;
+            questionText.text = a + " x " + b + " = ?";
 
             var ansPlace = UnityEngine.Random.Range(0, buttons.Count);
             for (int i = 0; i < buttons.Count; i++)
