@@ -59,9 +59,9 @@ namespace Assets.Code.Screens {
     public void init(IRxVal<WorldModel> selectedWorld, com.beltelor.TLPLib.Reactive.IObserver<Events.ScreenEvent> eventStream, LORVARELAnalytics analytics,
       GameConfigBase gameConfig, IRxRef<BoostType> boostType, Act<MonoBehaviour> screenAction, DialogFactory dialogFactory) {
       // figure out screen name. <- basically make the analyticsScreenName property.
-      var _name = GetType().Name.Replace("Screen", "");
+      var typeName = GetType().Name.Replace("Screen", "");
       // put a space between all capitalized words for the Analytics.
-      baseScreenName = Regex.Replace(_name, "([a-z])([A-Z])", "$1 $2");
+      baseScreenName = Regex.Replace(typeName, "([a-z])([A-Z])", "$1 $2");
 
       // Analytics name and enum lookup share this string, so renaming a class changes both.
       this.screenType = baseScreenName.parseScreensEnum();
