@@ -10,8 +10,8 @@ namespace Assets.Code.Screens.ScreenElements {
 
     public void init(WorldModel world) {
       // The label follows the world's total star count for as long as this component is alive.
-      world.totalStars.subscribeWhileAlive(this, num => {
-        text.text = num.ToString();
+      world.totalStars.subscribeWhileAlive(this, stars => {
+        text.text = stars.ToString();
       });
     }
   }
