@@ -111,8 +111,8 @@ namespace Assets.Code.Screens.PlayUI {
         }
       });
       // Only a positive count triggers the effect, so an initial zero stays silent.
-      playScreen.achievementStars.subscribeWhileAlive(this, stars => {
-        if (stars > 0) {
+      playScreen.achievementStars.subscribeWhileAlive(this, starCount => {
+        if (starCount > 0) {
           starFoundAnim.runAnimations();
           playSoundIfExists(starCollectSound);
         }
