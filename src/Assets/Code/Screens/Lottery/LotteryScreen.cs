@@ -106,28 +106,28 @@ namespace Assets.Code.Screens.Lottery {
     }
 
     void openBox(
-      LotteryBoxBinding subLotteryBoxBinding,
-      CarsSkinModel carToshow,
+      LotteryBoxBinding lotteryBoxBinding,
+      CarsSkinModel carToShow,
       bool fireworks
     ) {
-      subLotteryBoxBinding.opened = true;
+      lotteryBoxBinding.opened = true;
 
       if (fireworks) {
-        subLotteryBoxBinding.openingFlashBang.gameObject.SetActive(true);
-        subLotteryBoxBinding.openingFlashBang.Play();
+        lotteryBoxBinding.openingFlashBang.gameObject.SetActive(true);
+        lotteryBoxBinding.openingFlashBang.Play();
       }
 
-      subLotteryBoxBinding.openingFlash.gameObject.SetActive(true);
-      subLotteryBoxBinding.openingFlash.Play();
+      lotteryBoxBinding.openingFlash.gameObject.SetActive(true);
+      lotteryBoxBinding.openingFlash.Play();
 
       ASync.WithDelay(
         0.25f,
         () => {
           // Skips the reveal if the round was reset by play during the delay.
           if (!opened) return;
-          subLotteryBoxBinding.box.SetActive(false);
-          subLotteryBoxBinding.carButton.setModel(carToshow, lotteryCfg.additionalCarPrice);
-          subLotteryBoxBinding.carButton.gameObject.SetActive(true);
+          lotteryBoxBinding.box.SetActive(false);
+          lotteryBoxBinding.carButton.setModel(carToShow, lotteryCfg.additionalCarPrice);
+          lotteryBoxBinding.carButton.gameObject.SetActive(true);
         }
       );
     }
@@ -165,7 +165,7 @@ namespace Assets.Code.Screens.Lottery {
        // own index.
        boxes.Add(prefab.clone(null, null, targets[i]));
        var lotteryBoxBinding = boxes[i];
-       var carToUnlock = i;
+       var carIndex = i;
       lotteryBoxBinding.gameObject.uiClick().subscribe(_ => {
         if(lotteryBoxBinding.opened) return;
 
@@ -175,23 +175,23 @@ namespace Assets.Code.Screens.Lottery {
           //take price
           gameCoins.coins -= lotteryCfg.boxPrice;
           // unlock car
-          randomCars[carToUnlock].unlockPermanently();
+          randomCars[carIndex].unlockPermanently();
           // show score
           gameCoinsView.gameObject.SetActive(true);
 
-          openBox(lotteryBoxBinding, randomCars[carToUnlock], true);
+          openBox(lotteryBoxBinding, randomCars[carIndex], true);
           opened = true;
           // open the next box in 1.5sec
           ASync.WithDelay(1.5f, openInWave);
         } else {
           // Clicks made during the wave reveal the box right away, with no charge and no unlock.
-          openBox(lotteryBoxBinding, randomCars[carToUnlock], false);
+          openBox(lotteryBoxBinding, randomCars[carIndex], false);
         }
       });
 
       lotteryBoxBinding.carButton.gameObject.uiClick().subscribe(_ => {
         // A skin already owned ignores further clicks, so it cannot be paid for twice.
-        if (randomCars[carToUnlock].isUnlocked.value) return;
+        if (randomCars[carIndex].isUnlocked.value) return;
 
         // The other revealed skins can be bought for additionalCarPrice; without enough coins the
         // screen asks for more.
@@ -200,7 +200,7 @@ namespace Assets.Code.Screens.Lottery {
             lotteryBoxBinding.openingFlashBang.Play();
 
             gameCoins.coins -= lotteryCfg.additionalCarPrice;
-          randomCars[carToUnlock].unlockPermanently();
+          randomCars[carIndex].unlockPermanently();
           } else {
             eventStream.push(ScreenEventNeedMoreCoins.instance);
           }
