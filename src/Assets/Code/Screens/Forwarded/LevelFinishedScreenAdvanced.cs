@@ -80,9 +80,9 @@ public class LevelFinishedScreenAdvanced : LevelFinishedScreenBase {
       }
     }
 
-    var worldLevelId = (LevelNumber) levelId;
-    levelLabel.text = $"Level {worldLevelId.value}";
-    levelFailed.text = $"Level {worldLevelId.value} Failed";
+    var levelNumber = (LevelNumber) levelId;
+    levelLabel.text = $"Level {levelNumber.value}";
+    levelFailed.text = $"Level {levelNumber.value} Failed";
 
     // Reveal the screen.
     if (data.won) {
