@@ -82,7 +82,7 @@ public class CarSprites : MonoBehaviour, IMB_OnValidate, IMB_FixedUpdate {
         }
 
         if (cargoPrefab != null) {
-            this.cargo = (Rigidbody2D) Instantiate(cargoPrefab, this.car.body.transform.position,
+            this.cargo = Instantiate(cargoPrefab, this.car.body.transform.position,
                 this.car.body.transform.rotation);
         }
 
@@ -110,12 +110,12 @@ public class CarSprites : MonoBehaviour, IMB_OnValidate, IMB_FixedUpdate {
         });
     }
 
-    public void rotateWheels(float ammount) {
+    public void rotateWheels(float amount) {
         if (this.animator) {
             this.animator.SetFloat("speed", 1);
         }
-        leftSprite?.rotateWheelsInMenu(ammount);
-        rightSprite?.rotateWheelsInMenu(ammount);
+        leftSprite?.rotateWheelsInMenu(amount);
+        rightSprite?.rotateWheelsInMenu(amount);
     }
 
     public void initMenu() {
