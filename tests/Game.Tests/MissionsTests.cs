@@ -34,7 +34,7 @@ namespace Game.Tests {
       return pm;
     }
 
-    public MissionsTests() => DrasatorPrefs.instance.missionFunnelMissonsCompleted.value = 0;
+    public MissionsTests() => DrasatorPrefs.instance.missionFunnelMissionsCompleted.value = 0;
 
     [Fact]
     public void theFunnelComesFirstThenARandomMissionOfAnotherType() {
@@ -66,7 +66,7 @@ namespace Game.Tests {
       );
 
       Assert.Equal(MissionType.CollectCoins, pm.currentMission(new WorldLevelId(2, 1)).get.data.type);
-      Assert.Equal(2, DrasatorPrefs.instance.missionFunnelMissonsCompleted.value);
+      Assert.Equal(2, DrasatorPrefs.instance.missionFunnelMissionsCompleted.value);
     }
 
     [Fact]

@@ -111,7 +111,7 @@ namespace Game.Tests {
     [Fact]
     public void theHighestLevelsMissionIsNotDoneByTheFinishOfTheRaceBefore() {
       PrefVal.player.integer("completed|Drasator World 1", 0).value = 1;
-      DrasatorPrefs.instance.missionFunnelMissonsCompleted.value = 1;
+      DrasatorPrefs.instance.missionFunnelMissionsCompleted.value = 1;
       race();
       Assert.True(Program.run("touch Finish"));
       Program.wait(1);

@@ -40,7 +40,7 @@ namespace Assets.Code {
     readonly PrefVal<bool> userUsedIAP =
       PrefVal.player.boolean("user-used-iap", false);
 
-    public readonly PrefVal<int> missionFunnelMissonsCompleted =
+    public readonly PrefVal<int> missionFunnelMissionsCompleted =
       PrefVal.player.integer("misson-funnel-missions", 0);
 
     DrasatorPrefs() {

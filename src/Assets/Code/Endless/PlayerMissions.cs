@@ -183,9 +183,9 @@ namespace Assets.Code.Endless {
     /// inspects, so skipped entries are consumed too and never offered again.
     /// </summary>
     private Option<MissionDataWithDesc> nextFunnelMission(WorldLevelId topLevelUnlocked) {
-      while (missionFunnel.Length > DrasatorPrefs.instance.missionFunnelMissonsCompleted.value) {
-        var rnd = missionFunnel[DrasatorPrefs.instance.missionFunnelMissonsCompleted.value];
-        DrasatorPrefs.instance.missionFunnelMissonsCompleted.value++;
+      while (missionFunnel.Length > DrasatorPrefs.instance.missionFunnelMissionsCompleted.value) {
+        var rnd = missionFunnel[DrasatorPrefs.instance.missionFunnelMissionsCompleted.value];
+        DrasatorPrefs.instance.missionFunnelMissionsCompleted.value++;
 
         if (!rnd.data.inBounds(topLevelUnlocked))
           continue;
@@ -196,7 +196,7 @@ namespace Assets.Code.Endless {
           if (topLevelUnlocked.worldNr != 1)
             continue;
           if (topLevelUnlocked.levelNr !=
-              DrasatorPrefs.instance.missionFunnelMissonsCompleted.value)
+              DrasatorPrefs.instance.missionFunnelMissionsCompleted.value)
             continue;
         }
 
