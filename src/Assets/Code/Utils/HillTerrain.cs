@@ -40,16 +40,16 @@ namespace Assets.Code.Utils {
         lastGenerated += size;
         // After either rebuild the swap keeps terrain1 as the piece behind and terrain2 as the one
         // ahead.
-        swapTerrans();
+        swapTerrains();
       // and 'backwards' version of this at the beginning
       } else if(x < lastGenerated - (size*1.6666666f)) {
         lastGenerated -= size;
         generateTerrain(terrain2, lastGenerated - size*2);
-        swapTerrans();
+        swapTerrains();
       }
     }
 
-    void swapTerrans() {
+    void swapTerrains() {
       var tmp = terrain1;
       terrain1 = terrain2;
       terrain2 = tmp;
