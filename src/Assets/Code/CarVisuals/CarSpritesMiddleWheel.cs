@@ -25,14 +25,14 @@ namespace Assets.Code.CarVisuals {
     void run() {
       var l = leftWheel.localPosition;
       var r = rightWheel.localPosition;
-      var half = r - l;
+      var leftToRight = r - l;
 
       // With positionRatio 0.5, wheels at (0,0) and (2,1) give (1,0.5) and about 26.6 degrees.
-      transform.localPosition = l + half * positionRatio;
+      transform.localPosition = l + leftToRight * positionRatio;
       transform.localRotation = Quaternion.Euler(
         0,
         0,
-        Mathf.Atan2(half.y, half.x) * Mathf.Rad2Deg);
+        Mathf.Atan2(leftToRight.y, leftToRight.x) * Mathf.Rad2Deg);
       // The optional wheel copies the left wheel's spin.
       if (wheelToRotate) wheelToRotate.localRotation = leftWheel.localRotation;
     }
