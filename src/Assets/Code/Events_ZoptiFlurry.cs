@@ -7,11 +7,9 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Assets.Code.Endless;
 using Assets.Code.Models;
-using Event = Assets.Code.Endless.EndlessLevel;
-using PlayUIType = Assets.Code.Screens.PlayUI.DrasatorPlayUI;
+using Assets.Code.Screens.PlayUI;
 using Screen = Assets.Code.Screens.Screen;
 using static Assets.Code.AE_DrasatorEvent;
-using Data = System.DateTime;
 using UnityEngine;
 using com.beltelor.TLPLib.Extensions;
 
@@ -97,7 +95,7 @@ namespace Assets.Code {
       );
 
       beltarixTdEvents = ImmutableList.Create<IBeltarixTDEvent>(
-        new BeltarixTDEvent("Homescreen", createParams().addDate(Data.Now).addAnd("Action", action.ToString()))
+        new BeltarixTDEvent("Homescreen", createParams().addDate(System.DateTime.Now).addAnd("Action", action.ToString()))
       );
 
       // The First_ variants are added alongside the normal events, not instead of them. On the
@@ -105,7 +103,7 @@ namespace Assets.Code {
       if (prefs.enteredIntoHomeScreenForFirstTime) {
         var eventNameFirst = $"First_{eventNameOrig}";
         flurryEvents = flurryEvents.Add(new FlurryEvent(eventNameFirst, minimalFlurryParams_doNotMutate));
-        beltarixTdEvents = beltarixTdEvents.Add(new BeltarixTDEvent("First_Homescreen", createParams().addDate(Data.Now).addAnd("Action", action.ToString())));
+        beltarixTdEvents = beltarixTdEvents.Add(new BeltarixTDEvent("First_Homescreen", createParams().addDate(System.DateTime.Now).addAnd("Action", action.ToString())));
       }
     }
   }
@@ -281,9 +279,9 @@ namespace Assets.Code {
 
     public AE_RaceStart(RaceEventData raceEventData,
       AttemptType type,
-      Event.GameMode raceType,
+      EndlessLevel.GameMode raceType,
       int currency, 
-      PlayUIType.BoostType boostType,
+      DrasatorPlayUI.BoostType boostType,
       string boostUpgraded, string screenName)
     {
       flurryEvents = ImmutableList<IFlurryEvent>.Empty;
@@ -335,7 +333,7 @@ namespace Assets.Code {
 
     public AE_RaceEnd(
       RaceEventData raceEventData,
-      Event.GameMode raceType,
+      EndlessLevel.GameMode raceType,
       int currency,
       MissionData missionData,
       Option<int> leaderboardRank,
@@ -420,10 +418,10 @@ namespace Assets.Code {
   public class AE_UpgradeBoost : AE_RaceEvent {
     public override string eventName => "Upgrade_Boost";
 
-    readonly PlayUIType.BoostType type;
+    readonly DrasatorPlayUI.BoostType type;
     readonly int barValue;
 
-    public AE_UpgradeBoost(RaceEventData raceEventData, PlayUIType.BoostType type, int barValue) : base(raceEventData)
+    public AE_UpgradeBoost(RaceEventData raceEventData, DrasatorPlayUI.BoostType type, int barValue) : base(raceEventData)
     {
       this.type = type;
       this.barValue = barValue;
