@@ -17,7 +17,7 @@ namespace Assets.Code {
 
     /// <summary>A level's goal: so many flips, a star found, or a time in seconds to beat.</summary>
     [Serializable]
-    public class Achievment {
+    public class Achievement {
       public AchievementType type;
       public int value;
 
@@ -33,8 +33,8 @@ namespace Assets.Code {
     }
 
     [Serializable]
-    public class LevelAchievments {
-      public Achievment achievement1 = new Achievment(), achievement2 = new Achievment();
+    public class LevelAchievements {
+      public Achievement achievement1 = new Achievement(), achievement2 = new Achievement();
 
       public override string ToString() => $"[{achievement1}, {achievement2}]";
     }
@@ -71,7 +71,7 @@ namespace Assets.Code {
     /// <summary>The kinds of car that can drive in the world.</summary>
     public WorldCarType[] carSpriteTypes;
     /// <summary>One entry a level, in advanced worlds.</summary>
-    public LevelAchievments[] levelAchievements;
+    public LevelAchievements[] levelAchievements;
     public TextStyle worldButtonTextStyle;
     public Color worldButtonLockEffectColor = Color.white;
 
@@ -105,7 +105,7 @@ namespace Assets.Code {
       levelScenes = scenes;
     }
 
-    public LevelAchievments getAchievements(LevelId level) => levelAchievements[level.value];
+    public LevelAchievements getAchievements(LevelId level) => levelAchievements[level.value];
     public string getLevelLabel(LevelNumber levelNumber) => $"{prefix} {levelNumber.value}";
     public string getSceneName(LevelNumber levelNumber) => levelScenes[levelNumber.value - 1];
   }

@@ -42,7 +42,7 @@ namespace Assets.Code.Models {
     }
 
     /// <summary>Whether the race met the goal: time beaten, star found, or flips done.</summary>
-    public bool checkAchievement(WorldBinding.Achievment achievement) {
+    public bool checkAchievement(WorldBinding.Achievement achievement) {
       switch (achievement.type) {
         case WorldBinding.AchievementType.TIME: return (int) time <= achievement.value;
         case WorldBinding.AchievementType.STAR: return achievementStars >= 1;

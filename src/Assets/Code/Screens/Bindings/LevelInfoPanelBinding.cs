@@ -23,7 +23,7 @@ namespace Assets.Code.Screens.Bindings {
       perfectRun.checkActive.SetActive(completed._4);
     }
 
-    static void setAchievement(AchievementInfoBinding view, WorldBinding.Achievment achievement, bool completed) {
+    static void setAchievement(AchievementInfoBinding view, WorldBinding.Achievement achievement, bool completed) {
       view.text.text = achievement.description();
       view.setIconAchievement(achievement.type);
       view.checkActive.SetActive(completed);

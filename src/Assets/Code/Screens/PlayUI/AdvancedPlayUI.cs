@@ -69,9 +69,9 @@ namespace Assets.Code.Screens.PlayUI {
     PlayScreen playScreen;
     AdvancedCar car;
 
-    WorldBinding.LevelAchievments achievements;
+    WorldBinding.LevelAchievements achievements;
 
-    public void init(PlayScreen playScreen, AdvancedCar car, WorldBinding.LevelAchievments achievements) {
+    public void init(PlayScreen playScreen, AdvancedCar car, WorldBinding.LevelAchievements achievements) {
       this.playScreen = playScreen;
       this.car = car;
       this.achievements = achievements;
@@ -158,7 +158,7 @@ namespace Assets.Code.Screens.PlayUI {
     /// Each call recomputes the view from current values, so it is safe to call on every flip, star
     /// or completion event.
     /// </summary>
-    void refreshAchievement(WorldBinding.Achievment achievement, SmallStarBinding star, AchievementInfoBinding view) {
+    void refreshAchievement(WorldBinding.Achievement achievement, SmallStarBinding star, AchievementInfoBinding view) {
       bool completed = false;
       String text = "";
       switch (achievement.type) {
