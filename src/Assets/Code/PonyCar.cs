@@ -47,13 +47,13 @@ namespace Assets.Code {
 
             // Euler z is in 0..360. Moving it to -180..180 lets it be compared with the signed
             // limits, for example 350 becomes -10.
-            var ep180 = body.transform.localEulerAngles.z;
-            if (ep180 > 180) ep180 -= 360;
-            if (ep180 < minRotation || ep180 > maxrotation) {
+            var angle = body.transform.localEulerAngles.z;
+            if (angle > 180) angle -= 360;
+            if (angle < minRotation || angle > maxrotation) {
                 // Above the maximum a negative torque is applied, below the minimum a positive
                 // one. Inside the range no torque is added.
                 var force = -rotateBackForce;
-                if (ep180 < minRotation) force = -force;
+                if (angle < minRotation) force = -force;
                 body.AddTorque(force);
             }
 
