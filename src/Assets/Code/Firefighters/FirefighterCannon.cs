@@ -36,7 +36,7 @@ namespace Assets.Code.Firefighters {
         public void init(Rigidbody2D body, bool rotateToTarget=true) {
             this.rotateToTarget = rotateToTarget;
             this.body = body;
-            if ((bool) waterParticles) {
+            if (waterParticles) {
                 emission = waterParticles.emission;
             }
 
@@ -44,13 +44,13 @@ namespace Assets.Code.Firefighters {
             // the body's colliders.
             activeColliders = new List<Collider2D>();
             body.gameObject.EnsureComponent<TriggerEnter2D>().triggerEnter
-                .filter(filter)
+                .filter(isFire)
                 .subscribe(c => {
                     activeColliders.Add(c);
                     refreshColliders();
                 });
             body.gameObject.EnsureComponent<TriggerExit2D>().triggerExit
-                .filter(filter)
+                .filter(isFire)
                 .subscribe(c => {
                     // An exit for a collider never recorded is ignored, so a duplicate exit does
                     // nothing.
@@ -82,18 +82,18 @@ namespace Assets.Code.Firefighters {
             }
         }
 
-        private bool filter(Collider2D collider) {
+        private bool isFire(Collider2D collider) {
             return collider.CompareTag("fire");
         }
 
         public void enableCannon(bool enable) {
-            if ((bool)waterParticles) {
+            if (waterParticles) {
                 emission.enabled = enable;
             }
             
             cannonEnabled = enable;
 
-            if ((bool)sound) {
+            if (sound) {
                 if (enable) {
                     sound.play();
                 } else {
