@@ -25,8 +25,8 @@ namespace Assets.Code.Bindings {
       refresh();
     }
 
-    public void setState(bool b) {
-      filled = b;
+    public void setState(bool filled) {
+      this.filled = filled;
       refresh();
     }
 
