@@ -23,7 +23,7 @@ public class CarAudio : MonoBehaviour, IMB_Update {
     protected AudioSource audio;
 
     protected float volumeMultiplier = 1f;
-    protected float secondMultiplier = 1f;
+    protected float pauseMultiplier = 1f;
     // The level that onlyOnTouch fades, before the multipliers.
     private float touchVolume;
     private bool goForward;
@@ -50,7 +50,7 @@ public class CarAudio : MonoBehaviour, IMB_Update {
         audio = this.gameObject.AddComponent<AudioSource>();
         audio.clip = audioClip;
         audio.loop = true;
-        audio.volume = volume * volumeMultiplier * secondMultiplier;
+        audio.volume = volume * volumeMultiplier * pauseMultiplier;
         touchVolume = volume;
         audio.outputAudioMixerGroup = carAudioGroup;
         // Starts on the DSP clock, so an audioDelay of 0.5 starts the loop half a second after
@@ -69,22 +69,22 @@ public class CarAudio : MonoBehaviour, IMB_Update {
         // the next line caps it at maxPitch.
         audio.pitch = initialPitch + (this.goForward ? velocity * speedPitch : 0);
         if (audio.pitch > maxPitch) audio.pitch = maxPitch;
-        audio.volume = volume * volumeMultiplier * secondMultiplier;
+        audio.volume = volume * volumeMultiplier * pauseMultiplier;
         
         if (onlyOnTouch) {
-            var tv = 0f;
+            var targetVolume = 0f;
             if (car.leftWheel.IsTouchingLayers()
                 || car.rightWheel.IsTouchingLayers()
             ) {
-                tv = volume;
+                targetVolume = volume;
             }
             // Eases toward volume while a wheel touches a layer and toward 0 otherwise. It uses
             // unscaled time, so it still fades when timeScale is 0.
-            touchVolume = Mathf.Lerp(touchVolume, tv, Time.unscaledDeltaTime * touchFadeSpeed);
-            audio.volume = volumeMultiplier * secondMultiplier * touchVolume;
+            touchVolume = Mathf.Lerp(touchVolume, targetVolume, Time.unscaledDeltaTime * touchFadeSpeed);
+            audio.volume = volumeMultiplier * pauseMultiplier * touchVolume;
         }
         else {
-            audio.volume = volume * volumeMultiplier * secondMultiplier;
+            audio.volume = volume * volumeMultiplier * pauseMultiplier;
         }
     }
 
@@ -92,11 +92,11 @@ public class CarAudio : MonoBehaviour, IMB_Update {
     /// Silences without stopping playback. The next Update after resume restores the volume.
     /// </summary>
     public void pause() {
-        secondMultiplier = 0;
+        pauseMultiplier = 0;
     }
 
     public void resume() {
-        secondMultiplier = 1;
+        pauseMultiplier = 1;
     }
 }
 }

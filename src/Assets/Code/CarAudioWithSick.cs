@@ -9,14 +9,14 @@ namespace Assets.Code {
         public SoundInfo healSound;
         public SoundInfo gotSickSound;
 
-        private bool previousState;
+        private bool wasSick;
 
         public override void fixedUpdate(bool goForward) {
             if (car == null) return;
             // While sick, base.fixedUpdate is skipped and Update keeps the pitch and volume set on
             // entering, the volume still muted and paused as the engine's.
             if (car.materialChanged) {
-                if (!previousState) {
+                if (!wasSick) {
                     audio.clip = sickAudio;
                     audio.pitch = 1;
                     audio.volume = sickVolume;
@@ -25,7 +25,7 @@ namespace Assets.Code {
                 }
             }
             else {
-                if (previousState) {
+                if (wasSick) {
                     audio.clip = audioClip;
                     audio.Play();
                     if (healSound) healSound.play();
@@ -36,12 +36,12 @@ namespace Assets.Code {
 
             // Saved after the checks so each clip switch and its one-shot sound fire only on the
             // update where the state flips.
-            previousState = car.materialChanged;
+            wasSick = car.materialChanged;
         }
 
         public override void Update() {
-            if (!previousState) base.Update();
-            else audio.volume = sickVolume * volumeMultiplier * secondMultiplier;
+            if (!wasSick) base.Update();
+            else audio.volume = sickVolume * volumeMultiplier * pauseMultiplier;
         }
     }
 }
