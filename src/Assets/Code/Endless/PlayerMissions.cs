@@ -90,7 +90,7 @@ namespace Assets.Code.Endless {
 
       #endregion
 
-      #region Comparision
+      #region Comparison
 
       /// <summary>
       /// Orders by world first, then by level within the same world.
@@ -184,15 +184,15 @@ namespace Assets.Code.Endless {
     /// </summary>
     private Option<MissionDataWithDesc> nextFunnelMission(WorldLevelId topLevelUnlocked) {
       while (missionFunnel.Length > DrasatorPrefs.instance.missionFunnelMissionsCompleted.value) {
-        var rnd = missionFunnel[DrasatorPrefs.instance.missionFunnelMissionsCompleted.value];
+        var funnelMission = missionFunnel[DrasatorPrefs.instance.missionFunnelMissionsCompleted.value];
         DrasatorPrefs.instance.missionFunnelMissionsCompleted.value++;
 
-        if (!rnd.data.inBounds(topLevelUnlocked))
+        if (!funnelMission.data.inBounds(topLevelUnlocked))
           continue;
 
         // A highest-level funnel entry is only used in world 1 when the unlocked level equals the
         // counter after increment, e.g. third entry (counter 3) needs level 3.
-        if (rnd.data.type == MissionType.CompleteHighestLevel) {
+        if (funnelMission.data.type == MissionType.CompleteHighestLevel) {
           if (topLevelUnlocked.worldNr != 1)
             continue;
           if (topLevelUnlocked.levelNr !=
@@ -200,7 +200,7 @@ namespace Assets.Code.Endless {
             continue;
         }
 
-        return missionDataWithDesc(topLevelUnlocked, rnd).some();
+        return missionDataWithDesc(topLevelUnlocked, funnelMission).some();
       }
       return F.none<MissionDataWithDesc>();
     }
@@ -230,25 +230,25 @@ namespace Assets.Code.Endless {
       var missionType = missionTypes.ToArray().random();
 
       foreach (var type in missionType) {
-        var levels = availableMissions.Where(m => m.data.type == type).ToArray();
-        var rndItem = levels.random();
+        var missionsOfType = availableMissions.Where(m => m.data.type == type).ToArray();
+        var rndItem = missionsOfType.random();
         return rndItem.map(rnd => missionDataWithDesc(topLevelUnlocked, rnd));
       }
 
       return F.none<MissionDataWithDesc>();
     }
 
-    private MissionDataWithDesc missionDataWithDesc(WorldLevelId topLevelUnlocked, MissionDataEditor rnd) {
+    private MissionDataWithDesc missionDataWithDesc(WorldLevelId topLevelUnlocked, MissionDataEditor mission) {
       var missionDescription = "";
 
-      if (rnd.data.type == MissionType.CompleteHighestLevel)
+      if (mission.data.type == MissionType.CompleteHighestLevel)
         missionDescription = getAddedDescription(topLevelUnlocked);
       else {
-        foreach (var missionLvl in rnd.data.missionLevel)
+        foreach (var missionLvl in mission.data.missionLevel)
           missionDescription = getAddedDescription(missionLvl);
       }
 
-      return new MissionDataWithDesc(rnd, missionDescription);
+      return new MissionDataWithDesc(mission, missionDescription);
     }
 
     /// <summary>
