@@ -262,26 +262,26 @@ namespace Assets.Code {
 
           // Log handlers are attached only if debug was on at init time.
           if (Log.isDebug) {
-            Func<string, Action<AndroidJavaObject>> f = 
+            Func<string, Action<AndroidJavaObject>> logVideo = 
               s => map => Log.rdebug($"BeltarixApi videoCallback: {s} map: {map.Call<string>("toString")}");
-            Func<string, Action<AndroidJavaObject>> g = 
+            Func<string, Action<AndroidJavaObject>> logInterstitial = 
               s => map => Log.rdebug($"BeltarixApi interstitialCallback: {s} map: {map.Call<string>("toString")}");
-            videoCallback.adFinished += f("adFinished");
-            videoCallback.closed += f("closed");
-            videoCallback.downloadCompleted += f("downloadCompleted");
-            videoCallback.errorReceived += f("errorReceived");
-            videoCallback.adSkipped += f("adSkipped");
-            videoCallback.adCompleted += f("adCompleted");
-            videoCallback.adRequestSend += f("adRequestSend");
-            videoCallback.adStarted += f("adStarted");
-            videoCallback.showVideo += f("showVideo");
-            interstitialCallback.adClicked += g("adClicked");
-            interstitialCallback.adLoaded += g("adLoaded");
-            interstitialCallback.closed += g("closed");
-            interstitialCallback.errorReceived += g("errorReceived");
-            interstitialCallback.adRequestSend += g("adRequestSend");
-            interstitialCallback.adOpened += g("adOpened");
-            interstitialCallback.showAd += g("showAd");
+            videoCallback.adFinished += logVideo("adFinished");
+            videoCallback.closed += logVideo("closed");
+            videoCallback.downloadCompleted += logVideo("downloadCompleted");
+            videoCallback.errorReceived += logVideo("errorReceived");
+            videoCallback.adSkipped += logVideo("adSkipped");
+            videoCallback.adCompleted += logVideo("adCompleted");
+            videoCallback.adRequestSend += logVideo("adRequestSend");
+            videoCallback.adStarted += logVideo("adStarted");
+            videoCallback.showVideo += logVideo("showVideo");
+            interstitialCallback.adClicked += logInterstitial("adClicked");
+            interstitialCallback.adLoaded += logInterstitial("adLoaded");
+            interstitialCallback.closed += logInterstitial("closed");
+            interstitialCallback.errorReceived += logInterstitial("errorReceived");
+            interstitialCallback.adRequestSend += logInterstitial("adRequestSend");
+            interstitialCallback.adOpened += logInterstitial("adOpened");
+            interstitialCallback.showAd += logInterstitial("showAd");
           }
         }
       }
@@ -289,7 +289,7 @@ namespace Assets.Code {
 
     private static void createAndroidDialog(string title, string message, string yes, Action onClick) {
       // Android dialogs must be built on the UI thread.
-      AndroidActivity.runOnUI((Action)(() => {
+      AndroidActivity.runOnUI(() => {
         try {
           var builder = Droid.jo(
             "android.app.AlertDialog$Builder", AndroidActivity.activity.java
@@ -303,7 +303,7 @@ namespace Assets.Code {
           dialog.Call("show");
         }
         catch (Exception e) { Log.error(e); onClick(); }
-      }));
+      });
     }
 
     static void onAskPermission(bool success) {
