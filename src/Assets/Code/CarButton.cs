@@ -34,7 +34,7 @@ namespace Assets.Code {
             if (renderers.Any()) {
                 // Starts as a zero-size box at the car pivot, so the pivot is always inside the
                 // merged bounds.
-                var oldBoundsMax = new Bounds(car.transform.position, Vector3.zero);
+                var carBounds = new Bounds(car.transform.position, Vector3.zero);
 
 #pragma warning disable LA1003 // Max 80 characters per line
                 foreach (var r in renderers) {
@@ -43,7 +43,7 @@ namespace Assets.Code {
                     var carHeight = (r.sprite.rect.height / r.sprite.pixelsPerUnit) * r.transform.lossyScale.x;
 
                     var childTransformBounds = new Bounds(r.transform.position, new Vector3(carWidth, carHeight));
-                    oldBoundsMax.Encapsulate(childTransformBounds);
+                    carBounds.Encapsulate(childTransformBounds);
                 }
 #pragma warning restore LA1003 // Max 80 characters per line
 
@@ -51,7 +51,7 @@ namespace Assets.Code {
                 // centre lands there.
                 var expectedCarArea = new Bounds(parent.position, new Vector3(3.5f, 2.2f));
 
-                car.transform.position += expectedCarArea.center - oldBoundsMax.center;
+                car.transform.position += expectedCarArea.center - carBounds.center;
             }
 
             // The per-car offset is added after centring, so it nudges the icon from the centred

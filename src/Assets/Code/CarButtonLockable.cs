@@ -18,9 +18,9 @@ namespace Assets.Code {
             // Subscription ends with this object or with the next model set; lock icon and play
             // button always show opposite states.
             unlockedSub.unsubscribe();
-            unlockedSub = model.isUnlocked.subscribeWhileAlive(this, b => {
-                lockGO.SetActive(!b);
-                playButton.SetActive(b);
+            unlockedSub = model.isUnlocked.subscribeWhileAlive(this, unlocked => {
+                lockGO.SetActive(!unlocked);
+                playButton.SetActive(unlocked);
             });
         }
     }
