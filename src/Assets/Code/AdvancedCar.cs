@@ -286,8 +286,8 @@ public class AdvancedCar : BaseCar {
     private void onHeadCollision(Collision2D c) {
         if (!c.gameObject) return;
         var layer = c.gameObject.layer;
-        if (layer == (int)SRLayers.Body || layer == (int)SRLayers.Wheel ||
-            layer == (int)SRLayers.Biker_Cage) return;
+        if (layer == SRLayers.Body || layer == SRLayers.Wheel ||
+            layer == SRLayers.Biker_Cage) return;
         this.framesSinceHeadCollision = 0;
         // The counter resets in any state, but perfectRun and headHit change only while PLAYING,
         // and never before initAdvanced.

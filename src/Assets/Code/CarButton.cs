@@ -22,7 +22,7 @@ namespace Assets.Code {
             car = Instantiate(carPrefab);
             car.transform.SetParent(parent, false);
             // The copied icon must be on the UI layer to be drawn by the UI camera.
-            car.gameObject.setLayerRecursively((int) SRLayers.UI);
+            car.gameObject.setLayerRecursively(SRLayers.UI);
 
             //trying to fix offset in car icons, it's not perfect
             setCarScale(30f);

@@ -52,7 +52,7 @@ namespace Assets.Code.Firefighters {
                     transform.localScale = scale;
 
                     // Moves the whole monkey onto the enemy layer once it turns back.
-                    gameObject.setLayerRecursively((int)SRLayers.Enemy);
+                    gameObject.setLayerRecursively(SRLayers.Enemy);
                     break;
             }
         }
