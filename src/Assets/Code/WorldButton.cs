@@ -109,9 +109,9 @@ namespace Assets.Code {
             if (world == null) return;
             if (world.isUnlocked.value) return;
 
-            var w = world.isUnlockedTimed;
+            var unlockedTimed = world.isUnlockedTimed;
 
-            if (activeTimer != w) setWorld(world);
+            if (activeTimer != unlockedTimed) setWorld(world);
             if (activeTimer) tickTimer();
         }
     }
