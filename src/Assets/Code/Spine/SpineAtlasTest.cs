@@ -13,7 +13,7 @@ namespace Assets.Code.Spine {
     void Awake() {
       mf = gameObject.AddComponent<MeshFilter>();
       mr = gameObject.AddComponent<MeshRenderer>();
-      AtlasRegion atlasRegion = atlasAsset.GetAtlas().FindRegion(this.atlasRegion);
+      AtlasRegion region = atlasAsset.GetAtlas().FindRegion(this.atlasRegion);
       
       Material material;
       mf.mesh = atlasAsset.GenerateMesh(this.atlasRegion, null, out material, 0.01f);
@@ -23,10 +23,10 @@ namespace Assets.Code.Spine {
       Texture2D texture = Texture2D.Instantiate((Texture2D)material.mainTexture);
       Color32[] pixels = texture.GetPixels32();
       // The u bounds are scaled by width and the v bounds by height, to the region's pixels.
-      int u = (int)(atlasRegion.u * texture.width);
-      int v = (int)(atlasRegion.v * texture.height);
-      int u2 = (int)(atlasRegion.u2 * texture.width);
-      int v2 = (int)(atlasRegion.v2 * texture.height);
+      int u = (int)(region.u * texture.width);
+      int v = (int)(region.v * texture.height);
+      int u2 = (int)(region.u2 * texture.width);
+      int v2 = (int)(region.v2 * texture.height);
       for (int i = u; i < u2; i++) {
         // Runs from v2 up to v, so v must be the larger of the two values.
         for (int j = v2; j < v; j++) {
