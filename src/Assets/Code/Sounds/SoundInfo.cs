@@ -27,11 +27,11 @@ namespace Assets.Code.Sounds {
     public AudioSource play(
       float volume = 1, AudioType type = AudioType.Sound, float delay = 0
     ) {
-      AudioSource s = null;
+      AudioSource source = null;
       try {
         // Random clip and pitch; volume is the random range times the caller's volume, e.g. range
         // 0.5–1 at 0.8 gives 0.4–0.8.
-        s = internalPlay(
+        source = internalPlay(
           clip: clips.random().get,
           pitch: UnityEngine.Random.Range(pitchRange.min, pitchRange.max),
           volume: UnityEngine.Random.Range(volumeRange.min, volumeRange.max) * volume,
@@ -39,15 +39,15 @@ namespace Assets.Code.Sounds {
           delay: delay,
           type: type
         );
-        var length = s.clip.length / Mathf.Abs(s.pitch);
+        var length = source.clip.length / Mathf.Abs(source.pitch);
         // Playback length at the pitch plus delay plus 0.5 s margin: a 2 s clip at pitch 0.5 with
         // 0.3 s delay is destroyed after 4.8 s.
-        Destroy(s.gameObject, length + delay + 0.5f);
-        return s;
+        Destroy(source.gameObject, length + delay + 0.5f);
+        return source;
       }
       catch (Exception e) {
         Log.error(this, e);
-        if (s) Destroy(s.gameObject);
+        if (source) Destroy(source.gameObject);
         var go = new GameObject("Audio error");
         Destroy(go, delay + 0.5f);
         return go.AddComponent<AudioSource>();
