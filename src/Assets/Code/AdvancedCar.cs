@@ -22,7 +22,7 @@ public class AdvancedCar : BaseCar {
 
     [NonSerialized] public Subject<float> collisionForcesWithTerrain = new Subject<float>();
 
-    [NonSerialized] public int lastWheelCollision;
+    [NonSerialized] public int framesSinceWheelCollision;
     [NonSerialized] public int framesSinceHeadCollision;
     private bool flippedOver = false;
     [SerializeField] private float cantMoveDelaySeconds = 4f;
@@ -149,11 +149,11 @@ public class AdvancedCar : BaseCar {
         }
 
         if (flippedOver &&
-            Time.time - Math.Max(Time.time - lastWheelCollision * Time.fixedDeltaTime, this.lastMoveTime) > cantMoveDelaySeconds) {
+            Time.time - Math.Max(Time.time - framesSinceWheelCollision * Time.fixedDeltaTime, this.lastMoveTime) > cantMoveDelaySeconds) {
             lost = true;
         }
 
-        bool inAirWheel = lastWheelCollision >= 3;
+        bool inAirWheel = framesSinceWheelCollision >= 3;
         bool inAirHead = framesSinceHeadCollision >= 2;
         bool inAir = inAirHead && inAirWheel;
         // Angles of 315 and above keep the default 0, so quadrant 0 spans the 90 degrees around
@@ -256,7 +256,7 @@ public class AdvancedCar : BaseCar {
         this.tilt.value = tilt;
         this.framesSinceWheelLeftCollision++;
         this.framesSinceWheelRightCollision++;
-        this.lastWheelCollision++;
+        this.framesSinceWheelCollision++;
         this.framesSinceHeadCollision++;
     }
 
@@ -296,7 +296,7 @@ public class AdvancedCar : BaseCar {
             this.headHit.push(F.unit);
         }
     }
-    private void onWheelCollision(Collision2D c) => this.lastWheelCollision = 0;
+    private void onWheelCollision(Collision2D c) => this.framesSinceWheelCollision = 0;
     private void onLeftWheelCollision(Collision2D c) => this.framesSinceWheelLeftCollision = 0;
     private void onRightWheelCollision(Collision2D c) => this.framesSinceWheelRightCollision = 0;
 }
