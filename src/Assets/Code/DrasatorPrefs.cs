@@ -56,14 +56,14 @@ namespace Assets.Code {
         );
       var lastSessionDayNumber =
         PrefVal.player.integer("last-session-day-number", daySinceInstallation);
-      var sessionNumberProp =
+      var sessionsToday =
         PrefVal.player.integer("sessions-number-today", 0);
       // On a new day the per-day count goes back to 0, so the first session that day becomes 1.
       if (lastSessionDayNumber.value < daySinceInstallation) {
         lastSessionDayNumber.value = daySinceInstallation;
-        sessionNumberProp.value = 0;
+        sessionsToday.value = 0;
       }
-      sessionNumberOfDay = ++sessionNumberProp.value;
+      sessionNumberOfDay = ++sessionsToday.value;
     }
 
     public static void init() {
