@@ -7,7 +7,7 @@ namespace Assets.Code.Spine {
   public class SpineAnimateOnlyVisible : MonoBehaviour {
     SkeletonAnimation skeletonAnimation;
 
-    bool render = true;
+    bool rendered = true;
 
     void Start() {
       skeletonAnimation = GetComponent<SkeletonAnimation>();
@@ -18,10 +18,10 @@ namespace Assets.Code.Spine {
     /// drew it, so animation stops.
     /// </summary>
     void LateUpdate() {
-      if (!render) {
+      if (!rendered) {
         skeletonAnimation.enabled = false;
       }
-      render = false;
+      rendered = false;
     }
 
     /// <summary>
@@ -29,7 +29,7 @@ namespace Assets.Code.Spine {
     /// </summary>
     void OnWillRenderObject() {
       skeletonAnimation.enabled = true;
-      render = true;
+      rendered = true;
     }
   }
 }
