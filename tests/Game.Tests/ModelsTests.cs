@@ -27,17 +27,17 @@ namespace Game.Tests {
 
     [Fact]
     public void fuelIsSpentPerRaceAndComesBackOneUnitAPeriodUpToTheMaximumAcrossARestart() {
-      var settings = new AdvancedSettings(3, new Duration(300), false);
+      var settings = new AdvancedSettings(3, new Duration(1000), false);
       var fuel = new AdvancedGameModel(settings);
       Assert.Equal(3, fuel.currentFuel.value);
       for (var race = 0; race < 4; race++) fuel.useFuel();
       Assert.Equal(0, fuel.currentFuel.value);
 
       PlayerPrefs.reload();
-      Thread.Sleep(700);
+      Thread.Sleep(2300);
       fuel = new AdvancedGameModel(settings);
       Assert.Equal(2, fuel.currentFuel.value);
-      Thread.Sleep(700);
+      Thread.Sleep(1000);
       Frames.run(61);
       Assert.Equal(3, fuel.currentFuel.value);
       fuel.gotFuel();
