@@ -45,8 +45,7 @@ namespace Player {
       if (depth > maxDepth) return;
       for (var t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType) {
         foreach (var f in t.GetFields(declared)) {
-          if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) ||
-              !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+          if (!Serial.isSerialized(f)) continue;
           var v = f.GetValue(target);
           var element = f.FieldType.GetElementType();
           if (typeof(Object).IsAssignableFrom(f.FieldType)) {
