@@ -14,6 +14,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
+using Player;
 using Xunit;
 using static Assets.Code.Endless.PlayerMissions;
 
@@ -91,7 +92,8 @@ namespace Game.Tests {
       for (var t = o.GetType(); t != null; t = t.BaseType) t.GetField(name, anyField)?.SetValue(o, value);
     }
 
-    static A part<A>(string name) where A : Component => new GameObject(name, typeof(RectTransform)).AddComponent<A>();
+    /// <summary>A part as the player's scenes make one, each reference it leaves empty given the player's blank.</summary>
+    static A part<A>(string name) where A : Component => Blank.make<A>(name, null);
 
     /// <summary>
     /// The screens part as far as the end of a race's mission needs it: the race screen, the
@@ -99,16 +101,12 @@ namespace Game.Tests {
     /// </summary>
     static ScreensInitPartDrasator screensPart(PlayerMissions missions, GameCoinsModel coins, PlayScreen play) {
       var popup = part<MissionPopup>("Mission popup");
-      foreach (var text in new[] { "description", "reward" }) set(popup, text, part<Text>(text));
-      foreach (var panel in new[] { "missionPanel", "completePanel", "failedPanel", "rewardButton" }) set(popup, panel, new GameObject(panel));
-      set(popup, "rewardCoin", part<RectTransform>("Coin"));
       var binding = new GameObject("Screens").AddComponent<ScreensBinding>();
       binding.play = play;
       binding.missionPopup = popup;
       var data = ScriptableObject.CreateInstance<DataForGameTypeDrasator>();
       data.playerMissions = missions;
       var counter = part<GameCoinsView>("Coins");
-      set(counter, "icon", counter.transform);
       var world = WorldTests.world(WorldTests.binding("Forest"), 1);
       world.unlockTemporary();
 

@@ -37,16 +37,7 @@ namespace Game.Tests {
     }
 
     static DialogFactory dialogs() {
-      var prefab = part<DialogBinding>("Dialog", null);
-      prefab.text = part<Text>("Text", prefab.transform);
-      foreach (var button in new[] { prefab.leftButton, prefab.rightButton }) {
-        button.click = part<UIClickForwarder>("Button", prefab.transform);
-        button.label = part<Text>("Label", button.click.transform);
-        button.image = part<Image>("Image", button.click.transform);
-      }
-      prefab.closeButton = part<UIClickForwarder>("Close", prefab.transform);
-      prefab.input = part<InputField>("Input", prefab.transform);
-      prefab.inputPlaceholder = part<Text>("Placeholder", prefab.transform);
+      var prefab = Blank.make<DialogBinding>("Dialog", null);
       return new DialogFactory((RectTransform) new GameObject("Canvas", typeof(RectTransform)).transform, prefab);
     }
 
