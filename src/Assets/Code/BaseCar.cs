@@ -33,8 +33,6 @@ namespace Assets.Code {
     /// <summary>Torque per unit of tilt, and the spin it can't push beyond.</summary>
     public float tiltStrength = 10;
     public float maxTiltSpeed = 200;
-    /// <summary>Multiplies the wheels' speed and the top speed while a boost runs.</summary>
-    [System.NonSerialized] public float boost = 1;
 
     /// <summary>Set when the car can't go on, e.g. it lies upside down.</summary>
     [System.NonSerialized] public bool lost;
@@ -47,8 +45,9 @@ namespace Assets.Code {
     /// </summary>
     public bool controlsActive { get; private set; } = true;
 
-    public float calculatedBoost => boost;
-    public float calculatedMaxSpeed => maxSpeed * boost;
+    /// <summary>Multiplies the wheels' speed and the top speed while a boost runs.</summary>
+    public float calculatedBoost { get; private set; } = 1;
+    public float calculatedMaxSpeed => maxSpeed * calculatedBoost;
 
     readonly Subject<Unit> _finishTrigger = new Subject<Unit>();
     /// <summary>The body entered the finish line.</summary>
@@ -91,7 +90,7 @@ namespace Assets.Code {
     public virtual void init(bool realPlayer = false) {
       lost = false;
       controlsActive = true;
-      boost = 1;
+      calculatedBoost = 1;
 
       if (!realPlayer) {
         body.gameObject.setLayerRecursively(SRLayers.Enemy);
@@ -142,9 +141,9 @@ namespace Assets.Code {
     /// </summary>
     public void speedBoost(float multiplier, float duration) {
       foreach (var end in speedBoostEnd) end.stop();
-      boost = multiplier;
+      calculatedBoost = multiplier;
       speedBoostEnd = ASync.WithDelay(duration, () => {
-        boost = 1;
+        calculatedBoost = 1;
         speedBoostEnd = F.none<Coroutine>();
       }, this).some();
     }
