@@ -30,16 +30,14 @@ namespace Assets.Code.Models {
     /// </summary>
     public bool freeRefills => settings.freeRefills;
     /// <summary>
-    /// Whether a won race gives one unit back. The settings have no key for it, so it is given
-    /// here and is off unless the caller asks for it.
+    /// Whether a won race gives one unit back. The settings have no key for it, so it is off.
     /// </summary>
-    public readonly bool rewardFuelOnWin;
+    public bool rewardFuelOnWin => false;
 
     TimeSpan fuelWait => TimeSpan.FromMilliseconds(settings.fuelWait.millis);
 
-    public AdvancedGameModel(AdvancedSettings settings, bool rewardFuelOnWin = false) {
+    public AdvancedGameModel(AdvancedSettings settings) {
       this.settings = settings;
-      this.rewardFuelOnWin = rewardFuelOnWin;
       // A first start has a full tank.
       fuel = PrefVal.player.integer("fuel-current", settings.maxFuel, forceInsert: true).toRxRef();
       waitStart = PrefVal.player.dateTime("fuel-wait-start", DateTime.UtcNow, forceInsert: true);
