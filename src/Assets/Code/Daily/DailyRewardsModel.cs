@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using Assets.Code.Models;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 
@@ -50,13 +49,11 @@ namespace Assets.Code.Daily {
 
     /// <summary>
     /// Marks today's reward as claimed and makes the streak one day longer; a second claim on the
-    /// same day does nothing. Coins are given by the caller, which may double them; a boost reward
-    /// raises its boost by one level here.
+    /// same day does nothing. Coins are given by the caller, which may double them.
     /// </summary>
     public void claimReward() {
       if (!isDailyRewardAvailable) return;
       var day = StreakLength + 1;
-      foreach (var boostReward in getDailyRewardByDay(day).reward.rightValue) boostReward.boost.level.value++;
       streak.value = day;
       lastClaimDay.value = today;
     }
@@ -79,16 +76,10 @@ namespace Assets.Code.Daily {
         }
       }
 
-      public struct BoostReward {
-        /// <summary>
-        /// The boost that goes up one level.
-        /// </summary>
-        public readonly DrasatorBoostModel boost;
-
-        public BoostReward(DrasatorBoostModel boost) {
-          this.boost = boost;
-        }
-      }
+      /// <summary>
+      /// A boost upgrade; no reward cycle gives one yet, and the screen gives nothing for it.
+      /// </summary>
+      public struct BoostReward { }
     }
   }
 }
