@@ -225,16 +225,9 @@ namespace Assets.Code {
     /// <see cref="SpriteSoundReference"/>'s; the collider's object first, then its body's.
     /// </summary>
     static Option<Sprite> spriteOf(Collision2D collision) {
-      var sprite = collision.collider ? spriteOf(collision.collider.gameObject) : null;
-      if (!sprite && collision.rigidbody) sprite = spriteOf(collision.rigidbody.gameObject);
+      var sprite = collision.collider ? Screens.PlayScreen.getSpriteForSound(collision.collider.gameObject) : null;
+      if (!sprite && collision.rigidbody) sprite = Screens.PlayScreen.getSpriteForSound(collision.rigidbody.gameObject);
       return sprite ? F.some(sprite) : F.none<Sprite>();
-    }
-
-    static Sprite spriteOf(GameObject go) {
-      var spriteRenderer = go.GetComponent<SpriteRenderer>();
-      if (spriteRenderer && spriteRenderer.sprite) return spriteRenderer.sprite;
-      var reference = go.GetComponent<SpriteSoundReference>();
-      return reference ? reference.sprite : null;
     }
   }
 }

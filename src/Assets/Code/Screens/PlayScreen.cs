@@ -825,7 +825,7 @@ namespace Assets.Code.Screens {
     /// The renderer's sprite is used first. SpriteSoundReference is used only when there is no
     /// renderer or no sprite.
     /// </summary>
-    private static Sprite getSpriteForSound(GameObject go) {
+    internal static Sprite getSpriteForSound(GameObject go) {
       var spriteRenderer = go.GetComponent<SpriteRenderer>();
       if (spriteRenderer && spriteRenderer.sprite) {
         return spriteRenderer.sprite;
