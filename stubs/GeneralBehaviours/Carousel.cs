@@ -8,16 +8,13 @@ namespace GeneralBehaviours {
   public class Carousel : MonoBehaviour {
     public List<GameObject> elements = new List<GameObject>();
     public float SpaceBetweenSelectedAndAdjacentPages, SpaceBetweenOtherPages;
-    public bool wrapAround;
 
     public readonly IRxRef<int> page = RxRef.a(0);
 
-    /// <summary>Selects the page, within the pages there are (wrapping around if set).</summary>
+    /// <summary>Selects the page, within the pages there are.</summary>
     public void setPage(int index) {
       if (elements.Count == 0) return;
-      page.value = wrapAround
-        ? (index % elements.Count + elements.Count) % elements.Count
-        : Mathf.Clamp(index, 0, elements.Count - 1);
+      page.value = Mathf.Clamp(index, 0, elements.Count - 1);
     }
 
     public void nextPage() => setPage(page.value + 1);
