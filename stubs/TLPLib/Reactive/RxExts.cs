@@ -27,15 +27,13 @@ namespace com.beltelor.TLPLib.Reactive {
     /// sooner after the last one let through are dropped.
     /// </summary>
     public static IObservable<A> onceEvery<A>(this IObservable<A> observable, Data.Duration period, TimeScale timeScale) {
-      var filtered = new Subject<A>();
       var last = float.NegativeInfinity;
-      observable.subscribe(a => {
-        var now = timeScale == TimeScale.Unity ? Time.time : Time.unscaledTime;
-        if (now - last < period.seconds) return;
+      return observable.filter(_ => {
+        var now = ASync.now(timeScale);
+        if (now - last < period.seconds) return false;
         last = now;
-        filtered.push(a);
+        return true;
       });
-      return filtered;
     }
 
     public static IObservable<Unit> joinDiscard<A, B>(this IObservable<A> observable, IObservable<B> other) {
